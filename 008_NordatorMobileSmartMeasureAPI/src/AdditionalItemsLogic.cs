@@ -1,6 +1,6 @@
 using Nordator.Mobile.Components;
 using Nordator.Mobile.SmartMeasure.Data;
-using Nordator.Mobile.SmartMeasure.Data.Comments;
+using static Nordator.Mobile.SmartMeasure.Data.Comments;
 using System;
 
 namespace Nordator.Mobile.SmartMeasure.API
@@ -77,23 +77,23 @@ namespace Nordator.Mobile.SmartMeasure.API
         /// <param name="currentGUID"> GUID </param>
         public void CreateComment(CommentType type, string currentGUID)
         {
-            // Only a Schaub comment can take a given GUID; a blank or whitespace GUID gets a new
+            // Only a Picture (sketch) comment can take a given GUID; a blank or whitespace GUID gets a new
             // one.
-            if (type == CommentType.Schaub)
+            if (type == CommentType.Picture)
             {
                 if (string.IsNullOrWhiteSpace(currentGUID))
                 {
-                    this._newComment = this._instance.Comments.CreateNewComment(this._instance, CommentType.Schaub);
+                    this._newComment = this._instance.Comments.CreateNewComment(this._instance, CommentType.Picture);
                 }
                 else
                 {
-                    this._newComment = this._instance.Comments.CreateNewComment(this._instance, CommentType.Schaub, currentGUID);
+                    this._newComment = this._instance.Comments.CreateNewComment(this._instance, CommentType.Picture, currentGUID);
                 }
 
             }
             else
             {
-                this._newComment = this._instance.Comments.CreateNewComment(this._instance, CommentType.Comment);
+                this._newComment = this._instance.Comments.CreateNewComment(this._instance, CommentType.Text);
             }
 
             // The preview is cleared and the list saved at once, so the new entry is stored before

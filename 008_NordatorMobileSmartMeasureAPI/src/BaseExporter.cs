@@ -2,7 +2,7 @@ using Nordator.Framework.Common;
 using Nordator.Framework.Common.IO;
 using Nordator.Framework.Common.IO.Zip;
 using Nordator.Mobile.SmartMeasure.Data;
-using Nordator.Mobile.SmartMeasure.Data.Comments;
+using static Nordator.Mobile.SmartMeasure.Data.Comments;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -117,7 +117,7 @@ namespace Nordator.Mobile.SmartMeasure.API
                 string path = Path.Combine(comment.Folder, comment.FileName);
                 switch (comment.CommentType)
                 {
-                    case CommentType.Sketch:
+                    case CommentType.Picture:
                         // An unedited sketch whose ImageGUID equals the instance GUID is skipped.
                         // Any other sketch, including one that fails to load, is exported as a
                         // full-scale JPEG.
@@ -137,7 +137,7 @@ namespace Nordator.Mobile.SmartMeasure.API
                         this.CompressImage(path, Path.Combine(additionalPicturesFolder, Path.GetFileName(comment.GUID) + ".jpg"), 1);
                        
                         break;
-                    case CommentType.Image:
+                    case CommentType.Text:
                         if (!string.IsNullOrEmpty(path) && _fileSystem.FileExists(path))
                         {//only named and existing pictures are to be exported
                             _fileSystem.CopyFile(path, Path.Combine(additionalPicturesFolder, comment.FileName), true);

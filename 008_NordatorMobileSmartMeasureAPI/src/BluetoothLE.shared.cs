@@ -1,5 +1,4 @@
 using System;
-using Nordator.Mobile.Components.Definitions;
 using Nordator.Mobile.SmartMeasure.Data;
 
 namespace Nordator.Mobile.SmartMeasure.API

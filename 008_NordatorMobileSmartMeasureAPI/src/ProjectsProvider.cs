@@ -1,7 +1,5 @@
 using Nordator.Framework.Translation;
-using Nordator.Mobile.Components.Managers;
 using Nordator.Mobile.SmartMeasure.Data;
-using Nordator.Mobile.SmartMeasure.Helpers;
 using System.Linq;
 
 namespace Nordator.Mobile.SmartMeasure.API

@@ -47,7 +47,7 @@ namespace Nordator.Mobile.SmartMeasure.API
         public string BluetoothDeviceName
         {
             // Kept in memory only, so it is empty again after a restart. The same holds for
-            // MeasureUnit, InstPath and LastImage.
+            // InstPath and LastImage.
             get;
             set;
         }
@@ -56,8 +56,8 @@ namespace Nordator.Mobile.SmartMeasure.API
         /// </summary>
         public string MeasureUnit
         {
-            get;
-            set;
+            get { return _platformPrefImpl.GetPreferenceValue("measureUnit", "metric"); }
+            set { _platformPrefImpl.SetPreferenceValue("measureUnit", value); }
         }
         /// <summary>
         /// The URL of the Nordator service to use
@@ -115,7 +115,7 @@ namespace Nordator.Mobile.SmartMeasure.API
             get
             {
                 // The default is false, so feedback is sent only after the user has opted in.
-                return _platformPrefImpl.GetPreferenceValue<bool>("sendFeedback", false);
+                return _platformPrefImpl.GetPreferenceValue("sendFeedback", false);
             }
             set
             {
@@ -179,7 +179,7 @@ namespace Nordator.Mobile.SmartMeasure.API
         {
             get
             {
-                return _platformPrefImpl.GetPreferenceValue<bool>("ElementDimensionInSiteDim", false);
+                return _platformPrefImpl.GetPreferenceValue("ElementDimensionInSiteDim", false);
             }
             set
             {
@@ -194,7 +194,7 @@ namespace Nordator.Mobile.SmartMeasure.API
             get
             {
                 // The default is true, so profile colours show until the user turns them off.
-                return _platformPrefImpl.GetPreferenceValue<bool>("DisplayProfileColours", true);
+                return _platformPrefImpl.GetPreferenceValue("DisplayProfileColours", true);
             }
             set
             {
@@ -209,7 +209,7 @@ namespace Nordator.Mobile.SmartMeasure.API
             get
             {
                 // The default is true, so dimensions show until the user turns them off.
-                return _platformPrefImpl.GetPreferenceValue<bool>("DisplayElementDim", true);
+                return _platformPrefImpl.GetPreferenceValue("DisplayElementDim", true);
             }
             set
             {
@@ -273,17 +273,17 @@ namespace Nordator.Mobile.SmartMeasure.API
         {
             get
             {
-                // Both "inch" and "imperial" map to US, and anything else, including no stored
-                // value, gives SI. This reads the stored "measureUnit" key, which is separate from
-                // the in-memory MeasureUnit property.
+                // Both "inch" and "imperial" map to Inch, and anything else, including no stored
+                // value, gives Metric. This reads the stored "measureUnit" key that MeasureUnit
+                // writes.
                 switch (_platformPrefImpl.GetPreferenceValue("measureUnit", "metric"))
                 {
                     case "inch":
                     case "imperial":
-                        _unit = DimensionUnit.US;
+                        _unit = DimensionUnit.Inch;
                         break;
                     default:
-                        _unit = DimensionUnit.SI;
+                        _unit = DimensionUnit.Metric;
                         break;
                 }
                 return _unit;

@@ -1,5 +1,4 @@
 using Nordator.Mobile.SmartMeasure.Data;
-using Nordator.Mobile.SmartMeasure.Data.Measure;
 using Nordator.Framework.Translation;
 using Xamarin;
 

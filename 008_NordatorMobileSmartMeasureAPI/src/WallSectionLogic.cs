@@ -378,13 +378,13 @@ namespace Nordator.Mobile.SmartMeasure.API
                     switch (WallSection.IndicatorState)
                     {
                         case IndicatorState.Top:
-                            changableCoord =  group.ContentCoordData.Where(x => x.FlexCordState == FlexibleCoordState.moveableUp).ToList().FirstOrDefault();
+                            changableCoord =  group.ContentCoordData.Where(x => x.FlexCordState == FlexibleCoordState.Start).ToList().FirstOrDefault();
                             break;
                         case IndicatorState.Middle:
                             changableCoord = group.ContentCoordData.Where(x => x.FullMeasure == true).ToList().FirstOrDefault();
                             break;
                         case IndicatorState.Bottom:
-                            changableCoord = group.ContentCoordData.Where(x => x.FlexCordState == FlexibleCoordState.moveableDown).ToList().FirstOrDefault();
+                            changableCoord = group.ContentCoordData.Where(x => x.FlexCordState == FlexibleCoordState.End).ToList().FirstOrDefault();
                             break;
                         default:
                             break;
@@ -540,14 +540,14 @@ namespace Nordator.Mobile.SmartMeasure.API
                 SingleCordData defaultCoord = null;
                 if (WallSection.Orientation == 2 && WallSection.IsMeterLevel)
                 {
-                    FlexibleCoordState flexState = FlexibleCoordState.Unchanged;
+                    FlexibleCoordState flexState = FlexibleCoordState.None;
                     switch (direction)
                     {
                         case MeasureDirection.Up:
-                            flexState = FlexibleCoordState.moveableDown;
+                            flexState = FlexibleCoordState.End;
                             break;
                         case MeasureDirection.Down:
-                            flexState = FlexibleCoordState.moveableUp;
+                            flexState = FlexibleCoordState.Start;
                             break;
                         default:
                             break;
@@ -569,12 +569,12 @@ namespace Nordator.Mobile.SmartMeasure.API
                 switch (WallSection.IndicatorState)
                 {
                     case IndicatorState.Top:
-                        defaultCoordBottom = MeasureCoords.Keys.Where(x => x.IsDefault && x.FlexCordState == FlexibleCoordState.moveableUp).ToList().FirstOrDefault();
-                        defaultCoordUp = MeasureCoords.Keys.Where(x => x.IsDefault && x.FlexCordState == FlexibleCoordState.moveableDown).ToList().FirstOrDefault();
+                        defaultCoordBottom = MeasureCoords.Keys.Where(x => x.IsDefault && x.FlexCordState == FlexibleCoordState.Start).ToList().FirstOrDefault();
+                        defaultCoordUp = MeasureCoords.Keys.Where(x => x.IsDefault && x.FlexCordState == FlexibleCoordState.End).ToList().FirstOrDefault();
                         break;
                     case IndicatorState.Bottom:
-                        defaultCoordBottom = MeasureCoords.Keys.Where(x => x.IsDefault && x.FlexCordState == FlexibleCoordState.moveableDown).ToList().FirstOrDefault();
-                        defaultCoordUp = MeasureCoords.Keys.Where(x => x.IsDefault && x.FlexCordState == FlexibleCoordState.moveableUp).ToList().FirstOrDefault();
+                        defaultCoordBottom = MeasureCoords.Keys.Where(x => x.IsDefault && x.FlexCordState == FlexibleCoordState.End).ToList().FirstOrDefault();
+                        defaultCoordUp = MeasureCoords.Keys.Where(x => x.IsDefault && x.FlexCordState == FlexibleCoordState.Start).ToList().FirstOrDefault();
                         break;
                     default:
                         break;

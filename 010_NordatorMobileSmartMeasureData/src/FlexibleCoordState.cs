@@ -7,6 +7,7 @@ namespace Nordator.Mobile.SmartMeasure.Data
     {
         None,
         Start, 
-        End
+        End,
+        withoutRedraw
     }
 }

@@ -26,14 +26,22 @@ namespace Nordator.Mobile.SmartMeasure.Data
         None,
         Changed,
         Deleted,
-        New
+        New,
+        Updating,
+        Added,
+        Closed
     }
 
     public enum PositionState
     {
         None,
         New,
-        Changed
+        Changed,
+        HasChanges,
+        Added,
+        Updated,
+        Closed,
+        Measurement
     }
 
 }

@@ -25,7 +25,13 @@ namespace Nordator.Mobile.SmartMeasure.Data
             None = 0,
             Deleted,
             New,
-            Changed
+            Changed,
+            HasChanges,
+            Unchanged,
+            Updated,
+            Closed,
+            Active,
+            done
         }
 
         #endregion

@@ -9,6 +9,7 @@ namespace Nordator.Mobile.SmartMeasure.Data
         Deleting,
         CreatingPackage, 
         Uploading, 
-        Uploaded
+        Uploaded,
+        Open
     }
 }

@@ -161,7 +161,7 @@ namespace Nordator.Mobile.SmartMeasure.Droid
                 // Flexible coordinates end at the level's lower edge instead of a fixed image
                 // point. When the level sits on the arrow's side, the arrow is shifted 40dp
                 // sideways so the two do not overlap.
-                if (coord.FlexCordState == FlexibleCoordState.Bottom)
+                if (coord.FlexCordState == FlexibleCoordState.Start)
                 {
                     y1 = measureLevelView.TranslationY + measureLevelView.Height;
                     if (WallSection.IndicatorState == IndicatorState.Top)
@@ -173,7 +173,7 @@ namespace Nordator.Mobile.SmartMeasure.Droid
                         arrow.Animate().TranslationX(0);
                     }
                 }
-                if (coord.FlexCordState == FlexibleCoordState.Top)
+                if (coord.FlexCordState == FlexibleCoordState.End)
                 {
                     y2 = measureLevelView.TranslationY + measureLevelView.Height;
                     if (WallSection.IndicatorState == IndicatorState.Bottom)
@@ -293,14 +293,14 @@ namespace Nordator.Mobile.SmartMeasure.Droid
                 measureLevelView.Visibility = ViewStates.Visible;
 
                 // The release point is split into thirds of the drawing height, offset by yoffset:
-                // the upper third maps to Bottom, the middle to Both and the lower to Top.
+                // the upper third maps to Bottom, the middle to Middle and the lower to Top.
                 if (e.GetY() < SectionDrawing.Height * 0.33f + yoffset)
                 {
                     WallSectionLogic.ChangeMLPosition(IndicatorState.Bottom);
                 }
                 else if (e.GetY() < SectionDrawing.Height * 0.66f + yoffset)
                 {
-                    WallSectionLogic.ChangeMLPosition(IndicatorState.Both);
+                    WallSectionLogic.ChangeMLPosition(IndicatorState.Middle);
                 }
                 else
                 {
@@ -323,7 +323,7 @@ namespace Nordator.Mobile.SmartMeasure.Droid
                     case IndicatorState.Bottom:
                         yPos = SectionDrawing.Height * 0.05f - measureLevelView.Height / 2 + yoffset;
                         break;
-                    case IndicatorState.Both:
+                    case IndicatorState.Middle:
                         yPos = SectionDrawing.Height * 0.54f - measureLevelView.Height / 2 + yoffset;
                         break;
                     case IndicatorState.Top:

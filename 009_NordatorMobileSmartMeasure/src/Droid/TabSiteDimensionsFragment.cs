@@ -592,13 +592,13 @@ namespace Nordator.Mobile.SmartMeasure.Droid
                         {
                             section.SelectedWallSection = ProjectsProvider.Instance.DefaultWallSectionTypeForDoor.SelectedWallSection;
                             section.IsMeterLevel = section.Orientation == WallSectionOrientation.vertical ? false : ProjectsProvider.Instance.DefaultWallSectionTypeForDoor.IsMeterLevel;
-                            section.IndicatorState = IndicatorState.middle;
+                            section.IndicatorState = IndicatorState.Middle;
                         }
                         else
                         {
                             section.SelectedWallSection = 1;
                             section.IsMeterLevel = true;
-                            section.IndicatorState = IndicatorState.middle;
+                            section.IndicatorState = IndicatorState.Middle;
                             ProjectsProvider.Instance.DefaultWallSectionTypeForDoor = section;
                             if (section.Orientation == WallSectionOrientation.vertical)
                             {
@@ -611,13 +611,13 @@ namespace Nordator.Mobile.SmartMeasure.Droid
                         {
                             section.SelectedWallSection = ProjectsProvider.Instance.DefaultWallSectionTypeForWindow.SelectedWallSection;
                             section.IsMeterLevel = section.Orientation == WallSectionOrientation.vertical ? false : ProjectsProvider.Instance.DefaultWallSectionTypeForWindow.IsMeterLevel;
-                            section.IndicatorState = IndicatorState.middle;
+                            section.IndicatorState = IndicatorState.Middle;
                         }
                         else
                         {
                             section.SelectedWallSection = 1;
                             section.IsMeterLevel = true;
-                            section.IndicatorState = IndicatorState.middle;
+                            section.IndicatorState = IndicatorState.Middle;
                             ProjectsProvider.Instance.DefaultWallSectionTypeForWindow = section;
                             if (section.Orientation == WallSectionOrientation.vertical)
                             {
@@ -662,11 +662,11 @@ namespace Nordator.Mobile.SmartMeasure.Droid
                                     var viewFlipper = (_viewFlipper.CurrentView as FrameLayout);
                                     section.IsMeterLevel = true;
                                     if (e.Event.GetY() < viewFlipper.Height * 0.33f) {
-                                        section.IndicatorState = IndicatorState.top;
+                                        section.IndicatorState = IndicatorState.Top;
                                     } else if (e.Event.GetY() < viewFlipper.Height * 0.66f) {
-                                        section.IndicatorState = IndicatorState.middle;
+                                        section.IndicatorState = IndicatorState.Middle;
                                     } else {
-                                        section.IndicatorState = IndicatorState.bottom;
+                                        section.IndicatorState = IndicatorState.Bottom;
                                     }
                                     FadeOutAllArrowsAndThenChangeSection(section);
 
@@ -716,11 +716,11 @@ namespace Nordator.Mobile.SmartMeasure.Droid
                                     var viewFlipper = (_viewFlipper.CurrentView as FrameLayout);
                                     section.IsMeterLevel = true;
                                     if (e.Event.GetY() < viewFlipper.Height * 0.33f) {
-                                        section.IndicatorState = IndicatorState.top;
+                                        section.IndicatorState = IndicatorState.Top;
                                     } else if (e.Event.GetY() < viewFlipper.Height * 0.66f) {
-                                        section.IndicatorState = IndicatorState.middle;
+                                        section.IndicatorState = IndicatorState.Middle;
                                     } else {
-                                        section.IndicatorState = IndicatorState.bottom;
+                                        section.IndicatorState = IndicatorState.Bottom;
                                     }
                                     ChangeSection(section); 
                                 } 
@@ -772,13 +772,13 @@ namespace Nordator.Mobile.SmartMeasure.Droid
             wallSection.IndicatorState = indicatorPos;
             switch (indicatorPos)
             {
-                case IndicatorState.top:
+                case IndicatorState.Top:
                     WallSectionMeasureIndicator.Animate().TranslationY(0 + addTop);
                     break;
-                case IndicatorState.middle:
+                case IndicatorState.Middle:
                     WallSectionMeasureIndicator.Animate().TranslationY(img.Height / 2 + addTop);
                     break;
-                case IndicatorState.bottom:
+                case IndicatorState.Bottom:
                     WallSectionMeasureIndicator.Animate().TranslationY(img.Height - DeviceInfoProvider.DpToPxInt(40) + addTop);
                     break;
                 default:
@@ -847,18 +847,18 @@ namespace Nordator.Mobile.SmartMeasure.Droid
                             // middle below 65 %, and to bottom otherwise.
                             if (WallSectionMeasureIndicator.TranslationY < currentLayout.Height * 0.25f){
                                 WallSectionMeasureIndicator.Animate().TranslationY(0 + addTop);
-                                wallSection.IndicatorState = IndicatorState.top;
+                                wallSection.IndicatorState = IndicatorState.Top;
                             }
                             if (WallSectionMeasureIndicator.TranslationY >= currentLayout.Height * 0.25f)
                             {
                                 if (WallSectionMeasureIndicator.TranslationY < currentLayout.Height * 0.65f )
                                 {
                                     WallSectionMeasureIndicator.Animate().TranslationY(img.Height / 2 + addTop);
-                                    wallSection.IndicatorState = IndicatorState.middle;
+                                    wallSection.IndicatorState = IndicatorState.Middle;
                                 } else
                                 {
                                     WallSectionMeasureIndicator.Animate().TranslationY(img.Height - (WallSectionMeasureIndicator.Height * 2) + addTop);
-                                    wallSection.IndicatorState = IndicatorState.bottom;
+                                    wallSection.IndicatorState = IndicatorState.Bottom;
                                 }
                             }
                             RemoveArrowsFromCurrentViewWithoutMeasureIndicator();
@@ -910,13 +910,13 @@ namespace Nordator.Mobile.SmartMeasure.Droid
             float mlIndicatorY;
             switch (selectedWallSection.IndicatorState)
             {
-                case IndicatorState.top:
+                case IndicatorState.Top:
                     mlIndicatorY = 0;
                     break;
-                case IndicatorState.middle:
+                case IndicatorState.Middle:
                     mlIndicatorY = height / 2;
                     break;
-                case IndicatorState.bottom:
+                case IndicatorState.Bottom:
                     mlIndicatorY = height - DeviceInfoProvider.DpToPxInt(40);
                     break;
                 default:
@@ -928,15 +928,15 @@ namespace Nordator.Mobile.SmartMeasure.Droid
             // divided by scale, so the stored coordinate follows the marker.
             switch (coordItem.FlexCordState)
             {
-                case FlexibleCoordState.start:
+                case FlexibleCoordState.Start:
                     _startY = mlIndicatorY + DeviceInfoProvider.DpToPx(20);
                     break;
-                case FlexibleCoordState.end:
+                case FlexibleCoordState.End:
                     _endY = mlIndicatorY + DeviceInfoProvider.DpToPx(20);
                     break;
                 case FlexibleCoordState.withoutRedraw:
                     break;
-                case FlexibleCoordState.noFlex:
+                case FlexibleCoordState.None:
                     break;
                 default:
                     break;
@@ -972,13 +972,13 @@ namespace Nordator.Mobile.SmartMeasure.Droid
 
             // When the marker is at bottom with a flexible start, or at top with a flexible end,
             // the arrow is moved 40 dp right so it does not cover the marker.
-            if (selectedWallSection.IndicatorState == IndicatorState.bottom && coordItem.FlexCordState == FlexibleCoordState.start)
+            if (selectedWallSection.IndicatorState == IndicatorState.Bottom && coordItem.FlexCordState == FlexibleCoordState.Start)
             {
                 arrow.X = arrow.X + DeviceInfoProvider.DpToPxInt(40);
                 _startX = _startX + DeviceInfoProvider.DpToPx(40);
                 _endX = _endX + DeviceInfoProvider.DpToPx(40);
             }
-            if (selectedWallSection.IndicatorState == IndicatorState.top && coordItem.FlexCordState == FlexibleCoordState.end)
+            if (selectedWallSection.IndicatorState == IndicatorState.Top && coordItem.FlexCordState == FlexibleCoordState.End)
             {
                 arrow.X = arrow.X + DeviceInfoProvider.DpToPxInt(40);
                 _startX = _startX + DeviceInfoProvider.DpToPx(40);
