@@ -1,0 +1,214 @@
+// Stand-in for Android (Mono.Android): Android.Content, Android.Content.Res and Android.App.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using Android.Graphics.Drawables;
+using Android.Util;
+using Android.Views;
+using Android.Views.InputMethods;
+
+namespace Android.Content
+{
+    public abstract class Context : Java.Lang.Object
+    {
+        public const string LayoutInflaterService = "layout_inflater";
+        public const string InputMethodService = "input_method";
+        public const string WindowService = "window";
+
+        public abstract Android.Content.Res.Resources Resources { get; }
+
+        public abstract Java.Lang.Object GetSystemService(string name);
+    }
+
+    /// <summary>A context of the stand-in host: the services are made once per context.</summary>
+    public class ContextWrapper : Context
+    {
+        readonly Dictionary<string, Java.Lang.Object> services = new Dictionary<string, Java.Lang.Object>();
+
+        public override Android.Content.Res.Resources Resources { get { return Android.Content.Res.Resources.System; } }
+
+        public override Java.Lang.Object GetSystemService(string name)
+        {
+            Java.Lang.Object service;
+            if (!services.TryGetValue(name, out service))
+            {
+                switch (name)
+                {
+                    case LayoutInflaterService: service = new LayoutInflater(this); break;
+                    case InputMethodService: service = new InputMethodManager(); break;
+                    case WindowService: service = new WindowManager(); break;
+                    default: return null;
+                }
+                services[name] = service;
+            }
+            return service;
+        }
+    }
+
+    public class DialogClickEventArgs : EventArgs
+    {
+        public DialogClickEventArgs(int which) { Which = which; }
+
+        public int Which { get; private set; }
+    }
+}
+
+namespace Android.Content.Res
+{
+    public class Configuration : Java.Lang.Object
+    {
+        public Java.Util.Locale Locale { get; set; } = Java.Util.Locale.Default;
+    }
+
+    /// <summary>
+    /// The app's resources: ids are mapped to names through the registered designer classes
+    /// (Designers, e.g. the app's Resource class), and files are read from Directory (the app's
+    /// Resources folder, with layout/, raw/, drawable/ ...). The host sets both.
+    /// </summary>
+    public class Resources : Java.Lang.Object
+    {
+        public static Resources System { get; } = new Resources();
+
+        public static string Directory = "Resources";
+
+        public static readonly List<Type> Designers = new List<Type>();
+
+        public DisplayMetrics DisplayMetrics { get; } = new DisplayMetrics { Density = 2f, ScaledDensity = 2f, WidthPixels = 2560, HeightPixels = 1600, DensityDpi = 320 };
+
+        public Configuration Configuration { get; } = new Configuration();
+
+        public Drawable GetDrawable(int id)
+        {
+            GetResourceEntryName(id);
+            return new Drawable { ResourceId = id };
+        }
+
+        /// <summary>The name of the resource, e.g. "TextEditPopUp" for a layout id.</summary>
+        public string GetResourceEntryName(int id)
+        {
+            foreach (var f in Fields(null))
+                if (f.FieldType == typeof(int) && (int)f.GetValue(null) == id)
+                    return f.Name;
+            throw new NotFoundException("Resource ID #0x" + id.ToString("x"));
+        }
+
+        public string GetResourceTypeName(int id)
+        {
+            foreach (var f in Fields(null))
+                if (f.FieldType == typeof(int) && (int)f.GetValue(null) == id)
+                    return f.DeclaringType.Name.ToLowerInvariant();
+            throw new NotFoundException("Resource ID #0x" + id.ToString("x"));
+        }
+
+        /// <summary>The id of a named resource of a type ("id", "layout", ...); 0 when there is none.</summary>
+        public int GetIdentifier(string name, string defType, string defPackage)
+        {
+            var f = Fields(defType).FirstOrDefault(x => x.Name == name && x.FieldType == typeof(int));
+            return f == null ? 0 : (int)f.GetValue(null);
+        }
+
+        IEnumerable<FieldInfo> Fields(string type)
+        {
+            foreach (var d in Designers)
+                foreach (var nested in d.GetNestedTypes())
+                    if (type == null || string.Equals(nested.Name, type, StringComparison.OrdinalIgnoreCase))
+                        foreach (var f in nested.GetFields(BindingFlags.Public | BindingFlags.Static))
+                            yield return f;
+        }
+
+        /// <summary>The file of a resource: Directory/type/name.*</summary>
+        internal string FindFile(int id)
+        {
+            var type = GetResourceTypeName(id);
+            var name = GetResourceEntryName(id);
+            var dir = Path.Combine(Directory, type);
+            var file = global::System.IO.Directory.Exists(dir) ? global::System.IO.Directory.GetFiles(dir, name + ".*").FirstOrDefault() : null;
+            if (file == null) throw new NotFoundException(type + "/" + name + " in " + Directory);
+            return file;
+        }
+
+        public class NotFoundException : Exception
+        {
+            public NotFoundException(string message) : base(message) { }
+        }
+    }
+}
+
+namespace Android.App
+{
+    using Android.Content;
+
+    public class Application : ContextWrapper
+    {
+        /// <summary>The application context of the stand-in host.</summary>
+        public static Context Context { get; } = new Application();
+    }
+
+    public class Activity : ContextWrapper
+    {
+        public IWindowManager WindowManager { get { return (IWindowManager)GetSystemService(WindowService); } }
+    }
+
+    /// <summary>Dialogs shown are recorded in Shown, newest last.</summary>
+    public class AlertDialog : Java.Lang.Object
+    {
+        public static readonly List<AlertDialog> Shown = new List<AlertDialog>();
+
+        readonly Dictionary<int, Android.Widget.Button> buttons = new Dictionary<int, Android.Widget.Button>();
+
+        AlertDialog(Context context) { Context = context; }
+
+        public Context Context { get; private set; }
+        public string Title { get; private set; }
+        public string Message { get; private set; }
+        public bool IsShowing { get; private set; }
+
+        public void Show() { IsShowing = true; Shown.Add(this); }
+
+        public void Dismiss() { IsShowing = false; }
+
+        /// <summary>The dialog's button (DialogButtonType as int); clicking it calls its handler and dismisses.</summary>
+        public Android.Widget.Button GetButton(int whichButton)
+        {
+            Android.Widget.Button b;
+            return buttons.TryGetValue(whichButton, out b) ? b : null;
+        }
+
+        public class Builder : Java.Lang.Object
+        {
+            readonly AlertDialog dialog;
+
+            public Builder(Context context) { dialog = new AlertDialog(context); }
+
+            public Builder SetTitle(string title) { dialog.Title = title; return this; }
+
+            public Builder SetMessage(string message) { dialog.Message = message; return this; }
+
+            public Builder SetNeutralButton(string text, EventHandler<DialogClickEventArgs> handler)
+            {
+                return SetButton((int)DialogButtonType.Neutral, text, handler);
+            }
+
+            Builder SetButton(int which, string text, EventHandler<DialogClickEventArgs> handler)
+            {
+                var b = new Android.Widget.Button(dialog.Context) { Text = text };
+                b.Click += (s, e) =>
+                {
+                    if (handler != null) handler(dialog, new DialogClickEventArgs(which));
+                    dialog.Dismiss();
+                };
+                dialog.buttons[which] = b;
+                return this;
+            }
+
+            public AlertDialog Create() { return dialog; }
+        }
+    }
+}
+
+namespace Android.Content
+{
+    public enum DialogButtonType { Positive = -1, Negative = -2, Neutral = -3 }
+}
