@@ -8,6 +8,7 @@ using Android.Widget;
 
 namespace Nordator.Mobile.Components.Droid
 {
+  using PointF = Android.Graphics.PointF;
   /// <summary>
   /// Each constructor runs Initialize so views created in code or inflated from layout XML get the
   /// same defaults.

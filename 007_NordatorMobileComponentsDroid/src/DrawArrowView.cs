@@ -6,6 +6,7 @@ using Java.Lang;
 
 namespace Nordator.Mobile.Components.Droid
 {
+    using PointF = Android.Graphics.PointF;
     /// <summary>
     /// Draws a line with an arrowhead at both ends.
     /// </summary>

@@ -5,6 +5,7 @@ using Android.Graphics;
 
 namespace Nordator.Mobile.Components.Droid
 {
+    using PointF = Android.Graphics.PointF;
     /// <summary>
     /// Freehand stroke drawn as segments between consecutive points; a single point draws nothing.
     /// </summary>

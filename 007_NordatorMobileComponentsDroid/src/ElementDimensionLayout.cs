@@ -94,7 +94,7 @@ namespace Nordator.Mobile.Components.Droid
             ((Android.App.Activity)Context).WindowManager.DefaultDisplay.GetMetrics(this.displayMetrics);
             this.LayoutParameters = new FrameLayout.LayoutParams(this.parentWidth - this.dp(40), this.parentHeight - this.dp(40));
             this.image = new ImageView(this.Context);
-            this.SetBackgroundColor(Color.Transparent);
+            this.SetBackgroundColor(Android.Graphics.Color.Transparent);
         }
 
         private int dp(int value)

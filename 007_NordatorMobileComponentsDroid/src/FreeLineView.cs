@@ -7,6 +7,7 @@ using Android.Graphics;
 
 namespace Nordator.Mobile.Components.Droid
 {
+    using PointF = Android.Graphics.PointF;
     /// <summary>
     /// A freehand stroke stored as a polyline in coords. The view fills the layout, so coords are
     /// in layout pixels.

@@ -9,6 +9,7 @@ using Android.Content.Res;
 
 namespace Nordator.Mobile.Components.Droid
 {
+    using PointF = Android.Graphics.PointF;
     /// <summary>
     /// A straight line drawn as a thin horizontal view. It is stretched to the segment length and
     /// rotated about its left-centre to match the segment.

@@ -7,6 +7,7 @@ using Android.Graphics;
 
 namespace Nordator.Mobile.Components.Droid
 {
+    using PointF = Android.Graphics.PointF;
     /// <summary>
     /// Holds one drawn shape per child view; every child is cast to BaseView, so adding any other
     /// view type breaks touch, zoom and fit.

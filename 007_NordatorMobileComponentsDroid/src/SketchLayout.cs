@@ -10,6 +10,7 @@ using Android.Content.PM;
 
 namespace Nordator.Mobile.Components.Droid
 {
+    using PointF = Android.Graphics.PointF;
     /// <summary>
     /// The drawing surface. It turns touches into new objects in Draw mode, or into moves and
     /// reshapes of SketchManager.currentObject in the other modes.

@@ -12,6 +12,7 @@ using Android.Views;
 
 namespace Nordator.Mobile.Components.Droid
 {
+    using PointF = Android.Graphics.PointF;
     #region SketchManagerEnums
     /// <summary>
     /// Static state shared by all sketch views and the layout. Init must run before any list is
@@ -113,10 +114,9 @@ namespace Nordator.Mobile.Components.Droid
 
                 SketchView temp = ObjectFactory(context);
 
-                temp.coords = dod.Coordinates;
-                // At least two coordinates are required. The list itself is shared with the loaded
-                // data, not copied.
-                temp.Refresh(dod.Coordinates[0], dod.Coordinates[1]);
+                temp.coords = dod.Coordinates.ConvertAll(p => new PointF(p.X, p.Y));
+                // At least two coordinates are required.
+                temp.Refresh(temp.coords[0], temp.coords[1]);
                 temp.color = new Android.Graphics.Color((int)dod.RGBColor.R, (int)dod.RGBColor.G, (int)dod.RGBColor.B);
                 temp.text = dod.MainText;
                 // The text size round-trips through the LineWidth field. ManagerToXml writes it
@@ -133,7 +133,7 @@ namespace Nordator.Mobile.Components.Droid
             {
                 DrawObjectData dod = new DrawObjectData();
 
-                dod.Coordinates = o.coords;
+                dod.Coordinates = o.coords.ConvertAll(p => new Nordator.Mobile.Components.PointF(p.X, p.Y));
 
                 #region Set ObjectType
 

@@ -1,0 +1,8 @@
+// SketchManager imports these namespaces; nothing in them is used.
+namespace Nordator.Mobile.Data
+{
+}
+
+namespace Nordator.Mobile.Translation
+{
+}
