@@ -484,9 +484,7 @@ namespace Nordator.Mobile.SmartMeasure.Data
         {
             var wallSection = this[index];
 
-            // The loop runs forward with a growing index against a count that may change while
-            // entries are removed.
-            for (int i = 0; i < wallSection.Details.Count; i++)
+            for (int i = wallSection.Details.Count - 1; i >= 0; i--)
             {
                 wallSection.Details.DeleteEntry(i);
             }
