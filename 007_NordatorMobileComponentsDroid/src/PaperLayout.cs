@@ -154,7 +154,7 @@ namespace Nordator.Mobile.Components.Droid
         {
             // Blocks panning from the start of the pinch until the next Down, so finger moves
             // after a pinch do not jump the drawing.
-            wasScaled = false;
+            wasScaled = true;
             return true;
         }
 

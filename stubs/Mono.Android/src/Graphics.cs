@@ -213,6 +213,10 @@ namespace Android.Graphics.Drawables
 
         public Color? ColorFilter { get; private set; }
 
+        /// <summary>Resource art is 48 dp square on the stand-in; -1 when the drawable has no size.</summary>
+        public virtual int IntrinsicWidth { get { return ResourceId == 0 ? -1 : (int)(48 * Android.Content.Res.Resources.System.DisplayMetrics.Density); } }
+        public virtual int IntrinsicHeight { get { return IntrinsicWidth; } }
+
         public Drawable Mutate() { return this; }
 
         public void SetColorFilter(Color color, PorterDuff.Mode mode) { ColorFilter = color; }
@@ -230,5 +234,8 @@ namespace Android.Graphics.Drawables
         public BitmapDrawable(Bitmap bitmap) { Bitmap = bitmap; }
 
         public Bitmap Bitmap { get; private set; }
+
+        public override int IntrinsicWidth { get { return Bitmap.Width; } }
+        public override int IntrinsicHeight { get { return Bitmap.Height; } }
     }
 }

@@ -172,6 +172,10 @@ namespace Android.Views
 
         protected virtual void OnLayout(bool changed, int left, int top, int right, int bottom) { }
 
+        /// <summary>The size the view takes for WrapContent (its content's size).</summary>
+        internal virtual int WrapWidth() { return Width; }
+        internal virtual int WrapHeight() { return Height; }
+
         /// <summary>Draws the view (and its children) on the canvas.</summary>
         public virtual void Draw(Canvas canvas)
         {
@@ -304,8 +308,8 @@ namespace Android.Views
                 var m = lp as MarginLayoutParams;
                 int ml = m == null ? 0 : m.LeftMargin, mt = m == null ? 0 : m.TopMargin;
                 int mr = m == null ? 0 : m.RightMargin, mb = m == null ? 0 : m.BottomMargin;
-                int cw = lp.Width == LayoutParams.MatchParent ? w - ml - mr : lp.Width == LayoutParams.WrapContent ? c.Width : lp.Width;
-                int ch = lp.Height == LayoutParams.MatchParent ? h - mt - mb : lp.Height == LayoutParams.WrapContent ? c.Height : lp.Height;
+                int cw = lp.Width == LayoutParams.MatchParent ? w - ml - mr : lp.Width == LayoutParams.WrapContent ? c.WrapWidth() : lp.Width;
+                int ch = lp.Height == LayoutParams.MatchParent ? h - mt - mb : lp.Height == LayoutParams.WrapContent ? c.WrapHeight() : lp.Height;
                 int x = ml, y = mt;
                 offset = ChildOrigin(c, offset, cw, ch, w, h, ref x, ref y);
                 c.Layout(x, y, x + cw, y + ch);

@@ -114,6 +114,9 @@ namespace Android.Widget
         public void SetImageBitmap(Bitmap bm) { Drawable = new BitmapDrawable(bm); Invalidate(); }
 
         public void SetImageDrawable(Drawable drawable) { Drawable = drawable; Invalidate(); }
+
+        internal override int WrapWidth() { return Drawable == null ? 0 : Math.Max(0, Drawable.IntrinsicWidth) + PaddingLeft + PaddingRight; }
+        internal override int WrapHeight() { return Drawable == null ? 0 : Math.Max(0, Drawable.IntrinsicHeight) + PaddingTop + PaddingBottom; }
     }
 
     public class TextView : View
@@ -149,6 +152,9 @@ namespace Android.Widget
         public void SetTextColor(Color color) { CurrentTextColor = color; }
 
         public void SetHintTextColor(Color color) { CurrentHintTextColor = color; }
+
+        internal override int WrapWidth() { return (int)new Paint { TextSize = TextSize * Resources.DisplayMetrics.ScaledDensity }.MeasureText(text.Length > 0 ? text : Hint) + PaddingLeft + PaddingRight; }
+        internal override int WrapHeight() { return (int)(TextSize * Resources.DisplayMetrics.ScaledDensity * 1.2f) + PaddingTop + PaddingBottom; }
 
         /// <summary>Adds text at the end, as typing does.</summary>
         public void Append(string more) { Replace(text.Length, 0, more); }
