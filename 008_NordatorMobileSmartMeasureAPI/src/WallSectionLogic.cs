@@ -250,7 +250,7 @@ namespace Nordator.Mobile.SmartMeasure.API
                 else
                 {
                     WallSection.SelectedWallSection = 1;
-                    WallSection.IsMeterLevel = ProjectsProvider.Instance.DefaultIsMeterLevel;
+                    WallSection.IsMeterLevel = (WallSection.Orientation == 1) ? false : ProjectsProvider.Instance.DefaultIsMeterLevel;
                     WallSection.IndicatorState = IndicatorState.Middle;
                     ProjectsProvider.Instance.DefaultWallSectionTypeForDoor = WallSection;
                 }
@@ -266,7 +266,7 @@ namespace Nordator.Mobile.SmartMeasure.API
                 else
                 {
                     WallSection.SelectedWallSection = 1;
-                    WallSection.IsMeterLevel = ProjectsProvider.Instance.DefaultIsMeterLevel;
+                    WallSection.IsMeterLevel = (WallSection.Orientation == 1) ? false : ProjectsProvider.Instance.DefaultIsMeterLevel;
                     WallSection.IndicatorState = IndicatorState.Middle;
                     ProjectsProvider.Instance.DefaultWallSectionTypeForWindow = WallSection;
                 }

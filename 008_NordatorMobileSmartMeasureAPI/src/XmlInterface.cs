@@ -541,7 +541,7 @@ namespace Nordator.Mobile.SmartMeasure.API
             {
                 if (!fileSystem.DirectoryExists(position.Folder + "/" + instance.GUID))
                 {
-                    fileSystem.ForceDirectories(position.Folder);
+                    fileSystem.ForceDirectories(position.Folder + "/" + instance.GUID);
                 }
             }
             catch (Exception e)
@@ -706,14 +706,13 @@ namespace Nordator.Mobile.SmartMeasure.API
 
 	posDimCoord.Y1 = Globalization.floatParse((getStringValueFromXElement(dim, "Y1")));
 
-               // The value is rewritten with a comma before parsing, so "12.34" parses as 12.34
-               // only under a culture that uses a comma as decimal separator; if parsing fails the
-               // value becomes 0 and is stored as "0".
-               var value = getStringValueFromXElement(dim, "Value").Replace(".", ",");
+               // The value is read with "." or "," as decimal separator, whatever the culture; if
+               // parsing fails the value becomes 0 and is stored as "0".
+               var value = getStringValueFromXElement(dim, "Value").Replace(",", ".");
 
                double exactValue;
 
-               double.TryParse(value, out exactValue);
+               double.TryParse(value, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out exactValue);
 
                 // Rounded to one decimal, e.g. 1234.56 becomes "1234,6" or "1234.6" depending on
                 // the current culture; ContainsDimCoord compares these strings, so the format
