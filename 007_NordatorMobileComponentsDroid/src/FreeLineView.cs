@@ -52,11 +52,10 @@ namespace Nordator.Mobile.Components.Droid
                 Paint grayDashedLinePaint = new Paint() { StrokeWidth = 1, Color = Color.Black };
                 Paint whiteDashedLinePaint = new Paint() { StrokeWidth = 1, Color = Color.White };
 
-                // PointF is a class, so tl and br both alias coords[0]. The min/max and the
-                // one-pixel steps below move that stored first point too. This throws if coords is
-                // empty.
-                PointF tl = coords[0];
-                PointF br = coords[0];
+                // Copies, so the min/max and the one-pixel steps below leave the stored points
+                // alone. This throws if coords is empty.
+                PointF tl = new PointF(coords[0].X, coords[0].Y);
+                PointF br = new PointF(coords[0].X, coords[0].Y);
 
                 foreach (PointF p in coords)
                 {

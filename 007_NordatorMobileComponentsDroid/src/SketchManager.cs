@@ -185,9 +185,8 @@ namespace Nordator.Mobile.Components.Droid
         }
         static public void SaveSketch(string xmlPath)
         {
-            // Save rebuilds the XML from scratch, so the loaded GUIDs are replaced by whatever a
-            // new SketchXML holds.
-            sketchXML = new SketchXML();
+            // Save rebuilds the XML from scratch, keeping the GUIDs loaded or made by LoadSketch.
+            sketchXML = new SketchXML() { GUID = sketchXML?.GUID, ImageGUID = sketchXML?.ImageGUID ?? string.Empty };
 
             ManagerToXml();
 
