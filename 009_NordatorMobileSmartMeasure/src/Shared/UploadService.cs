@@ -4,10 +4,9 @@ using System;
 using System.IO;
 
 using Nordator.Mobile.SmartMeasure.Data;
-using Nordator.Mobile.SmartMeasure.Data.Comments;
+using static Nordator.Mobile.SmartMeasure.Data.Comments;
 using Nordator.Framework.Common.IO;
 using Nordator.Framework.Common;
-using Nordator.Framework.Common.Database;
 
 #endregion
 
@@ -279,7 +278,7 @@ namespace Nordator.Mobile.SmartMeasure.Shared
 		{
 			foreach (Comment comment in instance.Comments)
 			{
-				if (comment.CommentType == Data.Comments.CommentType.Image && !comment.Edited)
+				if (comment.CommentType == Data.Comments.CommentType.Picture && !comment.Edited)
 				{
 					// An unedited image comment whose sketch points at this instance's GUID is
 					// skipped.
@@ -299,7 +298,7 @@ namespace Nordator.Mobile.SmartMeasure.Shared
 					continue;
 				}
 
-				string extension = comment.CommentType == Data.Comments.CommentType.Image ? ".jpg" : ".rtf";
+				string extension = comment.CommentType == Data.Comments.CommentType.Picture ? ".jpg" : ".rtf";
 				string path = Path.Combine (PathProvider.GetUploadFolder (), project.GUID, position.GUID, instance.GUID, "AdditionalPictures");
 				string name = Path.GetFileName (comment.GUID).ToString () + extension;
 				string fullFilePath = Path.Combine (fileSystem.Pathes.InstallationPath, path, name);
