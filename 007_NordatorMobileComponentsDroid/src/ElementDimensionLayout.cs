@@ -175,7 +175,7 @@ namespace Nordator.Mobile.Components.Droid
                         };
 
                     arrow.length = (int)(Math.Abs(item.X0 - item.X1) * this.ratio);
-                    arrow.X = (int)(item.X0 * this.ratio);
+                    arrow.X = (int)(Math.Min(item.X0, item.X1) * this.ratio);
                     arrow.Y = item.Full ? (int)(this.drawingHeight * this.ratio)+this.dp(60) : (int)(this.drawingHeight * this.ratio) + this.dp(20);
                     arrow.isSum = item.Full ;
                     this.arrowsH.Add(arrow);
@@ -306,7 +306,7 @@ namespace Nordator.Mobile.Components.Droid
             foreach (WSArrowView arrow in arrows)
             {
                 PositionDimension dimension = _instance.PositionDimensions.Where(x => x.CoordinateID == arrow.Id).ToList().FirstOrDefault();
-                arrow.dimText.Text = dimension.Value;
+                arrow.dimText.Text = SetValueToShow(dimension.Value);
                 arrow.AutoValue = dimension.IsAutoCalced;
                 arrow.comText.Text = dimension.IsAutoCalced ? GlobalTranslation.Instance.Tx("(Auto)", 500, 506) : string.Empty;
 
@@ -428,10 +428,10 @@ namespace Nordator.Mobile.Components.Droid
 			float startValue = Globalization.floatParse (full.DefaultValue);
 
 			float valueDifference = Math.Abs (newValue - startValue);
-			// The allowed change is measured against the new value, while the message's percentage
-			// is measured against the start value. Start 1000, new 1100, mas 0.05: difference 100
-			// > 55, so the dialog shows 100/10 − 5 = "5.00".
-			float maxDifference = newValue * mas;
+			// The allowed change and the message's percentage are both measured against the start
+			// value. Start 1000, new 1100, mas 0.05: difference 100 > 50, so the dialog shows
+			// 100/10 − 5 = "5.00".
+			float maxDifference = startValue * mas;
 
 			if (valueDifference > maxDifference) {
 

@@ -9,7 +9,10 @@ using Android.Views;
 using Nordator.Framework.Common;
 using Nordator.Framework.Common.IO;
 using Nordator.Framework.Translation;
+using Nordator.Mobile.Components.Database;
 using Nordator.Mobile.Components.Droid;
+using Nordator.Mobile.SmartMeasure.Data;
+using SQLite.Net.Platform.XamarinAndroid;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -37,13 +40,16 @@ namespace Droid.Tests
         {
             Directory.CreateDirectory(Folder);
             DependencyFactory.Instance.Register<IFileSystem>(new LocalFileSystem(Folder));
-            Android.Content.Res.Resources.Designers.Add(typeof(Resource));
+            DatabaseConnection.Init(new SQLitePlatformAndroid(), Path.Combine(Folder, PathProvider.GetDatabaseFileName()));
+            Android.Content.Res.Resources.Designers.Add(typeof(Nordator.Mobile.Components.Droid.Resource));
             Android.Content.Res.Resources.Directory = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Resources");
             var metrics = new DisplayMetrics();
             Activity.WindowManager.DefaultDisplay.GetMetrics(metrics);
             DeviceInfoProvider.dispMetr = metrics;
             GlobalTranslation.GetInstance(new Source());
         }
+
+        public static void Open() { }
 
         /// <summary>A root view of the given size, laid out.</summary>
         public static T Show<T>(T view, int width, int height) where T : View
