@@ -45,6 +45,21 @@ namespace Nordator.Framework.Translation
             // both ids, e.g. 12 and 3 give "12.3".
             string result = CurrentLanguage.Substring(0, 2).ToLower() == "de" ? inputText : Translate(inputText, Convert.ToString(firstId) + "." + Convert.ToString(secondId));
 
+            return FillPlaceholders(result, values);
+        }
+
+        /// <summary>
+        /// A text without ids is looked up under the German text itself.
+        /// </summary>
+        public string Tx(string inputText, params string[] values)
+        {
+            string result = CurrentLanguage.Substring(0, 2).ToLower() == "de" ? inputText : Translate(inputText, inputText);
+
+            return FillPlaceholders(result, values);
+        }
+
+        static string FillPlaceholders(string result, string[] values)
+        {
             if (values == null)
             {
                 return result;

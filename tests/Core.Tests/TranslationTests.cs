@@ -24,11 +24,14 @@ namespace Core.Tests
         {
             var source = new Source { CurrentLanguageId = "en_GB" };
             source.Entries["500.485"] = "Position #1 of #2";
+            source.Entries["Warnung #1"] = "Warning #1";
             var tx = GlobalTranslation.GetInstance(source);
 
             Assert.Same(tx, GlobalTranslation.GetInstance(source));
             Assert.Equal("Position 3 of 7", tx.Tx("Position #1 von #2", 500, 485, "3", "7"));
             Assert.Equal("Fehlt #1", tx.Tx("Fehlt #1", 500, 1, null));
+            Assert.Equal("Warning 5", tx.Tx("Warnung #1", "5"));
+            Assert.Equal("Ja", tx.Tx("Ja"));
         }
 
         [Fact]
