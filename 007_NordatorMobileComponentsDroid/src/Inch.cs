@@ -40,6 +40,19 @@ namespace Nordator.Mobile.Components.Droid
             return new Inch(mm);
         }
 
+        public static float InchToMm(Inch inch)
+        {
+            return (inch.Number + (float)inch.Numerator / inch.Denominator) * 25.4f;
+        }
+
+        /// <summary>
+        /// A proper fraction with a positive denominator, e.g. 3/8; 8/8 or 1/0 are refused.
+        /// </summary>
+        public bool Validate()
+        {
+            return Number >= 0 && Denominator > 0 && Numerator >= 0 && Numerator < Denominator;
+        }
+
         /// <summary>
         /// For example 12 3/8" or 5".
         /// </summary>

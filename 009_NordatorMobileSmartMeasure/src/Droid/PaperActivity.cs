@@ -52,19 +52,19 @@ namespace Nordator.Mobile.SmartMeasure.Droid
 				case 0:
 					// The paper type is static on DrawManager, so it is shared by every paper
 					// view; an Invalidate is needed to redraw.
-					DrawManager.PaperType = DrawManager.PaperTypes.Grid;
+					DrawManager.PaperType = DrawManager.PaperTypes.GridPaper;
 					paper.Invalidate();
 					break;
 				case 1:
-					DrawManager.PaperType = DrawManager.PaperTypes.Linear;
+					DrawManager.PaperType = DrawManager.PaperTypes.LinearPapaer;
 					paper.Invalidate();
 					break;
 				case 2:
-					DrawManager.PaperType = DrawManager.PaperTypes.Plotting;
+					DrawManager.PaperType = DrawManager.PaperTypes.PlottingPaper;
 					paper.Invalidate();
 					break;
                 case 3:
-                    DrawManager.PaperType = DrawManager.PaperTypes.White;
+                    DrawManager.PaperType = DrawManager.PaperTypes.WhitePaper;
                     paper.Invalidate();
                     break;
                 // "Own Grid" does nothing for now.
