@@ -762,7 +762,7 @@ namespace Nordator.Mobile.SmartMeasure.Droid
             // addTop is the empty space above the centred image, so positions are relative to the
             // image, not the page.
             int addTop = (currentLayout.Height - img.Height) / 2;
-            var WallSectionMeasureIndicator = new MeasureLevelIndicator(this.Activity) {
+            var WallSectionMeasureIndicator = new MeasureLevelView(this.Activity) {
                 Id = 997,
                 measureLevelValue = valueToShowOnMeasureLevel + " [m]"
             };
@@ -899,7 +899,7 @@ namespace Nordator.Mobile.SmartMeasure.Droid
             int height = image.Height;
 
 
-            MeasureLevelIndicator WallSectionMeasureIndicator = viewFlipper.FindViewById<MeasureLevelIndicator>(997);
+            MeasureLevelView WallSectionMeasureIndicator = viewFlipper.FindViewById<MeasureLevelView>(997);
             
             
             _startX = coordItem.Start.X *scale;
@@ -1813,7 +1813,7 @@ namespace Nordator.Mobile.SmartMeasure.Droid
                 var xx = (_viewFlipper.CurrentView as FrameLayout).GetChildAt(i);
                 if (!(xx is ImageView))
                 {
-                    if (!(xx is MeasureLevelIndicator))
+                    if (!(xx is MeasureLevelView))
                     {
                         xx.Animate().ScaleX(0);
                         xx.Animate().ScaleY(0);
@@ -1835,7 +1835,7 @@ namespace Nordator.Mobile.SmartMeasure.Droid
                 var xx = (_viewFlipper.CurrentView as FrameLayout).GetChildAt(i);
                 if (!(xx is ImageView))
                 {
-                    if (!(xx is MeasureLevelIndicator))
+                    if (!(xx is MeasureLevelView))
                     {
                         xx.Animate().ScaleX(0);
                         xx.Animate().ScaleY(0);
@@ -1855,7 +1855,7 @@ namespace Nordator.Mobile.SmartMeasure.Droid
             for (int i = (_viewFlipper.CurrentView as FrameLayout).ChildCount - 1; i >= 0; i--) {
                 var x = (_viewFlipper.CurrentView as FrameLayout).GetChildAt(i);
                 if (!(x is ImageView)) {
-                    if (!(x is MeasureLevelIndicator)) {
+                    if (!(x is MeasureLevelView)) {
                         (_viewFlipper.CurrentView as FrameLayout).RemoveViewAt(i);
                     }
                 }
