@@ -996,6 +996,8 @@ namespace Nordator.Mobile.SmartMeasure.Droid {
         
         public class Raw {
             
+            public const int Dachschraege = 2131165207;
+            
             public const int cs = 2131165184;
             
             public const int da = 2131165185;
@@ -1003,6 +1005,8 @@ namespace Nordator.Mobile.SmartMeasure.Droid {
             public const int de = 2131165186;
             
             public const int demo = 2131165187;
+            
+            public const int demoproject = 2131165206;
             
             public const int el = 2131165188;
             

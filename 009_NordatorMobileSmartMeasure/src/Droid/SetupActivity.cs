@@ -62,14 +62,14 @@ namespace Nordator.Mobile.SmartMeasure.Droid
 		{
 			base.OnCreate(bundle);
 
-			SetContentView (Resource.Layout.SetupView);
+			SetContentView (Resource.Layout.Setup);
 			OkButton = FindViewById<Widget.Button> (Resource.Id.OkButton);
-			WelcomeText = FindViewById<Widget.TextView> (Resource.Id.text1);
-			DefaultUnitText = FindViewById<Widget.TextView> (Resource.Id.defaultunit);
-			RadioMetric = FindViewById<Widget.RadioButton> (Resource.Id.RadioButtonMeter);
-			RadioImperial = FindViewById<Widget.RadioButton> (Resource.Id.RadioButtonFeet);
-			CheckBoxCreateDemo = FindViewById<Widget.CheckBox> (Resource.Id.CheckBoxCreateDemo);
-			CheckBoxSendFeedback = FindViewById<Widget.CheckBox> (Resource.Id.CheckBoxSendFeedback);
+			WelcomeText = FindViewById<Widget.TextView> (Resource.Id.WelcomeText);
+			DefaultUnitText = FindViewById<Widget.TextView> (Resource.Id.defaultUnitText);
+			RadioMetric = FindViewById<Widget.RadioButton> (Resource.Id.radioMetric);
+			RadioImperial = FindViewById<Widget.RadioButton> (Resource.Id.radioImperial);
+			CheckBoxCreateDemo = FindViewById<Widget.CheckBox> (Resource.Id.checkBoxCreateDemo);
+			CheckBoxSendFeedback = FindViewById<Widget.CheckBox> (Resource.Id.checkBoxSendFeedback);
 
 			// Keeps the two unit radio buttons mutually exclusive when they are not grouped by a
 			// RadioGroup.
@@ -90,7 +90,7 @@ namespace Nordator.Mobile.SmartMeasure.Droid
 				// twice.
 				OkButton.Visibility = ViewStates.Gone;
 				Widget.ProgressBar progressBar = new Widget.ProgressBar(this,null,Android.Resource.Attribute.ProgressBarStyle);
-				Widget.LinearLayout LayoutRoot = (Widget.LinearLayout) FindViewById (Resource.Id.RootLayout);
+				Widget.LinearLayout LayoutRoot = (Widget.LinearLayout) FindViewById (Resource.Id.layoutSetup);
 				LayoutRoot.AddView(progressBar);
 				// Posting to the progress bar lets it be laid out and drawn before the preference
 				// work below runs.

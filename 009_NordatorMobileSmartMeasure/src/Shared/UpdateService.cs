@@ -426,9 +426,8 @@ namespace Nordator.Mobile.SmartMeasure.Shared
 			string[] installationPlacePics = Directory.GetFiles (Path.Combine (toPath, "Pictures"));
 
 			for (int i = 0; i < installationPlacePics.Length; i++) {
-				// File.Copy without overwrite throws if a picture of the same name already exists
-				// in the pictures folder.
-				File.Copy (installationPlacePics [i], Path.Combine (invoicePath, Path.GetFileName (installationPlacePics [i])));
+				// Overwrites a picture of the same name from an earlier demo extraction.
+				File.Copy (installationPlacePics [i], Path.Combine (invoicePath, Path.GetFileName (installationPlacePics [i])), true);
 			}
 		}
 	}

@@ -1,4 +1,5 @@
-// Stand-in for Android (Mono.Android): Android.Content, Android.Content.Res and Android.App.
+// Stand-in for Android (Mono.Android): Android.Content, Android.Content.Res, Android.Preferences and
+// Android.App (Application, dialogs; activities and their host are in App.cs).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -16,10 +17,27 @@ namespace Android.Content
         public const string LayoutInflaterService = "layout_inflater";
         public const string InputMethodService = "input_method";
         public const string WindowService = "window";
+        public const string ConnectivityService = "connectivity";
 
         public abstract Android.Content.Res.Resources Resources { get; }
 
         public abstract Java.Lang.Object GetSystemService(string name);
+
+        /// <summary>The app's files folder (Host.DataDir/files), made when first asked for.</summary>
+        public Java.IO.File FilesDir
+        {
+            get
+            {
+                var dir = new Java.IO.File(Path.Combine(Android.App.Host.DataDir, "files"));
+                dir.Mkdirs();
+                return dir;
+            }
+        }
+
+        /// <summary>The host starts the activity on its main loop, whichever thread asks.</summary>
+        public virtual void StartActivity(Intent intent) { Android.App.Host.Post(() => Android.App.Host.Launch(intent)); }
+
+        public void StartActivity(Type type) { StartActivity(new Intent(this, type)); }
     }
 
     /// <summary>A context of the stand-in host: the services are made once per context.</summary>
@@ -39,6 +57,7 @@ namespace Android.Content
                     case LayoutInflaterService: service = new LayoutInflater(this); break;
                     case InputMethodService: service = new InputMethodManager(); break;
                     case WindowService: service = new WindowManager(); break;
+                    case ConnectivityService: service = new Android.Net.ConnectivityManager(); break;
                     default: return null;
                 }
                 services[name] = service;
@@ -118,6 +137,9 @@ namespace Android.Content.Res
                             yield return f;
         }
 
+        /// <summary>Opens the file of a raw resource (Directory/raw/name.*).</summary>
+        public Stream OpenRawResource(int id) { return File.OpenRead(FindFile(id)); }
+
         /// <summary>The file of a resource: Directory/type/name.*</summary>
         internal string FindFile(int id)
         {
@@ -144,11 +166,6 @@ namespace Android.App
     {
         /// <summary>The application context of the stand-in host.</summary>
         public static Context Context { get; } = new Application();
-    }
-
-    public class Activity : ContextWrapper
-    {
-        public IWindowManager WindowManager { get { return (IWindowManager)GetSystemService(WindowService); } }
     }
 
     /// <summary>Dialogs shown are recorded in Shown, newest last.</summary>
@@ -211,4 +228,129 @@ namespace Android.App
 namespace Android.Content
 {
     public enum DialogButtonType { Positive = -1, Negative = -2, Neutral = -3 }
+}
+
+namespace Android.Content
+{
+    /// <summary>What to start (an activity type) and the extras it is given.</summary>
+    public class Intent : Java.Lang.Object
+    {
+        readonly Dictionary<string, object> extras = new Dictionary<string, object>();
+
+        public Intent() { }
+
+        public Intent(string action) { Action = action; }
+
+        public Intent(Context packageContext, Type type) { ActivityType = type; }
+
+        public string Action { get; set; }
+
+        /// <summary>The activity class the intent names (stand-in for its ComponentName).</summary>
+        public Type ActivityType { get; private set; }
+
+        public Intent PutExtra(string name, string value) { extras[name] = value; return this; }
+        public Intent PutExtra(string name, bool value) { extras[name] = value; return this; }
+        public Intent PutExtra(string name, float value) { extras[name] = value; return this; }
+
+        public bool HasExtra(string name) { return extras.ContainsKey(name); }
+
+        public string GetStringExtra(string name) { object v; return extras.TryGetValue(name, out v) ? v as string : null; }
+        public bool GetBooleanExtra(string name, bool defaultValue) { object v; return extras.TryGetValue(name, out v) && v is bool ? (bool)v : defaultValue; }
+        public float GetFloatExtra(string name, float defaultValue) { object v; return extras.TryGetValue(name, out v) && v is float ? (float)v : defaultValue; }
+    }
+
+    public interface ISharedPreferences
+    {
+        bool Contains(string key);
+        string GetString(string key, string defValue);
+        bool GetBoolean(string key, bool defValue);
+        ISharedPreferencesEditor Edit();
+    }
+
+    public interface ISharedPreferencesEditor
+    {
+        ISharedPreferencesEditor PutString(string key, string value);
+        ISharedPreferencesEditor PutBoolean(string key, bool value);
+        bool Commit();
+    }
+}
+
+namespace Android.Preferences
+{
+    using System.Xml.Linq;
+    using Android.Content;
+
+    public static class PreferenceManager
+    {
+        /// <summary>The app's preferences, kept in Host.DataDir/shared_prefs/preferences.xml.</summary>
+        public static ISharedPreferences GetDefaultSharedPreferences(Context context)
+        {
+            return SharedPreferences.Open(Path.Combine(Android.App.Host.DataDir, "shared_prefs", "preferences.xml"));
+        }
+    }
+
+    /// <summary>
+    /// One instance per file, as on Android: the values are read once and each Commit writes the
+    /// file (Android's format: &lt;map&gt; with &lt;string name=".."&gt; and &lt;boolean name=".." value=".."/&gt;).
+    /// </summary>
+    class SharedPreferences : Java.Lang.Object, ISharedPreferences
+    {
+        static readonly Dictionary<string, SharedPreferences> open = new Dictionary<string, SharedPreferences>();
+        readonly Dictionary<string, object> values = new Dictionary<string, object>();
+        readonly string file;
+
+        SharedPreferences(string file)
+        {
+            this.file = file;
+            if (!File.Exists(file)) return;
+            foreach (var e in XDocument.Load(file).Root.Elements())
+                values[(string)e.Attribute("name")] = e.Name.LocalName == "boolean" ? (object)((string)e.Attribute("value") == "true") : e.Value;
+        }
+
+        public static SharedPreferences Open(string file)
+        {
+            lock (open)
+            {
+                SharedPreferences p;
+                if (!open.TryGetValue(file, out p)) open[file] = p = new SharedPreferences(file);
+                return p;
+            }
+        }
+
+        public bool Contains(string key) { lock (values) return values.ContainsKey(key); }
+
+        /// <summary>A value of another type throws, as Android's ClassCastException does.</summary>
+        public string GetString(string key, string defValue) { object v; lock (values) return values.TryGetValue(key, out v) ? (string)v : defValue; }
+
+        public bool GetBoolean(string key, bool defValue) { object v; lock (values) return values.TryGetValue(key, out v) ? (bool)v : defValue; }
+
+        public ISharedPreferencesEditor Edit() { return new Editor(this); }
+
+        class Editor : Java.Lang.Object, ISharedPreferencesEditor
+        {
+            readonly SharedPreferences prefs;
+            readonly Dictionary<string, object> changes = new Dictionary<string, object>();
+
+            public Editor(SharedPreferences prefs) { this.prefs = prefs; }
+
+            public ISharedPreferencesEditor PutString(string key, string value) { changes[key] = value; return this; }
+
+            public ISharedPreferencesEditor PutBoolean(string key, bool value) { changes[key] = value; return this; }
+
+            public bool Commit()
+            {
+                lock (prefs.values)
+                {
+                    // Putting null removes the key, as on Android.
+                    foreach (var c in changes)
+                        if (c.Value == null) prefs.values.Remove(c.Key); else prefs.values[c.Key] = c.Value;
+                    Directory.CreateDirectory(Path.GetDirectoryName(prefs.file));
+                    new XDocument(new XElement("map", prefs.values.Select(v => v.Value is bool
+                        ? new XElement("boolean", new XAttribute("name", v.Key), new XAttribute("value", (bool)v.Value ? "true" : "false"))
+                        : new XElement("string", new XAttribute("name", v.Key), v.Value)))).Save(prefs.file);
+                }
+                return true;
+            }
+        }
+    }
 }

@@ -38,13 +38,16 @@ namespace Java.Util
 
         public string Country { get; private set; }
 
-        /// <summary>The host's current culture, e.g. de-DE gives "de" and "DE".</summary>
+        /// <summary>
+        /// The host's current culture, e.g. de-DE gives "de" and "DE"; the invariant culture (as
+        /// under LANG=C) gives Android's default locale en_US.
+        /// </summary>
         public static Locale Default
         {
             get
             {
                 var c = CultureInfo.CurrentCulture;
-                var parts = c.Name.Split('-');
+                var parts = (c.Name == "" ? "en-US" : c.Name).Split('-');
                 return new Locale(parts[0], parts.Length > 1 ? parts[parts.Length - 1] : "");
             }
         }

@@ -1,4 +1,4 @@
-// Stand-in for Android (Mono.Android): small namespaces (Runtime, OS, Util, Text, Webkit, Provider, PM, Locations, Media).
+// Stand-in for Android (Mono.Android): small namespaces (Runtime, OS, Util, Text, Webkit, Provider, PM, Locations, Media, Net).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -12,6 +12,11 @@ namespace Android
         {
             public const int FadeIn = 17432576;
             public const int FadeOut = 17432577;
+        }
+
+        public static class Attribute
+        {
+            public const int ProgressBarStyle = 16842871;
         }
     }
 }
@@ -153,4 +158,22 @@ namespace Android.Media
 {
     /// <summary>Present so that the namespace exists for the callers' using directives.</summary>
     public class ExifInterface : Java.Lang.Object { }
+}
+
+namespace Android.Net
+{
+    /// <summary>The stand-in device's network: the host machine's (a network interface that is up).</summary>
+    public class ConnectivityManager : Java.Lang.Object
+    {
+        /// <summary>Null when no network is up, as on Android.</summary>
+        public NetworkInfo ActiveNetworkInfo
+        {
+            get { return System.Net.NetworkInformation.NetworkInterface.GetIsNetworkAvailable() ? new NetworkInfo() : null; }
+        }
+    }
+
+    public class NetworkInfo : Java.Lang.Object
+    {
+        public bool IsConnected { get { return true; } }
+    }
 }

@@ -55,6 +55,10 @@ namespace Android.Widget
 
         public Orientation Orientation { get; set; }
 
+        public GravityFlags Gravity { get; private set; }
+
+        public void SetGravity(GravityFlags gravity) { Gravity = gravity; }
+
         /// <summary>Children follow one another along the orientation.</summary>
         internal override int ChildOrigin(View child, int offset, int cw, int ch, int w, int h, ref int x, ref int y)
         {
@@ -213,6 +217,67 @@ namespace Android.Widget
         public Button(Context context) : base(context) { Clickable = true; }
 
         public Button(Context context, IAttributeSet attrs) : base(context, attrs) { Clickable = true; }
+    }
+
+    /// <summary>A click toggles the button (Toggle) before the click handlers run.</summary>
+    public class CompoundButton : Button
+    {
+        bool isChecked;
+
+        public CompoundButton(Context context) : base(context) { Click += (s, e) => Toggle(); }
+
+        public CompoundButton(Context context, IAttributeSet attrs) : base(context, attrs) { Click += (s, e) => Toggle(); }
+
+        public bool Checked
+        {
+            get { return isChecked; }
+            set
+            {
+                if (isChecked == value) return;
+                isChecked = value;
+                var h = CheckedChange;
+                if (h != null) h(this, new CheckedChangeEventArgs(value));
+            }
+        }
+
+        public event EventHandler<CheckedChangeEventArgs> CheckedChange;
+
+        public virtual void Toggle() { Checked = !Checked; }
+
+        public class CheckedChangeEventArgs : EventArgs
+        {
+            public CheckedChangeEventArgs(bool isChecked) { IsChecked = isChecked; }
+
+            public bool IsChecked { get; private set; }
+        }
+    }
+
+    public class CheckBox : CompoundButton
+    {
+        public CheckBox(Context context) : base(context) { }
+
+        public CheckBox(Context context, IAttributeSet attrs) : base(context, attrs) { }
+    }
+
+    /// <summary>A click checks the button; it never unchecks it.</summary>
+    public class RadioButton : CompoundButton
+    {
+        public RadioButton(Context context) : base(context) { }
+
+        public RadioButton(Context context, IAttributeSet attrs) : base(context, attrs) { }
+
+        public override void Toggle() { if (!Checked) Checked = true; }
+    }
+
+    public class ProgressBar : View
+    {
+        public ProgressBar(Context context) : base(context) { }
+
+        public ProgressBar(Context context, IAttributeSet attrs) : base(context, attrs) { }
+
+        public ProgressBar(Context context, IAttributeSet attrs, int defStyle) : base(context, attrs, defStyle) { }
+
+        public bool Indeterminate { get; set; }
     }
 
     /// <summary>Popups shown are listed in Showing until dismissed.</summary>
