@@ -38,6 +38,11 @@ namespace Android.Content
         public virtual void StartActivity(Intent intent) { Android.App.Host.Post(() => Android.App.Host.Launch(intent)); }
 
         public void StartActivity(Type type) { StartActivity(new Intent(this, type)); }
+
+        /// <summary>The host binds the service the intent names (Services.cs).</summary>
+        public bool BindService(Intent service, IServiceConnection conn, Bind flags) { return Android.App.ServiceHost.Bind(service, conn, flags); }
+
+        public void UnbindService(IServiceConnection conn) { Android.App.ServiceHost.Unbind(conn); }
     }
 
     /// <summary>A context of the stand-in host: the services are made once per context.</summary>

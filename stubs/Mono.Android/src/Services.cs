@@ -1,0 +1,152 @@
+// Stand-in for Android (Mono.Android): services (Android.App.Service, [Service], [IntentFilter]) and
+// binding to them (Context.BindService/UnbindService, IServiceConnection, ComponentName, Bind).
+//
+// The host plays the system's part: an intent names a service by its class (new Intent(context,
+// typeof(S))) or by an action of the service's [IntentFilter]; BindService creates the service
+// (OnCreate) if it is not running, asks it once for its binder (OnBind) and hands the binder to
+// the connection on the main loop (OnServiceConnected; Host.RunPending runs it). When the last
+// connection is unbound the service gets OnUnbind and, unless it was started, OnDestroy.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using Android.Content;
+using Android.OS;
+
+namespace Android.App
+{
+    [AttributeUsage(AttributeTargets.Class, Inherited = false)]
+    public sealed class ServiceAttribute : Attribute { }
+
+    [AttributeUsage(AttributeTargets.Class, AllowMultiple = true, Inherited = false)]
+    public sealed class IntentFilterAttribute : Attribute
+    {
+        public IntentFilterAttribute(string[] actions) { Actions = actions; }
+
+        public string[] Actions { get; private set; }
+    }
+
+    public enum StartCommandResult { NotSticky = 2, RedeliverIntent = 3 }
+
+    [Flags]
+    public enum StartCommandFlags { }
+
+    public abstract class Service : ContextWrapper
+    {
+        public virtual void OnCreate() { }
+
+        public virtual StartCommandResult OnStartCommand(Intent intent, StartCommandFlags flags, int startId) { return StartCommandResult.NotSticky; }
+
+        public abstract IBinder OnBind(Intent intent);
+
+        public virtual bool OnUnbind(Intent intent) { return false; }
+
+        public virtual void OnDestroy() { }
+    }
+
+    /// <summary>The host's running services and the connections bound to them.</summary>
+    internal static class ServiceHost
+    {
+        internal class Running
+        {
+            public Service Service;
+            public Intent BindIntent;
+            public IBinder Binder;
+            public bool Started;
+            public readonly List<IServiceConnection> Connections = new List<IServiceConnection>();
+        }
+
+        static readonly Dictionary<Type, Running> running = new Dictionary<Type, Running>();
+
+        /// <summary>The service class the intent names: its class, or the service whose [IntentFilter] has its action.</summary>
+        internal static Type Resolve(Intent intent)
+        {
+            if (intent.ActivityType != null) return intent.ActivityType;
+            foreach (var asm in AppDomain.CurrentDomain.GetAssemblies())
+            {
+                Type[] types;
+                try { types = asm.GetTypes(); } catch (ReflectionTypeLoadException e) { types = e.Types.Where(t => t != null).ToArray(); }
+                foreach (var t in types)
+                    if (typeof(Service).IsAssignableFrom(t) && t.GetCustomAttributes<IntentFilterAttribute>(false).Any(f => f.Actions.Contains(intent.Action)))
+                        return t;
+            }
+            return null;
+        }
+
+        /// <summary>The running service of the class, created (OnCreate) if it is not running.</summary>
+        internal static Running Get(Type type)
+        {
+            lock (running)
+            {
+                Running r;
+                if (running.TryGetValue(type, out r)) return r;
+                r = new Running { Service = (Service)Activator.CreateInstance(type) };
+                running[type] = r;
+                r.Service.OnCreate();
+                return r;
+            }
+        }
+
+        internal static bool Bind(Intent intent, IServiceConnection conn, Bind flags)
+        {
+            var type = Resolve(intent);
+            if (type == null) return false;
+            Running r;
+            lock (running)
+            {
+                if (!running.TryGetValue(type, out r))
+                {
+                    if ((flags & Content.Bind.AutoCreate) == 0) return false;
+                    r = Get(type);
+                }
+                if (r.BindIntent == null)
+                {
+                    r.BindIntent = intent;
+                    r.Binder = r.Service.OnBind(intent);
+                }
+                r.Connections.Add(conn);
+            }
+            var binder = r.Binder;
+            var name = new ComponentName(type.FullName);
+            Host.Post(() => conn.OnServiceConnected(name, binder));
+            return true;
+        }
+
+        internal static void Unbind(IServiceConnection conn)
+        {
+            lock (running)
+            {
+                var r = running.Values.FirstOrDefault(x => x.Connections.Contains(conn));
+                if (r == null) throw new ArgumentException("Service not registered: " + conn);
+                r.Connections.Remove(conn);
+                if (r.Connections.Count > 0) return;
+                r.Service.OnUnbind(r.BindIntent);
+                r.BindIntent = null;
+                r.Binder = null;
+                if (r.Started) return;
+                running.Remove(r.Service.GetType());
+                r.Service.OnDestroy();
+            }
+        }
+    }
+}
+
+namespace Android.Content
+{
+    [Flags]
+    public enum Bind { AutoCreate = 1 }
+
+    /// <summary>Names a service (its class's full name).</summary>
+    public class ComponentName : Java.Lang.Object
+    {
+        internal ComponentName(string className) { ClassName = className; }
+
+        public string ClassName { get; private set; }
+    }
+
+    public interface IServiceConnection
+    {
+        void OnServiceConnected(ComponentName name, IBinder service);
+        void OnServiceDisconnected(ComponentName name);
+    }
+}
