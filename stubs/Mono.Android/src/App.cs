@@ -36,7 +36,7 @@ namespace Android.App
         public string Theme { get; set; }
     }
 
-    public class Activity : ContextWrapper
+    public partial class Activity : ContextWrapper
     {
         enum State { New, Created, Started, Resumed, Paused, Stopped, Destroyed }
 
@@ -103,30 +103,31 @@ namespace Android.App
         {
             OnCreate(null);
             state = State.Created;
+            MoveFragments(Fragment.ActivityCreated);
             if (!IsFinishing) PerformResume();
         }
 
         internal void PerformResume()
         {
-            if (state == State.Created || state == State.Stopped) { OnStart(); state = State.Started; }
-            if (state == State.Started || state == State.Paused) { OnResume(); state = State.Resumed; }
+            if (state == State.Created || state == State.Stopped) { OnStart(); state = State.Started; MoveFragments(Fragment.Started); }
+            if (state == State.Started || state == State.Paused) { OnResume(); state = State.Resumed; MoveFragments(Fragment.Resumed); }
         }
 
         internal void PerformPause()
         {
-            if (state == State.Resumed) { OnPause(); state = State.Paused; }
+            if (state == State.Resumed) { MoveFragments(Fragment.Started); OnPause(); state = State.Paused; }
         }
 
         internal void PerformStop()
         {
             PerformPause();
-            if (state == State.Started || state == State.Paused) { OnStop(); state = State.Stopped; }
+            if (state == State.Started || state == State.Paused) { MoveFragments(Fragment.ActivityCreated); OnStop(); state = State.Stopped; }
         }
 
         internal void PerformDestroy()
         {
             PerformStop();
-            if (state != State.Destroyed) { OnDestroy(); state = State.Destroyed; }
+            if (state != State.Destroyed) { MoveFragments(0); OnDestroy(); state = State.Destroyed; }
         }
     }
 
