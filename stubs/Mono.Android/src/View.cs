@@ -21,7 +21,7 @@ namespace Android.Views
 
     public interface IViewParent { }
 
-    public class View : Java.Lang.Object
+    public partial class View : Java.Lang.Object
     {
         static View focused;
         static readonly IBinder windowToken = new Binder();
