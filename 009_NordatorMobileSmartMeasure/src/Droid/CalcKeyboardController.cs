@@ -9,6 +9,7 @@ using Android.Views.InputMethods;
 using Android.Widget;
 using Android.InputMethodServices;
 using Nordator.Mobile.Components;
+using Nordator.Mobile.Components.API;
 
 namespace Nordator.Mobile.SmartMeasure.Droid
 {

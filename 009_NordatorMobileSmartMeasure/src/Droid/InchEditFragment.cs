@@ -31,7 +31,7 @@ namespace Nordator.Mobile.SmartMeasure.Droid
         public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
         {
             Dialog.SetTitle(GlobalTranslation.Instance.Tx("Wert eingeben", 500, 481));
-            View view = inflater.Inflate(Resource.Layout.inchedit_layout, container, false);
+            View view = inflater.Inflate(Resource.Layout.InchEdit, container, false);
             return view;
         }
 
@@ -40,7 +40,7 @@ namespace Nordator.Mobile.SmartMeasure.Droid
             base.OnActivityCreated(savedInstanceState);
 
             LinearLayout backLayout = View.FindViewById<LinearLayout>(Resource.Id.backLayout);
-            Button btnOk = View.FindViewById<Button>(Resource.Id.btnOk);
+            Button btnOk = View.FindViewById<Button>(Resource.Id.btnInchDone);
             EditText editNumber = View.FindViewById<EditText>(Resource.Id.editNumber);
             EditText editNumerator = View.FindViewById<EditText>(Resource.Id.editNumerator);
             EditText editDenominator = View.FindViewById<EditText>(Resource.Id.editDenominator);

@@ -24,7 +24,7 @@ namespace Nordator.Mobile.SmartMeasure.Droid
         public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
         {
             Dialog.SetTitle(GlobalTranslation.Instance.Tx("Wert eingeben", 500, 485));
-            View view = inflater.Inflate(Resource.Layout.measurelevel_edit_layout, container, false);
+            View view = inflater.Inflate(Resource.Layout.MeasureLevelValueEdit, container, false);
             return view;
         }
 
@@ -33,7 +33,7 @@ namespace Nordator.Mobile.SmartMeasure.Droid
             base.OnActivityCreated(savedInstanceState);
 
             EditText editMeasureLevelValue = View.FindViewById<EditText>(Resource.Id.editMeasureLevelValue);
-            Button btnOk = View.FindViewById<Button>(Resource.Id.btnMeasureLevelValueOk);
+            Button btnOk = View.FindViewById<Button>(Resource.Id.btnMeasureLevelDone);
 
             editMeasureLevelValue.Text = _valueInM;
             editMeasureLevelValue.SetSelection(editMeasureLevelValue.Text.Length);

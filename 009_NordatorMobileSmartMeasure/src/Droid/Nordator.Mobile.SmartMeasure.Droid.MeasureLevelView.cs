@@ -73,10 +73,10 @@ namespace Nordator.Mobile.SmartMeasure.Droid
       base.OnDraw(canvas);
 
       //Create paint for lines
-      Paint paint = new Paint { Color = Color.Argb(255, 255, 136, 0), StrokeWidth = dp(2) };
+      Paint paint = new Paint { Color = Android.Graphics.Color.Argb(255, 255, 136, 0), StrokeWidth = dp(2) };
 
       //Create paint for text
-      Paint textPaint = new Paint { TextSize = (float) (canvas.Height - dp(8)), Color = Color.Black};
+      Paint textPaint = new Paint { TextSize = (float) (canvas.Height - dp(8)), Color = Android.Graphics.Color.Black};
 
       //Draw line in measure level
       canvas.DrawLine(0, canvas.Height, canvas.Width, canvas.Height, paint);

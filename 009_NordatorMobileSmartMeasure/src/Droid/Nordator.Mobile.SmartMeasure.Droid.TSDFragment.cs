@@ -44,10 +44,10 @@ namespace Nordator.Mobile.SmartMeasure.Droid
       base.OnCreateView(inflater, container, savedInstanceState);
 
       //Create view
-      View view = inflater.Inflate(Resource.Layout.TSDView, container, false);
+      View view = inflater.Inflate(Resource.Layout.TSDFragment, container, false);
 
       // Init wall section layout and fill it with sections not including the inside view
-      this.wallSectionLayout = view.FindViewById<WallSectionsLayout>(Resource.Id.sectionsLayout);
+      this.wallSectionLayout = view.FindViewById<WallSectionsLayout>(Resource.Id.wallSectionLayout);
       this.wallSectionLayout.BtInterface = this.BtInterface;      
       // The layout receives the Bluetooth interface before its sections are set, so sections built
       // here can already reach it.
@@ -150,11 +150,11 @@ namespace Nordator.Mobile.SmartMeasure.Droid
     public override void OnCreateOptionsMenu(IMenu menu, MenuInflater inflater)
     {
       //Inflate the menu
-      inflater.Inflate(Resource.Menu.TSDFragmentMenu, menu);
+      inflater.Inflate(Resource.Menu.SiteDimensions, menu);
 
       // Declare addSection icon
-      IMenuItem menuItemAddSectionType1 = menu.FindItem(Resource.Id.action_addSectionType1);
-      IMenuItem menuItemAddSectionType2 = menu.FindItem(Resource.Id.action_addSectionType2);
+      IMenuItem menuItemAddSectionType1 = menu.FindItem(Resource.Id.menu_door_wall_section);
+      IMenuItem menuItemAddSectionType2 = menu.FindItem(Resource.Id.menu_window_wall_section);
       menuItemAddSectionType1.SetTitle(GlobalTranslation.Instance.Tx("Tür", 500, 524, new string[0]));
       menuItemAddSectionType2.SetTitle(GlobalTranslation.Instance.Tx("Fenster", 500, 525, new string[0]));
 
@@ -165,12 +165,12 @@ namespace Nordator.Mobile.SmartMeasure.Droid
     {
       switch (item.ItemId)
       {
-        case Resource.Id.action_info:
+        case Resource.Id.menu_info:
           ArticlesInfoFragment newFragment = new ArticlesInfoFragment();
           newFragment.ShowsDialog = true;
           newFragment.Show(this.FragmentManager, "Info");
           break;
-        case Resource.Id.action_addSectionType2:
+        case Resource.Id.menu_window_wall_section:
           // Indexing with CurrentSection needs at least one section; with an empty list this
           // throws.
           SelectSectionDialogFragment dialogSelectSectionType2 = new SelectSectionDialogFragment(
@@ -180,13 +180,13 @@ namespace Nordator.Mobile.SmartMeasure.Droid
           break;
         // The last argument is true for doors and false for windows; it is the only difference
         // besides the wall type.
-        case Resource.Id.action_addSectionType1:
+        case Resource.Id.menu_door_wall_section:
           SelectSectionDialogFragment dialogSelectSectionType1 = new SelectSectionDialogFragment(
             ProjectsProvider.Instance.wsdml.WallType.Door, this.wallSectionLayout.WallSections[this.wallSectionLayout.CurrentSection], true);
           dialogSelectSectionType1.ShowsDialog = true;
           dialogSelectSectionType1.Show(this.FragmentManager, "Door wall sections");
           break;
-        case Resource.Id.action_resetAll:
+        case Resource.Id.reset:
           AlertDialog dialog = new AlertDialog.Builder(this.Activity)
             .SetTitle(GlobalTranslation.Instance.Tx("Bestätigung", 500, 526, new string[0]))
             .SetMessage(GlobalTranslation.Instance.Tx("Soll das Element wirklich gelöscht werden?", 500, 527, new string[0]))

@@ -453,6 +453,8 @@ namespace Nordator.Mobile.SmartMeasure.Droid {
             
             public const int WelcomeText = 2131492986;
             
+            public const int backLayout = 2131493301;
+            
             public const int btn0 = 2131492891;
             
             public const int btn1 = 2131492878;

@@ -39,7 +39,7 @@ namespace Nordator.Mobile.SmartMeasure.Droid
 
         public override View OnCreateView(Android.Views.LayoutInflater inflater, Android.Views.ViewGroup container, Bundle savedInstanceState)
         {
-            var view = inflater.Inflate(Resource.Layout.selectsection, container, false);
+            var view = inflater.Inflate(Resource.Layout.SelectSectionDialog, container, false);
 
             var mainLayout = view.FindViewById<LinearLayout>(Resource.Id.mainLayout);
 

@@ -449,9 +449,9 @@ namespace Nordator.Mobile.SmartMeasure.Droid
         public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
         {
             base.OnCreateView(inflater, container, savedInstanceState);
-            var view = inflater.Inflate(Resource.Layout.TabSiteDimensions, container, false);
-            myNumberKeyboard = new Android.InputMethodServices.Keyboard(Activity, Resource.Xml.NumberKeyboard);
-            myKeyboardView = view.FindViewById<KeyboardView>(Resource.Id.keyboardView);
+            var view = inflater.Inflate(Resource.Layout.TabSiteDimensionsFragment, container, false);
+            myNumberKeyboard = new Android.InputMethodServices.Keyboard(Activity, Resource.Xml.CalcKeyboard);
+            myKeyboardView = view.FindViewById<KeyboardView>(Resource.Id.keyboardview);
             // The keyboard starts off screen at the same offset HideCustomKeyboard uses.
             myKeyboardView.TranslationY = Dp(300);
             myKeyboardView.Keyboard = myNumberKeyboard;
@@ -560,7 +560,7 @@ namespace Nordator.Mobile.SmartMeasure.Droid
 
         private void SetViewFlipperPages()
         {
-            _viewFlipper = View.FindViewById<ViewFlipper>(Resource.Id.siteFlipper);
+            _viewFlipper = View.FindViewById<ViewFlipper>(Resource.Id.view_flipper);
             _viewFlipper.RemoveAllViews();
             // Page index equals position in this filtered, ordered list. imageView.Id is set to
             // the section ID.
@@ -690,9 +690,9 @@ namespace Nordator.Mobile.SmartMeasure.Droid
                                         if (_viewFlipper.DisplayedChild == 0)
                                             break;
                                         _viewFlipper.SetInAnimation(_activity,
-                                            Resource.Animation.slideinleft);
+                                            Resource.Animation.in_from_left);
                                         _viewFlipper.SetOutAnimation(_activity,
-                                            Resource.Animation.slideoutright);
+                                            Resource.Animation.out_to_right);
                                         _viewFlipper.ShowPrevious();
                                         SectionLinesManager.selectSectionLineByID(_viewFlipper.DisplayedChild);
                                     }
@@ -701,9 +701,9 @@ namespace Nordator.Mobile.SmartMeasure.Droid
                                         if (_viewFlipper.DisplayedChild == _viewFlipper.ChildCount - 1)
                                             break;
                                         _viewFlipper.SetInAnimation(_activity,
-                                            Resource.Animation.slideinright);
+                                            Resource.Animation.in_from_right);
                                         _viewFlipper.SetOutAnimation(_activity,
-                                            Resource.Animation.slideoutleft);
+                                            Resource.Animation.out_to_left);
                                         _viewFlipper.ShowNext();
                                         SectionLinesManager.selectSectionLineByID(_viewFlipper.DisplayedChild);
                                     }
@@ -1708,90 +1708,90 @@ namespace Nordator.Mobile.SmartMeasure.Droid
             switch (section.WallSectionImageName)
             {
                 case "Horizontal/Door/Horizontal_01":
-                    return Resource.Drawable.Horizontal_01;
+                    return Resource.Drawable.Horizontal_Door_Horizontal_01;
                 case "Horizontal/Door/Horizontal_02":
-                    return Resource.Drawable.Horizontal_02;
+                    return Resource.Drawable.Horizontal_Door_Horizontal_02;
                 case "Horizontal/Window/Horizontal_01":
-                    return Resource.Drawable.Horizontal_03;
+                    return Resource.Drawable.Horizontal_Window_Horizontal_01;
                 case "Horizontal/Window/Horizontal_02":
-                    return Resource.Drawable.Horizontal_04;
+                    return Resource.Drawable.Horizontal_Window_Horizontal_02;
                 case "Horizontal/Window/Horizontal_03":
-                    return Resource.Drawable.Horizontal_05;
+                    return Resource.Drawable.Horizontal_Window_Horizontal_03;
                 case "Vertical/Door/Vertical_01":
-                    return Resource.Drawable.Vertical_01;
+                    return Resource.Drawable.Vertical_Door_Vertical_01;
                 case "Vertical/Door/Vertical_02":
-                    return Resource.Drawable.Vertical_02;
+                    return Resource.Drawable.Vertical_Door_Vertical_02;
                 case "Vertical/Window/Vertical_01":
-                    return Resource.Drawable.Vertical_03;
+                    return Resource.Drawable.Vertical_Window_Vertical_01;
                 case "Vertical/Window/Vertical_02":
-                    return Resource.Drawable.Vertical_04;
+                    return Resource.Drawable.Vertical_Window_Vertical_02;
                 case "Vertical/Window/Vertical_03":
-                    return Resource.Drawable.Vertical_05;
+                    return Resource.Drawable.Vertical_Window_Vertical_03;
 
 
                 case "Horizontal/Door/Horizontal_01_Top":
-                    return Resource.Drawable.Horizontal_01;
+                    return Resource.Drawable.Horizontal_Door_Horizontal_01;
                 case "Horizontal/Door/Horizontal_02_Top":
-                    return Resource.Drawable.Horizontal_02;
+                    return Resource.Drawable.Horizontal_Door_Horizontal_02;
                 case "Horizontal/Window/Horizontal_01_Top":
-                    return Resource.Drawable.Horizontal_03;
+                    return Resource.Drawable.Horizontal_Window_Horizontal_01;
                 case "Horizontal/Window/Horizontal_02_Top":
-                    return Resource.Drawable.Horizontal_04;
+                    return Resource.Drawable.Horizontal_Window_Horizontal_02;
                 case "Horizontal/Window/Horizontal_03_Top":
-                    return Resource.Drawable.Horizontal_05;
+                    return Resource.Drawable.Horizontal_Window_Horizontal_03;
                 case "Vertical/Door/Vertical_01_Top":
-                    return Resource.Drawable.Vertical_01_Top;
+                    return Resource.Drawable.Vertical_Door_Vertical_01_1;
                 case "Vertical/Door/Vertical_02_Top":
-                    return Resource.Drawable.Vertical_02;
+                    return Resource.Drawable.Vertical_Door_Vertical_02;
                 case "Vertical/Window/Vertical_01_Top":
-                    return Resource.Drawable.Vertical_03_Top;
+                    return Resource.Drawable.Vertical_Window_Vertical_01_1;
                 case "Vertical/Window/Vertical_02_Top":
-                    return Resource.Drawable.Vertical_04_Top;
+                    return Resource.Drawable.Vertical_Window_Vertical_02_1;
                 case "Vertical/Window/Vertical_03_Top":
-                    return Resource.Drawable.Vertical_05;
+                    return Resource.Drawable.Vertical_Window_Vertical_03;
 
 
                 case "Horizontal/Door/Horizontal_01_Middle":
-                    return Resource.Drawable.Horizontal_01;
+                    return Resource.Drawable.Horizontal_Door_Horizontal_01;
                 case "Horizontal/Door/Horizontal_02_Middle":
-                    return Resource.Drawable.Horizontal_02;
+                    return Resource.Drawable.Horizontal_Door_Horizontal_02;
                 case "Horizontal/Window/Horizontal_01_Middle":
-                    return Resource.Drawable.Horizontal_03;
+                    return Resource.Drawable.Horizontal_Window_Horizontal_01;
                 case "Horizontal/Window/Horizontal_02_Middle":
-                    return Resource.Drawable.Horizontal_04;
+                    return Resource.Drawable.Horizontal_Window_Horizontal_02;
                 case "Horizontal/Window/Horizontal_03_Middle":
-                    return Resource.Drawable.Horizontal_05;
+                    return Resource.Drawable.Horizontal_Window_Horizontal_03;
                 case "Vertical/Door/Vertical_01_Middle":
-                    return Resource.Drawable.Vertical_01_Top;
+                    return Resource.Drawable.Vertical_Door_Vertical_01_1;
                 case "Vertical/Door/Vertical_02_Middle":
-                    return Resource.Drawable.Vertical_02;
+                    return Resource.Drawable.Vertical_Door_Vertical_02;
                 case "Vertical/Window/Vertical_01_Middle":
-                    return Resource.Drawable.Vertical_03_Top;
+                    return Resource.Drawable.Vertical_Window_Vertical_01_1;
                 case "Vertical/Window/Vertical_02_Middle":
-                    return Resource.Drawable.Vertical_04_Top;
+                    return Resource.Drawable.Vertical_Window_Vertical_02_1;
                 case "Vertical/Window/Vertical_03_Middle":
-                    return Resource.Drawable.Vertical_05;
+                    return Resource.Drawable.Vertical_Window_Vertical_03;
 
                 case "Horizontal/Door/Horizontal_01_Bottom":
-                    return Resource.Drawable.Horizontal_01;
+                    return Resource.Drawable.Horizontal_Door_Horizontal_01;
                 case "Horizontal/Door/Horizontal_02_Bottom":
-                    return Resource.Drawable.Horizontal_02;
+                    return Resource.Drawable.Horizontal_Door_Horizontal_02;
                 case "Horizontal/Window/Horizontal_01_Bottom":
-                    return Resource.Drawable.Horizontal_03;
+                    return Resource.Drawable.Horizontal_Window_Horizontal_01;
                 case "Horizontal/Window/Horizontal_02_Bottom":
-                    return Resource.Drawable.Horizontal_04;
+                    return Resource.Drawable.Horizontal_Window_Horizontal_02;
                 case "Horizontal/Window/Horizontal_03_Bottom":
-                    return Resource.Drawable.Horizontal_05;
+                    return Resource.Drawable.Horizontal_Window_Horizontal_03;
                 case "Vertical/Door/Vertical_01_Bottom":
-                    return Resource.Drawable.Vertical_01_Top;
+                    return Resource.Drawable.Vertical_Door_Vertical_01_1;
                 case "Vertical/Door/Vertical_02_Bottom":
-                    return Resource.Drawable.Vertical_02;
+                    return Resource.Drawable.Vertical_Door_Vertical_02;
                 case "Vertical/Window/Vertical_01_Bottom":
-                    return Resource.Drawable.Vertical_03_Top;
+                    return Resource.Drawable.Vertical_Window_Vertical_01_1;
                 case "Vertical/Window/Vertical_02_Bottom":
-                    return Resource.Drawable.Vertical_04_Top;
+                    return Resource.Drawable.Vertical_Window_Vertical_02_1;
                 case "Vertical/Window/Vertical_03_Bottom":
-                    return Resource.Drawable.Vertical_05;
+                    return Resource.Drawable.Vertical_Window_Vertical_03;
                 default:
                     return 0;
             }
@@ -2015,9 +2015,9 @@ namespace Nordator.Mobile.SmartMeasure.Droid
 
         public override void OnCreateOptionsMenu(IMenu menu, MenuInflater inflater)
         {
-            inflater.Inflate(Resource.Menu.site_dimension_menu, menu);
-            IMenuItem door = menu.FindItem(Resource.Id.action_Door);
-            IMenuItem window = menu.FindItem(Resource.Id.action_Window);
+            inflater.Inflate(Resource.Menu.SiteDimensions, menu);
+            IMenuItem door = menu.FindItem(Resource.Id.menu_door_wall_section);
+            IMenuItem window = menu.FindItem(Resource.Id.menu_window_wall_section);
             door.SetTitle(GlobalTranslation.Instance.Tx("Tür"));
             window.SetTitle(GlobalTranslation.Instance.Tx("Fenster"));
             base.OnCreateOptionsMenu(menu, inflater);
@@ -2028,22 +2028,22 @@ namespace Nordator.Mobile.SmartMeasure.Droid
             
             switch (item.ItemId)
             {
-                case Resource.Id.action_info:
+                case Resource.Id.menu_info:
                     ArticlesInfoFragment x = new ArticlesInfoFragment();
                     x.ShowsDialog = true;
                     x.Show(this.FragmentManager, "Info");
                     break;
-                case Resource.Id.action_Window:
+                case Resource.Id.menu_window_wall_section:
                     WallSectionWindowFragment window = new WallSectionWindowFragment(_instance.WallSections.Where(xx => xx.InnerView != _position.InsideView).OrderBy(xx => xx.Orientation).ToList()[_viewFlipper.DisplayedChild]);
                     window.ShowsDialog = true;
                     window.Show(this.FragmentManager, "Window wall sections");
                     break;
-                case Resource.Id.action_Door:
+                case Resource.Id.menu_door_wall_section:
                     WallSectionDoorFragment door = new WallSectionDoorFragment(_instance.WallSections.Where(xx => xx.InnerView != _position.InsideView).OrderBy(xx => xx.Orientation).ToList()[_viewFlipper.DisplayedChild]);
                     door.ShowsDialog = true;
                     door.Show(this.FragmentManager, "Door wall sections");
                     break;
-                case Resource.Id.action_deleteSectionDimension:
+                case Resource.Id.reset:
                     new AlertDialog.Builder(Activity)
                         .SetTitle(GlobalTranslation.Instance.Tx("Bestätigung"))
                         .SetMessage(GlobalTranslation.Instance.Tx("Soll das Element wirklich gelöscht werden?"))

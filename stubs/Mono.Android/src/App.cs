@@ -242,7 +242,7 @@ namespace Android.App
 namespace Android.Views
 {
     /// <summary>An activity's window: DecorView holds the content view.</summary>
-    public class Window : Java.Lang.Object
+    public partial class Window : Java.Lang.Object
     {
         internal Window(Context context) { DecorView = new Android.Widget.FrameLayout(context); }
 

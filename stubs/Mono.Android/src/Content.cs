@@ -43,6 +43,15 @@ namespace Android.Content
         public bool BindService(Intent service, IServiceConnection conn, Bind flags) { return Android.App.ServiceHost.Bind(service, conn, flags); }
 
         public void UnbindService(IServiceConnection conn) { Android.App.ServiceHost.Unbind(conn); }
+
+        public Android.Content.PM.PackageManager PackageManager { get { return packageManager; } }
+
+        static readonly Android.Content.PM.PackageManager packageManager = new Android.Content.PM.PackageManager();
+
+        /// <summary>The receiver gets the broadcasts whose action the filter has (Bluetooth.cs).</summary>
+        public Intent RegisterReceiver(BroadcastReceiver receiver, IntentFilter filter) { BroadcastReceiver.Register(receiver, filter); return null; }
+
+        public void UnregisterReceiver(BroadcastReceiver receiver) { BroadcastReceiver.Unregister(receiver); }
     }
 
     /// <summary>A context of the stand-in host: the services are made once per context.</summary>
@@ -211,6 +220,16 @@ namespace Android.App
             public Builder SetNeutralButton(string text, EventHandler<DialogClickEventArgs> handler)
             {
                 return SetButton((int)DialogButtonType.Neutral, text, handler);
+            }
+
+            public Builder SetPositiveButton(string text, EventHandler<DialogClickEventArgs> handler)
+            {
+                return SetButton((int)DialogButtonType.Positive, text, handler);
+            }
+
+            public Builder SetNegativeButton(string text, EventHandler<DialogClickEventArgs> handler)
+            {
+                return SetButton((int)DialogButtonType.Negative, text, handler);
             }
 
             Builder SetButton(int which, string text, EventHandler<DialogClickEventArgs> handler)

@@ -84,7 +84,7 @@ namespace Android.Graphics
         public float CenterY() { return (Top + Bottom) / 2; }
     }
 
-    public class Path : Java.Lang.Object
+    public partial class Path : Java.Lang.Object
     {
         public void MoveTo(float x, float y) { }
         public void LineTo(float x, float y) { }
@@ -95,7 +95,7 @@ namespace Android.Graphics
         public enum Mode { Clear, Src, Dst, SrcOver, DstOver, SrcIn, DstIn, SrcOut, DstOut, SrcAtop, DstAtop, Xor, Darken, Lighten, Multiply, Screen, Add, Overlay }
     }
 
-    public class Paint : Java.Lang.Object
+    public partial class Paint : Java.Lang.Object
     {
         public enum Align { Left, Center, Right }
 
@@ -120,7 +120,7 @@ namespace Android.Graphics
     }
 
     /// <summary>Accepts drawing calls and counts them; nothing is rendered.</summary>
-    public class Canvas : Java.Lang.Object
+    public partial class Canvas : Java.Lang.Object
     {
         public Canvas() { }
 
@@ -141,7 +141,7 @@ namespace Android.Graphics
         public void DrawBitmap(Bitmap bitmap, float left, float top, Paint paint) { DrawCount++; }
     }
 
-    public class Bitmap : Java.Lang.Object
+    public partial class Bitmap : Java.Lang.Object
     {
         public enum Config { Alpha8, Rgb565, Argb4444, Argb8888 }
 
@@ -154,13 +154,13 @@ namespace Android.Graphics
     }
 
     /// <summary>Reads the image size from a PNG, JPEG, GIF or BMP header; the pixels are not decoded.</summary>
-    public static class BitmapFactory
+    public static partial class BitmapFactory
     {
         public static Bitmap DecodeFile(string pathName)
         {
             if (!File.Exists(pathName)) return null;
             using (var s = File.OpenRead(pathName))
-                return DecodeStream(s);
+                return WithFile(DecodeStream(s), pathName);
         }
 
         public static Bitmap DecodeStream(Stream s)

@@ -80,7 +80,7 @@ namespace Android.Util
     }
 
     /// <summary>Log lines go to Writer (nothing unless the host sets it).</summary>
-    public static class Log
+    public static partial class Log
     {
         public static TextWriter Writer = TextWriter.Null;
 

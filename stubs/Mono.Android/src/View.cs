@@ -63,6 +63,8 @@ namespace Android.Views
         public int Height { get { return Bottom - Top; } }
         public float X { get { return Left + TranslationX; } set { TranslationX = value - Left; } }
         public float Y { get { return Top + TranslationY; } set { TranslationY = value - Top; } }
+        public float GetX() { return X; }
+        public float GetY() { return Y; }
         public float TranslationX { get; set; }
         public float TranslationY { get; set; }
         public float Rotation { get; set; }

@@ -67,7 +67,7 @@ namespace Android.Views
     }
 
     /// <summary>Applies each property at once (the stand-in does not animate).</summary>
-    public class ViewPropertyAnimator : Java.Lang.Object
+    public partial class ViewPropertyAnimator : Java.Lang.Object
     {
         readonly View view;
 

@@ -17,7 +17,7 @@ namespace Android.Widget
 
     public enum ToastLength { Short = 0, Long = 1 }
 
-    public class FrameLayout : ViewGroup
+    public partial class FrameLayout : ViewGroup
     {
         public FrameLayout(Context context) : base(context) { }
 
@@ -54,6 +54,8 @@ namespace Android.Widget
         public LinearLayout(Context context, IAttributeSet attrs, int defStyle) : base(context, attrs, defStyle) { }
 
         public Orientation Orientation { get; set; }
+
+        public float WeightSum { get; set; }
 
         public GravityFlags Gravity { get; private set; }
 
@@ -103,7 +105,7 @@ namespace Android.Widget
         }
     }
 
-    public class ImageView : View
+    public partial class ImageView : View
     {
         public ImageView(Context context) : base(context) { }
 
@@ -159,6 +161,8 @@ namespace Android.Widget
 
         internal override int WrapWidth() { return (int)new Paint { TextSize = TextSize * Resources.DisplayMetrics.ScaledDensity }.MeasureText(text.Length > 0 ? text : Hint) + PaddingLeft + PaddingRight; }
         internal override int WrapHeight() { return (int)(TextSize * Resources.DisplayMetrics.ScaledDensity * 1.2f) + PaddingTop + PaddingBottom; }
+
+        public int Length() { return text.Length; }
 
         /// <summary>Adds text at the end, as typing does.</summary>
         public void Append(string more) { Replace(text.Length, 0, more); }
@@ -281,7 +285,7 @@ namespace Android.Widget
     }
 
     /// <summary>Popups shown are listed in Showing until dismissed.</summary>
-    public class PopupWindow : Java.Lang.Object
+    public partial class PopupWindow : Java.Lang.Object
     {
         public static readonly List<PopupWindow> Showing = new List<PopupWindow>();
 
@@ -313,8 +317,11 @@ namespace Android.Widget
 
         public void Dismiss()
         {
+            bool was = IsShowing;
             IsShowing = false;
             Showing.Remove(this);
+            var h = DismissEvent;
+            if (was && h != null) h(this, EventArgs.Empty);
         }
     }
 
@@ -336,5 +343,5 @@ namespace Android.Widget
 
 namespace Android.Views
 {
-    public class KeyEvent : Java.Lang.Object { }
+    public partial class KeyEvent : Java.Lang.Object { }
 }
