@@ -21,11 +21,11 @@ namespace Nordator.Mobile.SmartMeasure.Droid
 		{
             base.OnCreate(bundle);
 
-            SetContentView(Resource.Layout.PaperActivityLayout);
+            SetContentView(Resource.Layout.Paper);
 
-            paper = FindViewById<PaperView>(Resource.Id.paperView);
+            paper = FindViewById<PaperView>(Resource.Id.paper);
 
-            paperLayout = FindViewById<PaperLayout>(Resource.Id.paperLayout);
+            paperLayout = FindViewById<PaperLayout>(Resource.Id.mainLayout);
 		}
 
 		public override bool OnCreateOptionsMenu(IMenu menu)

@@ -92,6 +92,9 @@ namespace Android.App
             Host.Post(() => Host.Destroy(this));
         }
 
+        /// <summary>The user presses Back: the activity is finished.</summary>
+        public virtual void OnBackPressed() { Finish(); }
+
         /// <summary>Runs at once on the host's main thread, otherwise queued to it.</summary>
         public void RunOnUiThread(Action action)
         {

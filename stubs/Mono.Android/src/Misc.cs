@@ -18,6 +18,11 @@ namespace Android
         {
             public const int ProgressBarStyle = 16842871;
         }
+
+        public static class Id
+        {
+            public const int Home = 16908332;
+        }
     }
 }
 
