@@ -1,0 +1,70 @@
+// Stand-in for Android (Mono.Android): list adapters (IListAdapter, BaseAdapter) and GridView,
+// which shows one cell per adapter item in one column, built by the adapter's GetView, and builds them anew when
+// the adapter reports a change.
+using System;
+using Android.Content;
+using Android.Util;
+using Android.Views;
+
+namespace Android.Widget
+{
+    public interface IListAdapter
+    {
+        int Count { get; }
+        Java.Lang.Object GetItem(int position);
+        long GetItemId(int position);
+        View GetView(int position, View convertView, ViewGroup parent);
+    }
+
+    public abstract class BaseAdapter : Java.Lang.Object, IListAdapter
+    {
+        internal event Action Changed;
+
+        public abstract int Count { get; }
+        public abstract Java.Lang.Object GetItem(int position);
+        public abstract long GetItemId(int position);
+        public abstract View GetView(int position, View convertView, ViewGroup parent);
+
+        public void NotifyDataSetChanged() { var h = Changed; if (h != null) h(); }
+    }
+
+    public class GridView : ViewGroup
+    {
+        IListAdapter adapter;
+
+        public GridView(Context context) : base(context) { }
+
+        public GridView(Context context, IAttributeSet attrs) : base(context, attrs) { }
+
+        public GridView(Context context, IAttributeSet attrs, int defStyle) : base(context, attrs, defStyle) { }
+
+        public IListAdapter Adapter
+        {
+            get { return adapter; }
+            set
+            {
+                var old = adapter as BaseAdapter;
+                if (old != null) old.Changed -= Refresh;
+                adapter = value;
+                var b = value as BaseAdapter;
+                if (b != null) b.Changed += Refresh;
+                Refresh();
+            }
+        }
+
+        void Refresh()
+        {
+            RemoveAllViews();
+            if (adapter == null) return;
+            for (int i = 0; i < adapter.Count; i++)
+                AddView(adapter.GetView(i, null, this));
+        }
+
+        /// <summary>Cells follow one another downwards (one column).</summary>
+        internal override int ChildOrigin(View child, int offset, int cw, int ch, int w, int h, ref int x, ref int y)
+        {
+            y += offset;
+            return y + ch;
+        }
+    }
+}
