@@ -68,3 +68,18 @@ namespace Android.Widget
         }
     }
 }
+
+namespace Android.Net
+{
+    /// <summary>A file's address (file://...).</summary>
+    public class Uri : Java.Lang.Object
+    {
+        Uri(string path) { Path = path; }
+
+        public string Path { get; private set; }
+
+        public static Uri FromFile(Java.IO.File file) { return new Uri(file.AbsolutePath); }
+
+        public override string ToString() { return "file://" + Path; }
+    }
+}
