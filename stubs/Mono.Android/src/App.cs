@@ -163,6 +163,17 @@ namespace Android.App
             return started;
         }
 
+        internal static bool IsStarted { get { return mainThread != null; } }
+
+        /// <summary>Lays out the views of the activity in front to the screen's size.</summary>
+        internal static void LayOut()
+        {
+            var current = Current;
+            if (current == null) return;
+            var m = Android.Content.Res.Resources.System.DisplayMetrics;
+            current.Window.DecorView.Layout(0, 0, m.WidthPixels, m.HeightPixels);
+        }
+
         /// <summary>Runs the UI work queued so far, and what that work queues.</summary>
         public static void RunPending()
         {

@@ -30,7 +30,17 @@ namespace Android.App
         MenuInflater menuInflater;
         Menu optionsMenu;
 
-        public FragmentManager FragmentManager { get { return fragmentManager ?? (fragmentManager = new FragmentManager(this)); } }
+        int fragmentState;
+
+        /// <summary>Made when first asked for, at the activity's state (fragments added later catch up).</summary>
+        public FragmentManager FragmentManager
+        {
+            get
+            {
+                if (fragmentManager == null) { fragmentManager = new FragmentManager(this); fragmentManager.MoveAll(fragmentState); }
+                return fragmentManager;
+            }
+        }
         public ActionBar ActionBar { get { return actionBar ?? (actionBar = new ActionBar(this)); } }
         public MenuInflater MenuInflater { get { return menuInflater ?? (menuInflater = new MenuInflater(this)); } }
 
@@ -75,6 +85,7 @@ namespace Android.App
         /// <summary>Brings the fragments to the activity's new state (Fragment.Created ... Fragment.Resumed, 0 when destroyed).</summary>
         internal void MoveFragments(int state)
         {
+            fragmentState = state;
             if (fragmentManager != null) fragmentManager.MoveAll(state);
         }
     }

@@ -135,10 +135,10 @@ namespace Android.Views
         public ViewPropertyAnimator SetDuration(long duration) { return this; }
         public void Start() { }
 
-        /// <summary>The properties are already applied, so the end action runs at once.</summary>
+        /// <summary>The animation ends at once: the end action runs next on the main loop.</summary>
         public ViewPropertyAnimator WithEndAction(Java.Lang.IRunnable runnable)
         {
-            runnable.Run();
+            Android.App.Host.Post(runnable.Run);
             return this;
         }
     }

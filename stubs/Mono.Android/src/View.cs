@@ -110,8 +110,16 @@ namespace Android.Views
             if (p != null) p.RequestLayout();
         }
 
-        /// <summary>Runs the action at once: the stand-in has no message queue.</summary>
-        public bool Post(Action action) { action(); return true; }
+        /// <summary>
+        /// Runs the action on the host's main loop once the screen's views are laid out (at once
+        /// when no host is started).
+        /// </summary>
+        public bool Post(Action action)
+        {
+            if (!Android.App.Host.IsStarted) { action(); return true; }
+            Android.App.Host.Post(() => { Android.App.Host.LayOut(); action(); });
+            return true;
+        }
 
         public ViewPropertyAnimator Animate() { return animator ?? (animator = new ViewPropertyAnimator(this)); }
 
