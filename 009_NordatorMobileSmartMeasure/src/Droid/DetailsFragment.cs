@@ -19,6 +19,8 @@ using Android.Graphics;
 
 namespace Nordator.Mobile.SmartMeasure.Droid
 {
+    using Color = Android.Graphics.Color;
+
     /// <summary>
     /// Header page for the selected instance of a position. Swiping horizontally moves through
     /// every instance of every position in project order, then rebuilds this fragment for the new
@@ -86,7 +88,7 @@ namespace Nordator.Mobile.SmartMeasure.Droid
         /// </summary>
         View GetEmptyView(LayoutInflater inflater, ViewGroup container)
         {
-            View emptyView = inflater.Inflate(Resource.Layout.PageHeader, container, false);
+            View emptyView = inflater.Inflate(Resource.Layout.Header, container, false);
             return emptyView;
         }
 
@@ -94,9 +96,9 @@ namespace Nordator.Mobile.SmartMeasure.Droid
         {
             imageHeaderPosition = view.FindViewById<ImageView>(Resource.Id.imageHeaderPosition);
             TextView textHeaderPositionName = view.FindViewById<TextView>(Resource.Id.textHeaderPositionName);
-            TextView textHeaderSeries = view.FindViewById<TextView>(Resource.Id.textHeaderSeries);
-            TextView textHeaderAccessory = view.FindViewById<TextView>(Resource.Id.textHeaderAccessory);
-            TextView textHeaderOpening = view.FindViewById<TextView>(Resource.Id.textHeaderOpening);
+            TextView textHeaderSeries = view.FindViewById<TextView>(Resource.Id.textHeaderSystem);
+            TextView textHeaderAccessory = view.FindViewById<TextView>(Resource.Id.textHeaderBaseColor);
+            TextView textHeaderOpening = view.FindViewById<TextView>(Resource.Id.textHeaderInsertionsColor);
             TextView textHeaderDimensions = view.FindViewById<TextView>(Resource.Id.textHeaderDimensions);
             EditText editDescriptionText = view.FindViewById<EditText>(Resource.Id.editDescriptionText);
 
@@ -166,7 +168,7 @@ namespace Nordator.Mobile.SmartMeasure.Droid
 
         View GetViewForHeader(LayoutInflater inflater, ViewGroup container, Position posItem, Instance instItem)
         {
-            View header = inflater.Inflate(Resource.Layout.PageHeader, container, false);
+            View header = inflater.Inflate(Resource.Layout.Header, container, false);
            
             
             UpdateView(posItem, instItem, header);
@@ -176,7 +178,7 @@ namespace Nordator.Mobile.SmartMeasure.Droid
 
         public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
         {
-            View view = inflater.Inflate(Resource.Layout.HeaderDetailFragment, container, false);
+            View view = inflater.Inflate(Resource.Layout.PositionHeaderFragment, container, false);
             ViewFlipper viewFlipper = view.FindViewById<ViewFlipper>(Resource.Id.viewFlipper);
             
             // Flat cursor over the project: the position index plus the instance index within that
@@ -283,8 +285,8 @@ namespace Nordator.Mobile.SmartMeasure.Droid
                                         // Fills the neighbour page with the target before
                                         // ShowPrevious animates it in.
                                         UpdateView(_project.Positions[currPos], _project.Positions[currPos].Instances[currInst], viewFlipper.GetChildAt(viewFlipper.DisplayedChild - 1));
-                                        viewFlipper.SetInAnimation(Activity, Resource.Animation.abc_slide_in_left);
-                                        viewFlipper.SetOutAnimation(Activity, Resource.Animation.abc_slide_out_right);
+                                        viewFlipper.SetInAnimation(Activity, Resource.Animation.in_from_left);
+                                        viewFlipper.SetOutAnimation(Activity, Resource.Animation.out_to_right);
                                         viewFlipper.ShowPrevious();
                                     }
                                     // A left swipe steps forward. It moves to instance 0 of the
@@ -301,8 +303,8 @@ namespace Nordator.Mobile.SmartMeasure.Droid
                                             currInst++;
                                         }
                                         UpdateView(_project.Positions[currPos], _project.Positions[currPos].Instances[currInst], viewFlipper.GetChildAt(viewFlipper.DisplayedChild + 1));
-                                        viewFlipper.SetInAnimation(Activity, Resource.Animation.abc_slide_in_right);
-                                        viewFlipper.SetOutAnimation(Activity, Resource.Animation.abc_slide_out_left);
+                                        viewFlipper.SetInAnimation(Activity, Resource.Animation.in_from_right);
+                                        viewFlipper.SetOutAnimation(Activity, Resource.Animation.out_to_left);
                                         viewFlipper.ShowNext();
                                     }
                                 }
@@ -369,7 +371,7 @@ namespace Nordator.Mobile.SmartMeasure.Droid
                     else
                     {
                         // Any other orientation is a vertical line 10 px wide.
-                        int length = Convert.ToInt32((wallsection.Y0 + wallsection.Y1) * ratio);
+                        int length = Convert.ToInt32(Math.Abs(wallsection.Y0 - wallsection.Y1) * ratio);
                         layoutParams = new RelativeLayout.LayoutParams(10, length);
                         sectionLine.TranslationX = (-_position.ImageWidth + wallsection.X0) * ratio;
                         sectionLine.TranslationY = wallsection.Y1 * ratio;
@@ -387,7 +389,7 @@ namespace Nordator.Mobile.SmartMeasure.Droid
                     }
                     else
                     {
-                        int length = Convert.ToInt32((wallsection.Y0 + wallsection.Y1) * ratio);
+                        int length = Convert.ToInt32(Math.Abs(wallsection.Y0 - wallsection.Y1) * ratio);
                         layoutParams = new RelativeLayout.LayoutParams(10, length);
                         sectionLine.TranslationX = -wallsection.X0 * ratio;
                         sectionLine.TranslationY = wallsection.Y1 * ratio;

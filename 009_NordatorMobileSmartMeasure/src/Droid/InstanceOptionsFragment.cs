@@ -29,7 +29,7 @@ namespace Nordator.Mobile.SmartMeasure.Droid
         public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
         {
             Dialog.SetTitle(GlobalTranslation.Instance.Tx("Optionen", 500, 482));
-            View view = inflater.Inflate(Resource.Layout.instance_menu_layout, container, false);
+            View view = inflater.Inflate(Resource.Layout.InstanceOptionsFragment, container, false);
             return view;
         }
 

@@ -25,6 +25,12 @@ namespace Nordator.Mobile.SmartMeasure.Droid
 	[Activity(Label = "Smart Measure", MainLauncher = true)]
 	public class MainActivity : Activity
 	{
+		const int InstallationPlaceTab = 0, SiteDimensionsTab = 1, ElementDimensionsTab = 2, AdditionalItemsTab = 3;
+		static readonly string[] tabTags = { "TabInstallationPlaceFragment", "TabSiteDimensionsFragment", "TabElementDimensionsFragment", "TabAdditionalFragment" };
+		static readonly string[] tabTexts = { "Einbauort", "Baumaße", "Elementmaße", "Zusätzliches" };
+		static readonly int[] tabIcons = { Resource.Drawable.b_einbauort, Resource.Drawable.b_aufmass, Resource.Drawable.b_elementmass, Resource.Drawable.b_extra };
+		static readonly InsightsLogger.Controller[] tabControllers = { InsightsLogger.Controller.MeasurementImageView, InsightsLogger.Controller.BockView, InsightsLogger.Controller.ElementView, InsightsLogger.Controller.AdditionalView };
+
 		static bool started;
 		TextView projectName;
 
@@ -45,6 +51,18 @@ namespace Nordator.Mobile.SmartMeasure.Droid
 
 			SetContentView(Resource.Layout.Main);
 			projectName = FindViewById<TextView>(Resource.Id.ProjectName);
+			projectName.Click += (s, e) => new ProjectsListFragment().Show(FragmentManager, "ProjectsListFragment");
+			FragmentManager.BeginTransaction().Add(Resource.Id.container_property_list, new PositionsListFragment()).Commit();
+
+			ActionBar.NavigationMode = ActionBarNavigationMode.Tabs;
+			for (int i = 0; i < tabTags.Length; i++) {
+				var tab = ActionBar.NewTab().SetText(GlobalTranslation.Instance.Tx(tabTexts[i])).SetIcon(tabIcons[i]);
+				tab.TabSelected += (s, e) => {
+					InsightsLogger.GetInsightsLogger().EnterViewController(tabControllers[((ActionBar.Tab)s).Position]);
+					ShowTab(((ActionBar.Tab)s).Position, e.FragmentTransaction);
+				};
+				ActionBar.AddTab(tab);
+			}
 		}
 
 		protected override void OnResume()
@@ -54,9 +72,9 @@ namespace Nordator.Mobile.SmartMeasure.Droid
 		}
 
 		/// <summary>
-		/// Without a chosen project the first one of the list becomes the current one.
+		/// Without a chosen project the first one of the list (the newest) becomes the current one.
 		/// </summary>
-		void ShowCurrentProject()
+		public void ShowCurrentProject()
 		{
 			var provider = ProjectsProvider.Instance;
 			var project = provider.projects.FirstOrDefault(p => p.ID == provider.ProjID) ?? provider.projects.FirstOrDefault();
@@ -64,6 +82,59 @@ namespace Nordator.Mobile.SmartMeasure.Droid
 				provider.ProjID = project.ID;
 			}
 			projectName.Text = project == null ? "" : project.Name;
+			RefreshPositionsList();
+			ShowSelectedInstance();
+		}
+
+		public void RefreshPositionsList()
+		{
+			var list = FragmentManager.FindFragmentById<PositionsListFragment>(Resource.Id.container_property_list);
+			if (list != null && list.View != null) {
+				list.Refresh();
+			}
+		}
+
+		/// <summary>
+		/// The header and the selected tab show ProjectsProvider's instance, or nothing without one.
+		/// </summary>
+		public void ShowSelectedInstance()
+		{
+			FragmentTransaction ft = FragmentManager.BeginTransaction();
+			var header = FragmentManager.FindFragmentById(Resource.Id.headerFragment);
+			if (header != null) {
+				ft.Remove(header);
+			}
+			if (ProjectsProvider.Instance.InstID != -1) {
+				ft.Add(Resource.Id.headerFragment, new DetailsFragment());
+			}
+			ShowTab(ActionBar.SelectedNavigationIndex, ft);
+			ft.Commit();
+		}
+
+		void ShowTab(int tab, FragmentTransaction ft)
+		{
+			var shown = FragmentManager.FindFragmentById(Resource.Id.frameMain);
+			if (shown != null) {
+				ft.Remove(shown);
+			}
+			var fragment = ProjectsProvider.Instance.InstID == -1 ? null : TabFragment(tab);
+			if (fragment != null) {
+				ft.Add(Resource.Id.frameMain, fragment, tabTags[tab]);
+			}
+		}
+
+		/// <summary>
+		/// The fragment a tab shows for the selected instance, added under the tab's tag (tabTags);
+		/// null leaves the tab empty.
+		/// </summary>
+		Fragment TabFragment(int tab)
+		{
+			switch (tab) {
+			case SiteDimensionsTab:
+				return new TSDFragment();
+			default:
+				return null;
+			}
 		}
 
 		void Startup()
@@ -85,6 +156,7 @@ namespace Nordator.Mobile.SmartMeasure.Droid
 			var metrics = new DisplayMetrics();
 			WindowManager.DefaultDisplay.GetMetrics(metrics);
 			DeviceInfoProvider.dispMetr = metrics;
+			DeviceInfoProvider.isTablet = DeviceInfoProvider.checkIsTablet(this);
 
 			ProjectsProvider.Instance.wsd = XmlInterface.ExtractWallSectionData(Resources.OpenRawResource(Resource.Raw.wallSectionData));
 			ProjectsProvider.Instance.wsdml = XmlInterface.ExtractWallSectionData(Resources.OpenRawResource(Resource.Raw.wallSectionData_measureLevel));

@@ -6,9 +6,7 @@ using Nordator.Mobile.SmartMeasure.Data;
 using Nordator.Framework.Translation;
 using Android.Widget;
 using Nordator.Mobile.Components;
-using Nordator.Mobile.SmartMeasure.Data.Extentions;
 using Android.Content;
-using Nordator.Framework.Droid;
 
 namespace Nordator.Mobile.SmartMeasure.Droid
 {
@@ -30,7 +28,7 @@ namespace Nordator.Mobile.SmartMeasure.Droid
 		public override View OnCreateView(LayoutInflater inflater, ViewGroup container,Bundle savedInstanceState)
 		{
 			Dialog.SetTitle(GlobalTranslation.Instance.Tx("Optionen", 500, 486));
-			View view = inflater.Inflate(Resource.Layout.PositionOptions,container,false);
+			View view = inflater.Inflate(Resource.Layout.PositionOptionsFragment,container,false);
 			return view;
 		}
 
@@ -73,6 +71,11 @@ namespace Nordator.Mobile.SmartMeasure.Droid
 			});
 
 			btnPositionDelete.Click += ((s, e) => {
+				_project.Positions.DeleteEntry(_project.Positions.IndexOf(_position));
+
+				Intent result = new Intent();
+				TargetFragment.OnActivityResult(TargetRequestCode,Result.Ok,result);
+				Dialog.Dismiss();
 			});
 		}
 	}

@@ -11,6 +11,7 @@ using Java.Lang;
 using Android.Graphics;
 using Nordator.Mobile.SmartMeasure.Data;
 using Nordator.Mobile.Components.Droid;
+using Nordator.Mobile.Components;
 using System.IO;
 using Nordator.Mobile.SmartMeasure.API;
 using Nordator.Framework.Translation;
@@ -179,8 +180,8 @@ namespace Nordator.Mobile.SmartMeasure.Droid
 
         /// <summary>
         /// Rebuilds every group and child view from _positions and invalidates the list. The
-        /// selection passed to the constructor is applied here by ID, while selectedPos and
-        /// selectedInst are left as they were.
+        /// selection passed to the constructor is applied here by ID and kept in selectedPos and
+        /// selectedInst, so that Select takes the highlight off it.
         /// </summary>
         public void GetPositionsList()
         {
@@ -192,7 +193,7 @@ namespace Nordator.Mobile.SmartMeasure.Droid
 
             foreach (Position p in _positions)
             {
-                View positionGroupView = _activity.LayoutInflater.Inflate(Resource.Layout.PositionsListRow, null);
+                View positionGroupView = _activity.LayoutInflater.Inflate(Resource.Layout.PositionCell, null);
                 var position = positionGroupView.FindViewById<TextView>(Resource.Id.txtPosition);
                 var description = positionGroupView.FindViewById<TextView>(Resource.Id.txtDescription);
                 var series = positionGroupView.FindViewById<TextView>(Resource.Id.txtSeries);
@@ -272,7 +273,7 @@ namespace Nordator.Mobile.SmartMeasure.Droid
 
                 foreach (Instance instance in p.Instances)
                 {
-                    View positionInstanceView = _activity.LayoutInflater.Inflate(Resource.Layout.PositionsInstanceListRow, null);
+                    View positionInstanceView = _activity.LayoutInflater.Inflate(Resource.Layout.InstanceCell, null);
                     var index = positionInstanceView.FindViewById<TextView>(Resource.Id.txtInstanceIndex);
                     var comment = positionInstanceView.FindViewById<TextView>(Resource.Id.txtComment);
                     var locationImage = positionInstanceView.FindViewById<ImageView>(Resource.Id.imgLocationImage);
@@ -358,6 +359,8 @@ namespace Nordator.Mobile.SmartMeasure.Droid
                     if ((_positions[groupPosition].Instances[instancePosition].ID == _selectedInstance) && (_positions[groupPosition].ID == _selectedPosition))
                     {
                         positionInstanceView.SetBackgroundColor(ColorProvider.FromRGB(AppColors.PrimaryColor));
+                        selectedPos = groupPosition;
+                        selectedInst = instancePosition;
                     }
 
                     else

@@ -292,6 +292,18 @@ namespace Nordator.Mobile.SmartMeasure.Droid {
             // aapt resource value: 0x7f02003d
             public const int Icon = 2130837565;
             
+            public const int document = 2130837700;
+            
+            public const int document_attention = 2130837701;
+            
+            public const int location = 2130837702;
+            
+            public const int place_online = 2130837703;
+            
+            public const int tool_warning = 2130837704;
+            
+            public const int wrench = 2130837705;
+            
             // aapt resource value: 0x7f02003e
             public const int kamera = 2130837566;
             
@@ -558,6 +570,36 @@ namespace Nordator.Mobile.SmartMeasure.Droid {
             public const int frameLayoutZoom = 2131493003;
             
             public const int frameMain = 2131492957;
+            
+            public const int container_property_list = 2131493500;
+            
+            public const int headerFragment = 2131493501;
+            
+            public const int expandedPositionFragment = 2131493502;
+            
+            public const int textViewPositions = 2131493503;
+            
+            public const int txtPosition = 2131493504;
+            
+            public const int txtDescription = 2131493505;
+            
+            public const int txtSeries = 2131493506;
+            
+            public const int txtMeasurements = 2131493507;
+            
+            public const int txtCount = 2131493508;
+            
+            public const int imgPositionImage = 2131493509;
+            
+            public const int txtInstanceIndex = 2131493510;
+            
+            public const int txtComment = 2131493511;
+            
+            public const int imgLocationImage = 2131493512;
+            
+            public const int imgDetails = 2131493513;
+            
+            public const int imgErrors = 2131493514;
             
             public const int framePositionDim = 2131493006;
             

@@ -45,7 +45,7 @@ namespace Nordator.Mobile.SmartMeasure.Droid
 		public override View OnCreateView (LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
 		{
 			base.OnCreateView (inflater, container, savedInstanceState);
-			var view = inflater.Inflate (Resource.Layout.TEDTab, container, false);
+			var view = inflater.Inflate (Resource.Layout.TEDFragment, container, false);
 
 			framePositionDim = view.FindViewById<Widget.FrameLayout> (Resource.Id.framePositionDim);
 
@@ -116,7 +116,7 @@ namespace Nordator.Mobile.SmartMeasure.Droid
 
 		public override void OnCreateOptionsMenu (IMenu menu, MenuInflater inflater)
 		{
-			inflater.Inflate (Resource.Menu.menu_ted, menu);
+			inflater.Inflate (Resource.Menu.ElementDimensions, menu);
 
 			base.OnCreateOptionsMenu (menu, inflater);
 		}
@@ -131,7 +131,7 @@ namespace Nordator.Mobile.SmartMeasure.Droid
 					info.Show (FragmentManager, "Info");
 				}
 				break;
-			case Resource.Id.menu_trash:
+			case Resource.Id.menu_delete:
 				{
 					AlertDialog alert = new AlertDialog.Builder (Activity)
 					.SetTitle (GlobalTranslation.Instance.Tx ("Bestätigung", 500, 508))

@@ -1,5 +1,5 @@
 // Stand-in for Android (Mono.Android): expandable lists (ExpandableListView, BaseExpandableListAdapter)
-// and long clicks on views.
+// and long clicks on views, work posted to the main loop from a view.
 //
 // The list's children are the rows its adapter gives: each group's view, followed by its children's
 // views while the group is expanded (a row's index among them is its flat list position). The user's
@@ -27,6 +27,12 @@ namespace Android.Views
             var e = new LongClickEventArgs(true);
             h(this, e);
             return e.Handled;
+        }
+
+        /// <summary>Runs the action on the host's main loop (Host.RunPending); the delay is not waited for.</summary>
+        public void PostOnAnimationDelayed(Java.Lang.IRunnable action, long delayMillis)
+        {
+            Android.App.Host.Post(action.Run);
         }
 
         public class LongClickEventArgs : EventArgs

@@ -13,7 +13,7 @@ namespace Android.Widget
 {
     public enum Orientation { Horizontal = 0, Vertical = 1 }
 
-    public enum LayoutRules { LeftOf = 0, RightOf = 1, Above = 2, Below = 3, AlignParentLeft = 9, AlignParentTop = 10, AlignParentRight = 11, AlignParentBottom = 12, CenterInParent = 13, CenterHorizontal = 14, CenterVertical = 15 }
+    public enum LayoutRules { LeftOf = 0, RightOf = 1, Above = 2, Below = 3, AlignTop = 6, AlignRight = 7, AlignParentLeft = 9, AlignParentTop = 10, AlignParentRight = 11, AlignParentBottom = 12, CenterInParent = 13, CenterHorizontal = 14, CenterVertical = 15 }
 
     public enum ToastLength { Short = 0, Long = 1 }
 
