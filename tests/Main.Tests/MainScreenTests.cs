@@ -85,7 +85,8 @@ namespace Main.Tests
             Assert.Equal(first.LocationPictureGUID != "" ? Resource.Drawable.place_online : Resource.Drawable.location, Icon(Row(0, 0), Resource.Id.imgLocationImage));
             Assert.Contains(Icon(Row(0, 0), Resource.Id.imgDetails), new[] { Resource.Drawable.document, Resource.Drawable.document_attention });
             Assert.Contains(Icon(Row(0, 0), Resource.Id.imgErrors), new[] { Resource.Drawable.wrench, Resource.Drawable.tool_warning });
-            Assert.Equal(4, Host.Current.ActionBar.TabCount);
+            Assert.Equal(new[] { "Installation place", "Site dimensions", "Element dimensions", "Additional items" },
+                Enumerable.Range(0, 4).Select(i => Host.Current.ActionBar.GetTabAt(i).Text));
         }
 
         [Fact]
