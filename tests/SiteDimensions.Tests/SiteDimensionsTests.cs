@@ -324,6 +324,19 @@ namespace SiteDimensions.Tests
             Assert.False(Section(2).IsMeterLevel);
             Assert.Null(OldPage.FindViewById<MeasureLevelView>(997));
         }
+
+        [Fact]
+        public void Step11_DoorTypeChosenInTheOlderScreensDialog()
+        {
+            Host.Current.SelectMenuItem(Resource.Id.menu_door_wall_section);
+            Host.RunPending();
+            Dialog.Shown.Last().FindViewById<ImageView>(Resource.Id.imageDoor2).PerformClick();
+            Host.RunPending();
+
+            Assert.All(new[] { Section(1), Section(2) }, w => Assert.True(w.IsDoor && w.SelectedWallSection == 2));
+            Assert.Equal("Horizontal/Door/Horizontal_02", Section(1).WallSectionImageName);
+            Assert.Equal(Section(2).Details.Count, Enumerable.Range(0, OldPage.ChildCount).Select(OldPage.GetChildAt).OfType<Nordator.Mobile.Components.Droid.WSArrowView>().Count());
+        }
     }
 
     public class ByName : ITestCaseOrderer

@@ -135,7 +135,7 @@ namespace Nordator.Mobile.SmartMeasure.Droid
             }
             
             SectionDrawing.Layout(xoffset, yoffset, imageWidth + xoffset, imageHeight + yoffset);
-            statusIndicatorView.Layout(right - dp(48), top + dp(8), right - dp(8), top + dp(48));
+            statusIndicatorView.Layout(right - left - dp(48), dp(8), right - left - dp(8), dp(48));
 
             InvalidateArrows();
         }
@@ -163,7 +163,7 @@ namespace Nordator.Mobile.SmartMeasure.Droid
                 // sideways so the two do not overlap.
                 if (coord.FlexCordState == FlexibleCoordState.Start)
                 {
-                    y1 = measureLevelView.TranslationY + measureLevelView.Height;
+                    y1 = measureLevelView.TranslationY + measureLevelView.Height - yoffset;
                     if (WallSection.IndicatorState == IndicatorState.Top)
                     {
                         arrow.Animate().TranslationX(dp(40));
@@ -175,7 +175,7 @@ namespace Nordator.Mobile.SmartMeasure.Droid
                 }
                 if (coord.FlexCordState == FlexibleCoordState.End)
                 {
-                    y2 = measureLevelView.TranslationY + measureLevelView.Height;
+                    y2 = measureLevelView.TranslationY + measureLevelView.Height - yoffset;
                     if (WallSection.IndicatorState == IndicatorState.Bottom)
                     {
                         arrow.Animate().TranslationX(dp(40));

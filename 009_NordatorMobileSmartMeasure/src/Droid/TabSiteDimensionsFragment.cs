@@ -1902,13 +1902,13 @@ namespace Nordator.Mobile.SmartMeasure.Droid
                 for (int i = otherView.ChildCount - 1; i >= 0; i--) {
                     var x = otherView.GetChildAt(i);
                     if ((x is ImageView)) {
-                        if (section.Orientation == WallSectionOrientation.vertical)
+                        if (otherSection.Orientation == WallSectionOrientation.vertical)
                         {
-                            (x as ImageView).SetImageBitmap(ImageTool.DecodeResource(Resources, GetSectionResource(otherSection), !(section.InnerView), false));
+                            (x as ImageView).SetImageBitmap(ImageTool.DecodeResource(Resources, GetSectionResource(otherSection), !(otherSection.InnerView), false));
                         }
                         else
                         {
-                            (x as ImageView).SetImageBitmap(ImageTool.DecodeResource(Resources, GetSectionResource(otherSection), false, !(section.InnerView)));
+                            (x as ImageView).SetImageBitmap(ImageTool.DecodeResource(Resources, GetSectionResource(otherSection), false, !(otherSection.InnerView)));
                         }
                     } else {
                         otherView.RemoveViewAt(i);
