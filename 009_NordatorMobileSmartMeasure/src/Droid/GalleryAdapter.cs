@@ -16,6 +16,8 @@ using Nordator.Mobile.SmartMeasure.API;
 
 namespace Nordator.Mobile.SmartMeasure.Droid
 {
+    using Path = System.IO.Path;
+
     /// <summary>
     /// Builds every thumbnail in the constructor, so memory and startup time grow with the number
     /// of images.
@@ -64,9 +66,9 @@ namespace Nordator.Mobile.SmartMeasure.Droid
             // Recycles convertView when given; each row shows the bitmap already decoded for its
             // index.
             View view = convertView ??
-                _activity.LayoutInflater.Inflate(Resource.Layout.gfile_item, parent, false);
+                _activity.LayoutInflater.Inflate(Resource.Layout.GalleryItem, parent, false);
 
-            var imageView = view.FindViewById<ImageView>(Resource.Id.imageGItem);
+            var imageView = view.FindViewById<ImageView>(Resource.Id.imageGalleryItem);
 
             imageView.SetImageBitmap(_bmpList[position]);
 

@@ -130,6 +130,8 @@ namespace Nordator.Mobile.SmartMeasure.Droid
 		Fragment TabFragment(int tab)
 		{
 			switch (tab) {
+			case InstallationPlaceTab:
+				return new TabInstallationPlaceFragment();
 			case SiteDimensionsTab:
 				return new TSDFragment();
 			default:

@@ -26,6 +26,8 @@ using SQLite.Net.Attributes;
 
 namespace Nordator.Mobile.SmartMeasure.Droid
 {
+    using Color = Android.Graphics.Color;
+
     /// <summary>
     /// Shows the picture chosen for the current instance and overlays the marked rectangles of
     /// every instance in the project that uses the same picture. The current instance comes from
@@ -107,7 +109,7 @@ namespace Nordator.Mobile.SmartMeasure.Droid
             base.OnActivityCreated(savedInstanceState);
 
             RelativeLayout layoutInstallationPlace = View.FindViewById<RelativeLayout>(Resource.Id.layoutInstallationPlace);
-            img = View.FindViewById<ImageView>(Resource.Id.img);
+            img = View.FindViewById<ImageView>(Resource.Id.imageInstallationPlace);
 
             // An empty GUID means no picture is assigned to this instance.
             if (_instance.LocationPictureGUID == "")
@@ -208,8 +210,8 @@ namespace Nordator.Mobile.SmartMeasure.Droid
                         float height = item.HeightInPicture * ratio;
 
                         RelativeLayout.LayoutParams lp = new RelativeLayout.LayoutParams(Convert.ToInt32(width), Convert.ToInt32(height));
-                        lp.AddRule(LayoutRules.AlignParentLeft, Resource.Id.img);
-                        lp.AddRule(LayoutRules.AlignParentTop, Resource.Id.img);
+                        lp.AddRule(LayoutRules.AlignParentLeft, Resource.Id.imageInstallationPlace);
+                        lp.AddRule(LayoutRules.AlignParentTop, Resource.Id.imageInstallationPlace);
                         // Margins are truncated while the size is rounded, so an edge can differ
                         // by one pixel.
                         lp.LeftMargin = (int)left;
@@ -236,17 +238,17 @@ namespace Nordator.Mobile.SmartMeasure.Droid
                                     (this.Activity as MainActivity).RefreshPositionsList();
                                 }
 
-                                // Without a separate details container, the details share the list
-                                // container, so the old fragment is removed and a new one added
-                                // there. Otherwise only the details pane is replaced.
-                                if (Activity.FindViewById(Resource.Id.container_property_list_details) == null)
+                                // Without an expanded position container, the header lives in
+                                // headerFragment and is swapped by remove plus add. Otherwise the
+                                // expanded container is replaced.
+                                if (Activity.FindViewById(Resource.Id.expandedPositionFragment) == null)
                                 {
                                     DetailsFragment fragment = new DetailsFragment();
                                     
                                     FragmentTransaction transaction = FragmentManager.BeginTransaction();
 
-                                    transaction.Remove(FragmentManager.FindFragmentById<DetailsFragment>(Resource.Id.container_property_list));
-                                    transaction.Add(Resource.Id.container_property_list, fragment);
+                                    transaction.Remove(FragmentManager.FindFragmentById<DetailsFragment>(Resource.Id.headerFragment));
+                                    transaction.Add(Resource.Id.headerFragment, fragment);
                                     transaction.Commit();
                                 }
                                 else
@@ -255,7 +257,7 @@ namespace Nordator.Mobile.SmartMeasure.Droid
                                     
                                     FragmentTransaction transaction = FragmentManager.BeginTransaction();
 
-                                    transaction.Replace(Resource.Id.container_property_list_details, fragment);
+                                    transaction.Replace(Resource.Id.expandedPositionFragment, fragment);
                                     transaction.Commit();
                                 }
                             }
@@ -271,8 +273,8 @@ namespace Nordator.Mobile.SmartMeasure.Droid
         /// </summary>
         void ReloadImage()
         {
-            TextView tv1 = View.FindViewById<TextView>(Resource.Id.tv1);
-            TextView tv2 = View.FindViewById<TextView>(Resource.Id.tv2);
+            TextView tv1 = View.FindViewById<TextView>(Resource.Id.textNoPhoto);
+            TextView tv2 = View.FindViewById<TextView>(Resource.Id.textNoPhoto1);
             tv1.Text = GlobalTranslation.Instance.Tx("Kein Foto ausgewählt", 500, 512);
             tv2.Text = GlobalTranslation.Instance.Tx("Bitte tippen Sie auf das Kamerasymbol oben rechts um ein Foto auszuwählen.", 500, 513);
 
@@ -282,7 +284,7 @@ namespace Nordator.Mobile.SmartMeasure.Droid
                 tv2.Visibility = ViewStates.Gone;
                 img.Visibility = ViewStates.Visible;
 
-                string externalPath = System.Environment.GetFolderPath(System.Environment.SpecialFolder.MyDocuments);
+                string externalPath = SettingsProvider.Instance.InstPath;
 
                 string path = System.IO.Path.Combine(externalPath, PathProvider.GetPicturesFolder(), _instance.LocationPictureGUID);
 
@@ -334,19 +336,19 @@ namespace Nordator.Mobile.SmartMeasure.Droid
             Bundle savedInstanceState)
         {
             base.OnCreateView(inflater, container, savedInstanceState);
-            var view = inflater.Inflate(Resource.Layout.fragment_installation_place,
+            var view = inflater.Inflate(Resource.Layout.TabInstallationPlaceFragment,
                 container, false);
             return view;
         }
 
         public override void OnCreateOptionsMenu(IMenu menu, MenuInflater inflater)
         {
-            inflater.Inflate(Resource.Menu.smartmeasure_menu_image, menu);
+            inflater.Inflate(Resource.Menu.InstallationPlace, menu);
 
-            var item2 = menu.FindItem(Resource.Id.menuitem_image_last_image_used);
-            var item3 = menu.FindItem(Resource.Id.menuitem_image_project_folder);
-            var item5 = menu.FindItem(Resource.Id.menuitem_image_from_list);
-            var item6 = menu.FindItem(Resource.Id.menuitem_image_from_camera);
+            var item2 = menu.FindItem(Resource.Id.menu_last_image);
+            var item3 = menu.FindItem(Resource.Id.menu_project_images);
+            var item5 = menu.FindItem(Resource.Id.menu_image);
+            var item6 = menu.FindItem(Resource.Id.menu_camera);
 
             item2.SetTitle(GlobalTranslation.Instance.Tx("Vorheriges Foto", 500, 514));
             item3.SetTitle(GlobalTranslation.Instance.Tx("Projektordner", 500, 515));
@@ -354,7 +356,7 @@ namespace Nordator.Mobile.SmartMeasure.Droid
             item6.SetTitle(GlobalTranslation.Instance.Tx("Foto aufnehmen", 500, 517));
 
             // "Previous photo" is offered only after a picture has been chosen at least once.
-            if (SettingsProvider.Instance.LastImage != "")
+            if (!string.IsNullOrEmpty(SettingsProvider.Instance.LastImage))
             {
                 item2.SetVisible(true);
             }
@@ -419,6 +421,7 @@ namespace Nordator.Mobile.SmartMeasure.Droid
                             originalUri = data.Data;
                         }
                     }
+                    InsightsLogger.GetInsightsLogger().PictureChosen(originalUri == data?.Data || requestCode == reqCodeProjectGalery ? InsightsLogger.PictureSource.Gallery : InsightsLogger.PictureSource.Camera);
 
                     string imageGUID;
 
@@ -433,7 +436,7 @@ namespace Nordator.Mobile.SmartMeasure.Droid
                         imageGUID = ImageTool.getPhotoId(Activity, originalUri);
                     }
 
-                    string externalPath = System.Environment.GetFolderPath(System.Environment.SpecialFolder.MyDocuments);
+                    string externalPath = SettingsProvider.Instance.InstPath;
 
                     var outputPath = System.IO.Path.Combine(externalPath, PathProvider.GetPicturesFolder(), imageGUID + ".jpg");
 
@@ -491,13 +494,13 @@ namespace Nordator.Mobile.SmartMeasure.Droid
         {
             switch (item.ItemId)
             {
-            case Resource.Id.action_info:
+            case Resource.Id.menu_info:
                  ArticlesInfoFragment dlgAbout = new ArticlesInfoFragment();
                  dlgAbout.ShowsDialog =true;
                  dlgAbout.Show(FragmentManager, "Info");
             break;
 
-                case Resource.Id.menuitem_image_from_list:
+                case Resource.Id.menu_image:
                     Intent intent = new Intent();
                     intent.SetType("image/*");
                     intent.SetAction(Intent.ActionGetContent);
@@ -507,7 +510,7 @@ namespace Nordator.Mobile.SmartMeasure.Droid
                         Intent.CreateChooser(intent, "Select Picture"), reqCodeCameraGalery);
                     break;
 
-                case Resource.Id.menuitem_image_from_camera:
+                case Resource.Id.menu_camera:
                     Intent intentCamera = new Intent(Android.Provider.MediaStore.ActionImageCapture);
 
                     // A new GUID in the name keeps each photo from overwriting an earlier one in
@@ -519,7 +522,7 @@ namespace Nordator.Mobile.SmartMeasure.Droid
                     StartActivityForResult(intentCamera, reqCodeCameraGalery);
                     break;
 
-                case Resource.Id.menuitem_image_project_folder:
+                case Resource.Id.menu_project_images:
                     Intent intentGallery = new Intent(Activity, typeof(GalleryActivity));
 
                     var dir = System.IO.Path.Combine(SettingsProvider.Instance.InstPath, PathProvider.GetPicturesFolder());
@@ -531,12 +534,13 @@ namespace Nordator.Mobile.SmartMeasure.Droid
                     break;
 
                 // Uses a GUID copied earlier, so the file is already in the pictures folder.
-                case Resource.Id.menuitem_image_last_image_used:
+                case Resource.Id.menu_last_image:
                     SetImage(SettingsProvider.Instance.LastImage);
+                    InsightsLogger.GetInsightsLogger().PictureChosen(InsightsLogger.PictureSource.Previous);
                     _project.HasChanges = true;
                     break;
 
-                case Resource.Id.menuitem_image_delete:
+                case Resource.Id.menu_delete:
                     AlertDialog dlg = new AlertDialog.Builder(Activity)
                         .SetTitle(GlobalTranslation.Instance.Tx("Bestätigung", 500, 518))
                         .SetMessage(GlobalTranslation.Instance.Tx("Soll das Element wirklich gelöscht werden?", 500, 519))

@@ -28,7 +28,7 @@ namespace Android.Widget
         public void NotifyDataSetChanged() { var h = Changed; if (h != null) h(); }
     }
 
-    public class GridView : ViewGroup
+    public partial class GridView : ViewGroup
     {
         IListAdapter adapter;
 
@@ -72,7 +72,7 @@ namespace Android.Widget
 namespace Android.Net
 {
     /// <summary>A file's address (file://...).</summary>
-    public class Uri : Java.Lang.Object
+    public partial class Uri : Java.Lang.Object
     {
         Uri(string path) { Path = path; }
 

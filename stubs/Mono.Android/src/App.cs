@@ -135,14 +135,14 @@ namespace Android.App
     }
 
     /// <summary>The Android system's part for one app: the back stack of activities and the main loop.</summary>
-    public static class Host
+    public static partial class Host
     {
         static readonly List<Activity> stack = new List<Activity>();
         static readonly Queue<Action> queue = new Queue<Action>();
         static Thread mainThread;
 
         /// <summary>The app's data folder (files/ and shared_prefs/ below it).</summary>
-        public static string DataDir = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "android-stand-in");
+        public static string DataDir = Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.LocalApplicationData), "android-stand-in");
 
         public static Activity Current { get { lock (stack) return stack.Count == 0 ? null : stack[stack.Count - 1]; } }
 
@@ -248,6 +248,7 @@ namespace Android.App
             bool wasCurrent = Current == activity;
             activity.PerformDestroy();
             lock (stack) stack.Remove(activity);
+            DeliverResult(activity);
             if (wasCurrent && Current != null) Current.PerformResume();
         }
     }
@@ -266,7 +267,7 @@ namespace Android.Views
 
 namespace Android.OS
 {
-    public class Bundle : Java.Lang.Object { }
+    public partial class Bundle : Java.Lang.Object { }
 }
 
 namespace Android.Runtime

@@ -12,7 +12,7 @@ using Android.Views.InputMethods;
 
 namespace Android.Content
 {
-    public abstract class Context : Java.Lang.Object
+    public abstract partial class Context : Java.Lang.Object
     {
         public const string LayoutInflaterService = "layout_inflater";
         public const string InputMethodService = "input_method";
@@ -257,7 +257,7 @@ namespace Android.Content
 namespace Android.Content
 {
     /// <summary>What to start (an activity type) and the extras it is given.</summary>
-    public class Intent : Java.Lang.Object
+    public partial class Intent : Java.Lang.Object
     {
         readonly Dictionary<string, object> extras = new Dictionary<string, object>();
 

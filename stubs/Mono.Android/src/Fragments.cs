@@ -90,7 +90,7 @@ namespace Android.App
         }
     }
 
-    public class Fragment : Java.Lang.Object
+    public partial class Fragment : Java.Lang.Object
     {
         internal const int Created = 1, ActivityCreated = 2, Started = 3, Resumed = 4;
 

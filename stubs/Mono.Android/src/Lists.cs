@@ -82,7 +82,7 @@ namespace Android.Widget
         public void NotifyDataSetInvalidated() { var h = Changed; if (h != null) h(); }
     }
 
-    public class AdapterView
+    public partial class AdapterView
     {
         public class ItemLongClickEventArgs : EventArgs
         {

@@ -169,8 +169,8 @@ namespace Android.Graphics
         public void DrawPath(Path path, Paint paint) { DrawCount++; }
     }
 
-    /// <summary>Keeps the scale; the stand-in's bitmaps have no pixels to move.</summary>
-    public class Matrix : Java.Lang.Object
+    /// <summary>Keeps the scale (and the rotation, Results.cs); the stand-in's bitmaps have no pixels to move.</summary>
+    public partial class Matrix : Java.Lang.Object
     {
         public float ScaleX { get; private set; } = 1f;
         public float ScaleY { get; private set; } = 1f;
@@ -185,10 +185,11 @@ namespace Android.Graphics
 
     public partial class Bitmap
     {
-        /// <summary>The part of the source transformed by the matrix (a mirror keeps the size).</summary>
+        /// <summary>The part of the source transformed by the matrix (a mirror keeps the size, a quarter turn swaps it), with the source's file content.</summary>
         public static Bitmap CreateBitmap(Bitmap source, int x, int y, int width, int height, Matrix m, bool filter)
         {
-            return new Bitmap((int)Math.Abs(width * m.ScaleX), (int)Math.Abs(height * m.ScaleY));
+            if (m.Rotation % 180 != 0) { int w = width; width = height; height = w; }
+            return new Bitmap((int)Math.Abs(width * m.ScaleX), (int)Math.Abs(height * m.ScaleY)) { Encoded = source.Encoded };
         }
     }
 

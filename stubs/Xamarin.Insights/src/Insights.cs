@@ -1,4 +1,5 @@
-// Stand-in for the Xamarin.Insights analytics service (discontinued): it accepts the calls and sends nothing.
+// Stand-in for the Xamarin.Insights analytics service (discontinued): it accepts the calls and sends nothing;
+// tracked events are recorded in Tracked, newest last.
 using System.Collections.Generic;
 
 namespace Xamarin
@@ -16,8 +17,12 @@ namespace Xamarin
 		{
 		}
 
+		public static readonly List<KeyValuePair<string, IDictionary<string, string>>> Tracked = new List<KeyValuePair<string, IDictionary<string, string>>>();
+
 		public static void Track(string trackIdentifier, IDictionary<string, string> table = null)
 		{
+			lock (Tracked)
+				Tracked.Add(new KeyValuePair<string, IDictionary<string, string>>(trackIdentifier, table));
 		}
 	}
 }
