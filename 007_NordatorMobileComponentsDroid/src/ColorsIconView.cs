@@ -41,6 +41,7 @@ namespace Nordator.Mobile.Components.Droid
         {
             // Selecting a colour only affects shapes created after this point.
             DrawManager.CurrentColor = IconColor;
+            SketchManager.currentColor = IconColor;
         }
 
         protected override void OnDraw(Canvas canvas)

@@ -48,6 +48,7 @@ namespace Nordator.Mobile.Components.Droid
             { 
                 DrawManager.CurrentFunction = DrawingFunction;
             }
+            SketchManager.currentFunction = (SketchManager.DrawingFunctions)Enum.Parse(typeof(SketchManager.DrawingFunctions), DrawManager.CurrentFunction.ToString());
         }
 
         /// <summary>

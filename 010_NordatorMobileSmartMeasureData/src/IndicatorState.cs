@@ -7,6 +7,9 @@ namespace Nordator.Mobile.SmartMeasure.Data
     {
         Top,
         Middle,
-        Bottom
+        Bottom,
+        Canceled,
+        Done,
+        Untouched
     }
 }

@@ -8,14 +8,13 @@ using Android.OS;
 using Android.Runtime;
 using Android.Views;
 using Android.Widget;
-using Android.Animation;
 using Android.Text;
 using Android.Graphics;
-using Android.Database;
 using Android.Provider;
 using Nordator.Mobile.Components.Droid;
 using Nordator.Mobile.SmartMeasure.API;
 using Nordator.Framework.Translation;
+using Path = System.IO.Path;
 
 namespace Nordator.Mobile.SmartMeasure.Droid
 {
@@ -55,13 +54,13 @@ namespace Nordator.Mobile.SmartMeasure.Droid
         /// </summary>
         public override View GetView(int position, View convertView, ViewGroup parent)
         {
-            convertView = _activity.LayoutInflater.Inflate(Resource.Layout.additional_item, null);
+            convertView = _activity.LayoutInflater.Inflate(Resource.Layout.CommentCell, null);
 
-            TextView textCommentTitle = convertView.FindViewById<TextView>(Resource.Id.textAdditionalCommentTitle);
-            TextView textCommentDate = convertView.FindViewById<TextView>(Resource.Id.textAdditionalCommentDate);
-            TextView textCommentText = convertView.FindViewById<TextView>(Resource.Id.textAdditionalCommentText);
-            ImageView imageAdditionalViewImg = convertView.FindViewById<ImageView>(Resource.Id.imageAdditionalItemImage);
-            LinearLayout commentBack = convertView.FindViewById<LinearLayout>(Resource.Id.commentBack);
+            TextView textCommentTitle = convertView.FindViewById<TextView>(Resource.Id.textCommentTitle);
+            TextView textCommentDate = convertView.FindViewById<TextView>(Resource.Id.textDate);
+            TextView textCommentText = convertView.FindViewById<TextView>(Resource.Id.textTextPreview);
+            ImageView imageAdditionalViewImg = convertView.FindViewById<ImageView>(Resource.Id.imageCommentPreview);
+            LinearLayout commentBack = convertView.FindViewById<LinearLayout>(Resource.Id.layoutCommentCell);
 
             textCommentTitle.Hint = GlobalTranslation.Instance.Tx("Beschreibung", 500, 454);
             textCommentTitle.Text = _comments[position].PreviewText;
@@ -77,7 +76,7 @@ namespace Nordator.Mobile.SmartMeasure.Droid
                 // and the title loses focus.
                 if (e.ActionId == Android.Views.InputMethods.ImeAction.Done)
                 {
-                    TextView descView = _activity.FindViewById<TextView>(Resource.Id.positionDescValue);
+                    TextView descView = _activity.FindViewById<TextView>(Resource.Id.editDescriptionText);
                     descView.RequestFocus();
 
                     Android.Views.InputMethods.InputMethodManager imm = _activity.GetSystemService(Android.Content.Context.InputMethodService) as Android.Views.InputMethods.InputMethodManager;

@@ -159,6 +159,11 @@ namespace Android.Widget
 
         public void SetHintTextColor(Color color) { CurrentHintTextColor = color; }
 
+        /// <summary>Whether focusing the field selects its whole text.</summary>
+        public bool SelectAllOnFocus { get; private set; }
+
+        public void SetSelectAllOnFocus(bool selectAllOnFocus) { SelectAllOnFocus = selectAllOnFocus; }
+
         internal override int WrapWidth() { return (int)new Paint { TextSize = TextSize * Resources.DisplayMetrics.ScaledDensity }.MeasureText(text.Length > 0 ? text : Hint) + PaddingLeft + PaddingRight; }
         internal override int WrapHeight() { return (int)(TextSize * Resources.DisplayMetrics.ScaledDensity * 1.2f) + PaddingTop + PaddingBottom; }
 

@@ -1,0 +1,194 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Android.App;
+using Android.Views;
+using Android.Widget;
+using Nordator.Mobile.Components.Droid;
+using Nordator.Mobile.SmartMeasure.API;
+using Nordator.Mobile.SmartMeasure.Data;
+using Nordator.Mobile.SmartMeasure.Droid;
+using Xunit;
+using Xunit.Abstractions;
+using Xunit.Sdk;
+using Resource = Nordator.Mobile.SmartMeasure.Droid.Resource;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace AdditionalItems.Tests
+{
+    /// <summary>
+    /// The additional-items tab of the demo project's first instance, step by step in one
+    /// installation (steps run in the order of their names).
+    /// </summary>
+    [TestCaseOrderer("AdditionalItems.Tests.ByName", "AdditionalItems.Tests")]
+    public class AdditionalItemsTests
+    {
+        static readonly string DataDir = Path.Combine(Path.GetTempPath(), "smartmeasure-ai-" + Guid.NewGuid().ToString("N"));
+        const int AdditionalTab = 3;
+
+        static AdditionalItemsTests()
+        {
+            Android.Content.Res.Resources.Designers.Add(typeof(Resource));
+            Android.Content.Res.Resources.Directory = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Resources");
+            Host.DataDir = DataDir;
+        }
+
+        static T View<T>(int id) where T : Android.Views.View { return Host.Current.FindViewById<T>(id); }
+
+        static Comments Comments { get { return ProjectsProvider.Instance.GetCurrnetInstance().Comments; } }
+
+        static GridView Grid { get { return View<GridView>(Resource.Id.gridComments); } }
+
+        static T Row<T>(int index, int id) where T : Android.Views.View { return Grid.GetChildAt(index).FindViewById<T>(id); }
+
+        /// <summary>The comments as stored.</summary>
+        static Comments Stored()
+        {
+            var stored = new Comments(ProjectsProvider.Instance.GetCurrnetInstance());
+            stored.Load();
+            return stored;
+        }
+
+        static void ShowTab(int tab)
+        {
+            Host.Current.ActionBar.SelectTab(Host.Current.ActionBar.GetTabAt(tab));
+            Host.RunPending();
+        }
+
+        static long clock = 1000;
+
+        /// <summary>One finger on the screen: down at the first point, through the others, up at the last.</summary>
+        static void Touch(params float[] xy)
+        {
+            var screen = Host.Current.Window.DecorView;
+            long down = clock += 1000;
+            screen.DispatchTouchEvent(MotionEvent.Obtain(down, down, MotionEventActions.Down, xy[0], xy[1], MetaState.None));
+            for (int i = 2; i < xy.Length; i += 2)
+                screen.DispatchTouchEvent(MotionEvent.Obtain(down, clock += 100, MotionEventActions.Move, xy[i], xy[i + 1], MetaState.None));
+            screen.DispatchTouchEvent(MotionEvent.Obtain(down, clock += 50, MotionEventActions.Up, xy[xy.Length - 2], xy[xy.Length - 1], MetaState.None));
+        }
+
+        static List<SketchView> Sketch()
+        {
+            var layout = View<SketchLayout>(Resource.Id.layoutSketch);
+            return Enumerable.Range(0, layout.ChildCount).Select(i => (SketchView)layout.GetChildAt(i)).ToList();
+        }
+
+        static float[] Xy(SketchView o) { return o.coords.SelectMany(p => new[] { p.X, p.Y }).ToArray(); }
+
+        [Fact]
+        public void Step1_ATextCommentIsAddedAndItsTextEdited()
+        {
+            Host.Start<MainActivity>();
+            View<RadioButton>(Resource.Id.radioMetric).PerformClick();
+            View<CheckBox>(Resource.Id.checkBoxCreateDemo).PerformClick();
+            View<Button>(Resource.Id.OkButton).PerformClick();
+            Host.RunUntil(() => Host.Current is MainActivity);
+            var provider = ProjectsProvider.Instance;
+            var position = provider.LoadPositionsMainList(provider.ProjID)[0];
+            provider.PosID = position.ID;
+            provider.InstID = position.Instances[0].ID;
+            ((MainActivity)Host.Current).ShowSelectedInstance();
+            ShowTab(AdditionalTab);
+            int count = Grid.ChildCount;
+
+            Host.Current.SelectMenuItem(Resource.Id.menu_add_text);
+            Assert.Equal(count + 1, Grid.ChildCount);
+            Row<LinearLayout>(count, Resource.Id.layoutCommentCell).PerformClick();
+            Host.RunPending();
+            View<EditText>(Resource.Id.editTextEditor).Text = "Sill 20 mm lower";
+            Host.Current.SelectMenuItem(Resource.Id.menu_SaveText);
+            Host.RunPending();
+
+            Assert.IsType<MainActivity>(Host.Current);
+            Assert.Equal("Sill 20 mm lower", Row<TextView>(count, Resource.Id.textTextPreview).Text);
+            var comment = Stored().Last();
+            Assert.Equal(Comments.CommentType.Text, comment.CommentType);
+            Assert.Equal("Sill 20 mm lower", File.ReadAllText(comment.FilePath));
+        }
+
+        [Fact]
+        public void Step2_APictureCommentIsSketchedSavedAndShownAgainWhenReopened()
+        {
+            Host.CameraImage = Directory.GetFiles(Path.Combine(SettingsProvider.Instance.InstPath, PathProvider.GetPicturesFolder()), "*.jpg")[0];
+            int count = Grid.ChildCount;
+            Host.Current.SelectMenuItem(Resource.Id.menu_camera);
+            Host.RunPending();
+
+            Assert.Equal(count + 1, Grid.ChildCount);
+            Assert.Equal(100, Row<ImageView>(count, Resource.Id.imageCommentPreview).Drawable.IntrinsicWidth);
+            Row<LinearLayout>(count, Resource.Id.layoutCommentCell).PerformClick();
+            Host.RunPending();
+            Touch(100, 400, 200, 400, 300, 400);
+            View<ImageView>(Resource.Id.imgIcoLinieFrei).PerformClick();
+            var green = (ColorsIconView)View<ToolBarLayout>(Resource.Id.layoutSubToolbar).GetChildAt(2);
+            green.PerformClick();
+            Touch(100, 700, 150, 720, 200, 700);
+            View<ImageView>(Resource.Id.imgIcoTextFeld).PerformClick();
+            Touch(400, 500, 500, 550, 600, 600);
+            Touch(500, 550);
+            Touch(500, 550);
+            PopupWindow.Showing.Last().ContentView.FindViewById<EditText>(Nordator.Mobile.Components.Droid.Resource.Id.editText).Append("Sill");
+            Host.Current.SelectMenuItem(Resource.Id.menu_Save);
+            Host.RunPending();
+
+            Assert.IsType<MainActivity>(Host.Current);
+            var comment = Comments.Last();
+            Assert.True(comment.Edited);
+            Assert.Equal(3, SketchXML.LoadFromXML(Path.Combine(comment.Folder, comment.XmlFileName)).DrawnObjects.Count);
+            Row<LinearLayout>(count, Resource.Id.layoutCommentCell).PerformClick();
+            Host.RunPending();
+            Assert.True(View<ImageView>(Resource.Id.imageSketch).Drawable.IntrinsicWidth > 0);
+            var shown = Sketch();
+            Assert.Equal(new[] { 100f, 400, 300, 400 }, Xy(Assert.IsType<SketchArrowView>(shown[0])));
+            var line = Assert.IsType<FreeLineView>(shown[1]);
+            Assert.Equal("Sill", Assert.IsType<SketchTextFieldView>(shown[2]).text);
+            Assert.Equal(new[] { 100f, 700 }, Xy(line).Take(2));
+            Assert.Equal(green.IconColor.ToArgb(), line.color.ToArgb());
+            Host.Current.OnBackPressed();
+            Host.RunPending();
+        }
+
+        [Fact]
+        public void Step3_ARenamedTitleIsStoredWhenTheTabIsLeft()
+        {
+            var title = Row<EditText>(0, Resource.Id.textCommentTitle);
+            title.Text = "Sill";
+            title.OnEditorAction(Android.Views.InputMethods.ImeAction.Done);
+            Assert.True(View<EditText>(Resource.Id.editDescriptionText).IsFocused);
+            ShowTab(0);
+
+            Assert.Equal("Sill", Stored()[0].PreviewText);
+            ShowTab(AdditionalTab);
+            Assert.Equal("Sill", Row<EditText>(0, Resource.Id.textCommentTitle).Text);
+        }
+
+        [Fact]
+        public void Step4_ALongPressDeletesACommentOnlyWhenConfirmed()
+        {
+            int count = Grid.ChildCount;
+            var comment = Comments[0];
+            Row<LinearLayout>(0, Resource.Id.layoutCommentCell).PerformLongClick();
+            AlertDialog.Shown.Last().GetButton((int)Android.Content.DialogButtonType.Negative).PerformClick();
+
+            Assert.Equal(count, Grid.ChildCount);
+            Assert.Equal(1f, Grid.GetChildAt(0).ScaleX);
+            Row<LinearLayout>(0, Resource.Id.layoutCommentCell).PerformLongClick();
+            AlertDialog.Shown.Last().GetButton((int)Android.Content.DialogButtonType.Positive).PerformClick();
+
+            Assert.Equal(count - 1, Grid.ChildCount);
+            Assert.DoesNotContain(Stored(), c => c.GUID == comment.GUID);
+            Assert.False(Directory.Exists(comment.Folder));
+        }
+    }
+
+    public class ByName : ITestCaseOrderer
+    {
+        public IEnumerable<TTestCase> OrderTestCases<TTestCase>(IEnumerable<TTestCase> testCases) where TTestCase : ITestCase
+        {
+            return testCases.OrderBy(t => t.TestMethod.Method.Name);
+        }
+    }
+}
