@@ -16,6 +16,7 @@ using Nordator.Mobile.SmartMeasure.API;
 using Nordator.Mobile.SmartMeasure.Data;
 using Nordator.Mobile.SmartMeasure.Droid;
 using Nordator.Framework.Translation;
+using Color = Android.Graphics.Color;
 
 namespace Nordator.Mobile.SmartMeasure.Droid
 {
@@ -68,7 +69,7 @@ namespace Nordator.Mobile.SmartMeasure.Droid
 		{
 			base.OnCreateView(inflater, container, savedInstanceState);
 
-			View v = inflater.Inflate(Resource.Layout.TabElementDimensionsFragmentLayout, container, false);
+			View v = inflater.Inflate(Resource.Layout.TabElementDimensionsFragment, container, false);
 
 			return v;
 		}
@@ -360,6 +361,11 @@ namespace Nordator.Mobile.SmartMeasure.Droid
 					arrow.comText.Text = "";
 				}
 				layoutPositionDim.AddView(arrow);
+				// The switch sits at the arrow's start, turned like the arrow, as ShowAutoSwich expects.
+				autoSwitch.X = arrow.X;
+				autoSwitch.Y = arrow.Y;
+				autoSwitch.Rotation = item.Orientation == 1 ? 0 : 90;
+				layoutPositionDim.AddView(autoSwitch, layoutParams2);
 				if (_isInch)
 				{
 					
@@ -431,9 +437,6 @@ namespace Nordator.Mobile.SmartMeasure.Droid
 							}
 							beginEdit = false;
 						}
-						// Every keystroke is written into the stored dimension, even before the
-						// edit is confirmed with the editor action.
-						_instance.PositionDimensions.Where(x => x.CoordinateID == item.ID && x.InstanceID == _instance.ID).ToList()[0].Value = arrow.dimText.Text;
 					};
 
 					arrow.dimText.EditorAction += (object sender, TextView.EditorActionEventArgs e) =>
@@ -475,9 +478,14 @@ namespace Nordator.Mobile.SmartMeasure.Droid
 
 		private bool SetValueAndAutoCalc(int coordID, string valueToSet)
 		{
+			// A refused value is taken back, so the model keeps the last accepted one.
+			PositionDimension edited = null;
+			string oldValue = null;
 			try
 			{
-				_instance.PositionDimensions.Where(x => x.CoordinateID == coordID && x.InstanceID == this._instance.ID).ToList()[0].Value = valueToSet;
+				edited = _instance.PositionDimensions.Where(x => x.CoordinateID == coordID && x.InstanceID == this._instance.ID).ToList()[0];
+				oldValue = edited.Value;
+				edited.Value = valueToSet;
 			}
 			catch (Exception)
 			{
@@ -498,6 +506,7 @@ namespace Nordator.Mobile.SmartMeasure.Droid
 				// automatic; otherwise the result would be undefined and the edit is rejected.
 				if (listOfDims.Where(x => x.IsAutoCalced == true && x.Full == false).ToList().Count != 0)
 				{
+					edited.Value = oldValue;
 					return false;
 				}
 				else //Autocalc is posible
@@ -524,6 +533,7 @@ namespace Nordator.Mobile.SmartMeasure.Droid
 					// since there is nothing to absorb the difference.
 					if (at == 0 && calc != 0)
 					{
+						edited.Value = oldValue;
 						return false;
 					}
 					// A shortfall of up to half a unit is tolerated, so totals that differ from
@@ -531,6 +541,7 @@ namespace Nordator.Mobile.SmartMeasure.Droid
 					// fixed parts exceed the total.
 					if (calc < (-0.5))
 					{
+						edited.Value = oldValue;
 						return false;
 					}
 					foreach (PositionDimension dim in listOfDims.Where(x => x.Full == false && x.IsAutoCalced == true))
@@ -561,10 +572,9 @@ namespace Nordator.Mobile.SmartMeasure.Droid
 				float tmpPosDimValue = Globalization.floatParse(tmpPosDim.Value);
 				float tmpPosDimValueDefault = Globalization.floatParse(tmpPosDim.DefaultValue);
 				float dim_difference = Math.Abs(tmpPosDimValue - tmpPosDimValueDefault);
-				// The allowed deviation is a fraction of the new value, not the default, e.g.
-				// threshold setting 10 gives 0.1, so a new total of 1100 may differ from its
-				// default by up to 110.
-				float max_threshold = tmpPosDimValue * _dimensionChangeThreshold;
+				// The allowed deviation is a fraction of the default, as the message's percentage
+				// is, e.g. threshold setting 10 gives 0.1, so a default of 1000 may change by 100.
+				float max_threshold = tmpPosDimValueDefault * _dimensionChangeThreshold;
 				if (dim_difference > max_threshold)
 				{
 					//Create warning dialog
@@ -649,7 +659,7 @@ namespace Nordator.Mobile.SmartMeasure.Droid
 
 		public override void OnCreateOptionsMenu(IMenu menu, MenuInflater inflater)
 		{
-			inflater.Inflate(Resource.Menu.MenuProjDesc, menu);
+			inflater.Inflate(Resource.Menu.ElementDimensions, menu);
 			base.OnCreateOptionsMenu(menu, inflater);
 		}
 
