@@ -134,6 +134,8 @@ namespace Nordator.Mobile.SmartMeasure.Droid
 				return new TabInstallationPlaceFragment();
 			case SiteDimensionsTab:
 				return new TSDFragment();
+			case ElementDimensionsTab:
+				return new TEDFragment();
 			case AdditionalItemsTab:
 				return new TabAdditionalFragment();
 			default:

@@ -285,6 +285,7 @@ namespace Android.Views
 
         void Detach(View v)
         {
+            ClearFocusWithin(v);
             v.Parent = null;
             if (touchTarget == v) touchTarget = null;
             RequestLayout();

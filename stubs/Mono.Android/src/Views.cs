@@ -84,7 +84,7 @@ namespace Android.Views
         public const int DoubleTapTimeout = 300;
 
         readonly IOnGestureListener listener;
-        MotionEvent lastDown;
+        MotionEvent lastDown, lastMove;
         bool moved;
 
         public GestureDetector(IOnGestureListener listener) { this.listener = listener; }
@@ -110,11 +110,15 @@ namespace Android.Views
                         return handled;
                     }
                     lastDown = e;
+                    lastMove = null;
                     moved = false;
                     return listener.OnDown(e);
                 case MotionEventActions.Move:
                     if (lastDown != null && Math.Abs(e.GetX() - lastDown.GetX()) + Math.Abs(e.GetY() - lastDown.GetY()) > 16) moved = true;
-                    break;
+                    if (lastDown == null || !moved || e.PointerCount > 1) break;
+                    var from = lastMove ?? lastDown;
+                    lastMove = e;
+                    return listener.OnScroll(lastDown, e, from.GetX() - e.GetX(), from.GetY() - e.GetY());
                 case MotionEventActions.PointerDown:
                     moved = true;
                     break;
@@ -125,6 +129,7 @@ namespace Android.Views
         public interface IOnGestureListener
         {
             bool OnDown(MotionEvent e);
+            bool OnScroll(MotionEvent e1, MotionEvent e2, float distanceX, float distanceY);
         }
 
         public interface IOnDoubleTapListener
@@ -136,6 +141,7 @@ namespace Android.Views
         {
             public virtual bool OnDown(MotionEvent e) { return false; }
             public virtual bool OnDoubleTap(MotionEvent e) { return false; }
+            public virtual bool OnScroll(MotionEvent e1, MotionEvent e2, float distanceX, float distanceY) { return false; }
         }
 
         public class DoubleTapEventArgs : EventArgs
@@ -197,6 +203,13 @@ namespace Android.Views
             bool OnScale(ScaleGestureDetector detector);
             bool OnScaleBegin(ScaleGestureDetector detector);
             void OnScaleEnd(ScaleGestureDetector detector);
+        }
+
+        public class SimpleOnScaleGestureListener : Java.Lang.Object, IOnScaleGestureListener
+        {
+            public virtual bool OnScale(ScaleGestureDetector detector) { return false; }
+            public virtual bool OnScaleBegin(ScaleGestureDetector detector) { return true; }
+            public virtual void OnScaleEnd(ScaleGestureDetector detector) { }
         }
     }
 
