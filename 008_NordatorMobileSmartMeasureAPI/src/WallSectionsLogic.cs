@@ -267,11 +267,11 @@ namespace Nordator.Mobile.SmartMeasure.API
                         }
                     }
 
-                    // With meter level on, a Canceled indicator takes a single reading, like the
+                    // With meter level on, a level in the middle takes a single reading, like the
                     // case without meter level.
                     if(direction == MeasureDirection.Up &&
                        this.WallSections[bId].IsMeterLevel &&
-                        this.WallSections[bId].IndicatorState == IndicatorState.Canceled &&
+                        this.WallSections[bId].IndicatorState == IndicatorState.Middle &&
                        this.secoundValue == 0) 
                     {
                         if(OnMeasureReceived != null)
@@ -287,7 +287,7 @@ namespace Nordator.Mobile.SmartMeasure.API
 
                     if (direction == MeasureDirection.Down && 
                         this.WallSections[bId].IsMeterLevel && 
-                        this.WallSections[bId].IndicatorState == IndicatorState.Canceled &&
+                        this.WallSections[bId].IndicatorState == IndicatorState.Middle &&
                         this.secoundValue == 0)
                     {
                         if (OnMeasureReceived != null)
@@ -302,15 +302,16 @@ namespace Nordator.Mobile.SmartMeasure.API
                         this.secoundValue = 0;
                     }
 
-                    // Meter-level two-step case: the first pass moves lastValue into secoundValue
-                    // and waits; the second pass applies both values to the back section.
+                    // Meter-level two-step case (level at the bottom, both readings up; at the top,
+                    // both down): the first pass moves lastValue into secoundValue and waits; the
+                    // second pass applies both values to the back section.
                     if ((direction == MeasureDirection.Up &&
                         this.WallSections[bId].IsMeterLevel &&
-                        this.WallSections[bId].IndicatorState == IndicatorState.Done)
+                        this.WallSections[bId].IndicatorState == IndicatorState.Bottom)
                         ||
                         (direction == MeasureDirection.Down && 
                         this.WallSections[bId].IsMeterLevel && 
-                        this.WallSections[bId].IndicatorState == IndicatorState.Untouched))
+                        this.WallSections[bId].IndicatorState == IndicatorState.Top))
                     {
 
                         if (this.secoundValue != 0)

@@ -7,9 +7,6 @@ namespace Nordator.Mobile.SmartMeasure.Data
     {
         Top,
         Middle,
-        Bottom,
-        Canceled,
-        Done,
-        Untouched
+        Bottom
     }
 }

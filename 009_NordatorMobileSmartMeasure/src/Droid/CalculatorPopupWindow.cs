@@ -81,6 +81,9 @@ namespace Nordator.Mobile.SmartMeasure.Droid
 
         private void BtInterface_OnReceiveMeasurement(float value, float inclination)
         {
+            // The meter's inclination follows its distance as a reading of its own, with distance 0.
+            if (value == 0)
+                return;
             logic = new CalculatorLogic(value.ToString());
             textValue.Text = logic.Value;
         }

@@ -52,6 +52,9 @@ namespace Android.Content
         public Intent RegisterReceiver(BroadcastReceiver receiver, IntentFilter filter) { BroadcastReceiver.Register(receiver, filter); return null; }
 
         public void UnregisterReceiver(BroadcastReceiver receiver) { BroadcastReceiver.Unregister(receiver); }
+
+        /// <summary>The receivers registered for the intent's action get it on the main loop (Bluetooth.cs).</summary>
+        public void SendBroadcast(Intent intent) { BroadcastReceiver.Send(this, intent); }
     }
 
     /// <summary>A context of the stand-in host: the services are made once per context.</summary>
