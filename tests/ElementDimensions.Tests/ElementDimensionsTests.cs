@@ -267,6 +267,27 @@ namespace ElementDimensions.Tests
             Assert.Equal("Values are incorrect!", Toast.Shown.Last().Text);
         }
 
+        static void Touch(MotionEventActions action, long time, float x, float y)
+        {
+            View<FrameLayout>(Resource.Id.framePositionDim).DispatchTouchEvent(MotionEvent.Obtain(0, time, action, x, y, MetaState.None));
+        }
+
+        [Fact]
+        public void Step14_TheOldScreensDrawingPansAndADoubleTapPutsItBack()
+        {
+            ShowOld();
+            var layout = View<FrameLayout>(Resource.Id.layoutPositionDim);
+            Touch(MotionEventActions.Down, 0, 500, 500);
+            Touch(MotionEventActions.Move, 50, 400, 450);
+            Touch(MotionEventActions.Up, 100, 400, 450);
+            Assert.Equal(new[] { -100f, -50f }, new[] { layout.TranslationX, layout.TranslationY });
+
+            Touch(MotionEventActions.Down, 1000, 400, 450);
+            Touch(MotionEventActions.Up, 1050, 400, 450);
+            Touch(MotionEventActions.Down, 1200, 400, 450);
+            Assert.Equal(new[] { 0f, 0f }, new[] { layout.TranslationX, layout.TranslationY });
+        }
+
         /// <summary>The door's vertical parts, as an import of a door with transom would give them.</summary>
         static void AddDoorAndTransomParts(Position door)
         {
