@@ -248,8 +248,8 @@ namespace Nordator.Mobile.SmartMeasure.API
             if (project.Version < 10)
             {
                 string ZipTo = Path.Combine(_fileSystem.Pathes.InstallationPath, PathProvider.GetUploadFolder());
-                // The zip source is the whole upload folder, not just this project's subfolder.
-                string ZipFrom = Path.Combine(_fileSystem.Pathes.InstallationPath, PathProvider.GetUploadFolder());
+                // The zip source is this project's subfolder; the archive lies beside it.
+                string ZipFrom = Path.Combine(_fileSystem.Pathes.InstallationPath, PathProvider.GetUploadFolder(), project.GUID);
                 ZipToFile(ZipTo, ZipFrom, project.GUID);
             }
                     

@@ -257,12 +257,12 @@ namespace Nordator.Mobile.SmartMeasure.API
         }
 
         /// <summary>
-        /// Tracking is skipped when Insights is not initialized, so events raised before
-        /// initialization are dropped rather than queued.
+        /// Tracking is skipped when Insights is not initialized or feedback is off, so events
+        /// raised before initialization are dropped rather than queued.
         /// </summary>
         private static void SendInformationToInsights(String trackedEvent, Dictionary<String, String> dict)
         {
-            if (Insights.IsInitialized)
+            if (Insights.IsInitialized && SettingsProvider.Instance.SendFeedback)
             {
                 Insights.Track(trackedEvent, dict);
             }

@@ -28,8 +28,12 @@ public partial class AppWebservice : System.Web.Services.Protocols.SoapHttpClien
     private System.Threading.SendOrPostCallback FinishPendingUpdateOperationCompleted;
     
     /// <remarks/>
-    public AppWebservice() {
-        this.Url = Nordator.Mobile.SmartMeasure.API.SettingsProvider.Instance.ServiceURL;
+    public AppWebservice() : this(Nordator.Mobile.SmartMeasure.API.SettingsProvider.Instance.ServiceURL) {
+    }
+    
+    /// <remarks/>
+    public AppWebservice(string serviceUrl) {
+        this.Url = serviceUrl;
     }
     
     /// <remarks/>

@@ -26,8 +26,12 @@ public partial class SmartMeasureService : System.Web.Services.Protocols.SoapHtt
     private System.Threading.SendOrPostCallback GetLogiKalExportOperationCompleted;
     
     /// <remarks/>
-    public SmartMeasureService() {
-        this.Url = new System.Uri(new System.Uri(Nordator.Mobile.SmartMeasure.API.SettingsProvider.Instance.ServiceURL), "SmartMeasureService.svc").ToString();
+    public SmartMeasureService() : this(Nordator.Mobile.SmartMeasure.API.SettingsProvider.Instance.ServiceURL) {
+    }
+    
+    /// <remarks>At the base of the AppWebservice address (serviceUrl).</remarks>
+    public SmartMeasureService(string serviceUrl) {
+        this.Url = new System.Uri(new System.Uri(serviceUrl), "SmartMeasureService.svc").ToString();
     }
     
     /// <remarks/>

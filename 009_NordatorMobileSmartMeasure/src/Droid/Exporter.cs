@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using System.IO;
+using Path = System.IO.Path;
 using System.Threading;
 using Android.App;
 using Android.Content;

@@ -1,6 +1,10 @@
+using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Threading.Tasks;
 using Android.App;
+using Android.Content;
 using Android.OS;
 using Android.Preferences;
 using Android.Util;
@@ -14,6 +18,7 @@ using Nordator.Mobile.Components.Database;
 using Nordator.Mobile.Components.Droid;
 using Nordator.Mobile.SmartMeasure.API;
 using Nordator.Mobile.SmartMeasure.Data;
+using Nordator.Mobile.SmartMeasure.Shared;
 using SQLite.Net.Platform.XamarinAndroid;
 
 namespace Nordator.Mobile.SmartMeasure.Droid
@@ -51,6 +56,10 @@ namespace Nordator.Mobile.SmartMeasure.Droid
 
 			SetContentView(Resource.Layout.Main);
 			projectName = FindViewById<TextView>(Resource.Id.ProjectName);
+			// The background check for new projects needs the user's ticket.
+			if (!string.IsNullOrEmpty(TicketID.GetTicketID())) {
+				StartService(new Intent(this, typeof(SmartMeasureAndroidService)));
+			}
 			projectName.Click += (s, e) => new ProjectsListFragment().Show(FragmentManager, "ProjectsListFragment");
 			FragmentManager.BeginTransaction().Add(Resource.Id.container_property_list, new PositionsListFragment()).Commit();
 
@@ -141,6 +150,90 @@ namespace Nordator.Mobile.SmartMeasure.Droid
 			default:
 				return null;
 			}
+		}
+
+		public override bool OnCreateOptionsMenu(Android.Views.IMenu menu)
+		{
+			MenuInflater.Inflate(Resource.Menu.Main, menu);
+			return base.OnCreateOptionsMenu(menu);
+		}
+
+		public override bool OnOptionsItemSelected(Android.Views.IMenuItem item)
+		{
+			switch (item.ItemId) {
+			case Resource.Id.action_update:
+				Update();
+				return true;
+			case Resource.Id.action_upload:
+				Upload();
+				return true;
+			}
+			return base.OnOptionsItemSelected(item);
+		}
+
+		/// <summary>
+		/// Fetches new projects and updates from the web service (off the UI thread) into the
+		/// project list; the outcome is reported through InsightsLogger and a toast.
+		/// </summary>
+		void Update()
+		{
+			var provider = ProjectsProvider.Instance;
+			var begin = DateTime.Now;
+			var downloaded = new List<Project>();
+			var update = new UpdateService(TicketID.GetTicketID(), SettingsProvider.Instance.ServiceURL);
+			update.SetProjects(provider.projects);
+			update.ProjectAdded += downloaded.Add;
+			update.ProjectUpdated += downloaded.Add;
+			Action<bool, string> report = (successful, error) => InsightsLogger.GetInsightsLogger().ProjectUpdated((DateTime.Now - begin).TotalSeconds,
+				downloaded.Sum(p => p.Positions.Sum(pos => pos.Instances.Count)), downloaded.Sum(p => p.Positions.Count), provider.projects.Count, downloaded.Count, successful, error);
+			update.UpdateFinished += imported => RunOnUiThread(() => {
+				report(true, "");
+				ShowCurrentProject();
+				Toast.MakeText(this, imported ? downloaded.Count + " project(s) updated" : "No updates", ToastLength.Short).Show();
+			});
+			update.UpdateFailed += (title, message) => RunOnUiThread(() => {
+				report(false, message);
+				Toast.MakeText(this, title + " " + message, ToastLength.Long).Show();
+			});
+			Task.Run(() => update.StartUpdate());
+		}
+
+		/// <summary>
+		/// Exports the current project into the upload folder (on the exporter's thread), then
+		/// uploads it; the outcome is reported through InsightsLogger and a toast.
+		/// </summary>
+		void Upload()
+		{
+			var project = ProjectsProvider.Instance.projects.FirstOrDefault(p => p.ID == ProjectsProvider.Instance.ProjID);
+			if (project == null) {
+				return;
+			}
+			var begin = DateTime.Now;
+			var upload = new UploadService(SettingsProvider.Instance.ServiceURL, TicketID.GetTicketID());
+			Action<Project, bool, string> report = (p, successful, error) => {
+				var instances = p.Positions.SelectMany(pos => pos.Instances).ToList();
+				InsightsLogger.GetInsightsLogger().ProjectUploaded(p.GUID, (DateTime.Now - begin).TotalSeconds, instances.Count,
+					instances.Count(i => i.HasPicture) + instances.Sum(i => i.Comments.Count(c => c.CommentType == Comments.CommentType.Picture)), successful, error);
+			};
+			upload.ProjectUploaded += p => RunOnUiThread(() => {
+				ProjectsProvider.Instance.projects.SaveOneProjectMainList(p.ID);
+				report(p, true, "none");
+				Toast.MakeText(this, p.Name + " uploaded", ToastLength.Short).Show();
+			});
+			upload.ProjectUploadFailed += (p, e) => RunOnUiThread(() => {
+				report(p, false, e.Message);
+				Toast.MakeText(this, p.Name + ": " + e.Message, ToastLength.Long).Show();
+			});
+			var exporter = new Exporter();
+			exporter.ProjectZipped += p => {
+				try {
+					upload.UploadProjectAsync(p);
+				} catch (Exception e) {
+					RunOnUiThread(() => Toast.MakeText(this, e.Message, ToastLength.Long).Show());
+				}
+			};
+			project.Positions.Load();
+			exporter.ExportData(project);
 		}
 
 		void Startup()

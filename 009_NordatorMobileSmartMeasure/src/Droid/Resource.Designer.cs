@@ -459,6 +459,10 @@ namespace Nordator.Mobile.SmartMeasure.Droid {
             
             public const int ProjectName = 2131492965;
             
+            public const int action_update = 2131493900;
+            
+            public const int action_upload = 2131493901;
+            
             public const int ProjectRibbon = 2131492964;
             
             public const int ProjectUploadDate = 2131492966;
@@ -1029,6 +1033,8 @@ namespace Nordator.Mobile.SmartMeasure.Droid {
             
             // aapt resource value: 0x7f0b0008
             public const int TextEditor = 2131427336;
+            
+            public const int Main = 2131427440;
             
             static Menu() {
                 global::Android.Runtime.ResourceIdManager.UpdateIdValues();

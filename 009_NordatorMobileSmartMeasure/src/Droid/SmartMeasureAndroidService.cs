@@ -94,7 +94,7 @@ namespace Nordator.Mobile.SmartMeasure.Droid
 			Android.App.Notification.Builder builder = new Android.App.Notification.Builder(this)
 			.SetContentTitle("Smart Measure")
 				.SetContentText(count + " new project(s) available!")
-				.SetSmallIcon(Resource.Drawable.ic_action_home);
+				.SetSmallIcon(Resource.Drawable.Icon);
 			var notification = builder.Build();
 			var notificationManager = GetSystemService("notification") as Android.App.NotificationManager;
 			// A fixed ID of 0 means each new notice replaces the previous one instead of stacking.

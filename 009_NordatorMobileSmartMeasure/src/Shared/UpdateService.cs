@@ -116,8 +116,8 @@ namespace Nordator.Mobile.SmartMeasure.Shared
 			// each imported project advances currentID once, and reaching updatesCount resets both
 			// to zero, which UpdateProjects reads as "all updates done".
 			this.tickedID = tickedID;
-			appWebService = new AppWebservice ();
-			smartMeasureService = new SmartMeasureService ();
+			appWebService = new AppWebservice (URL);
+			smartMeasureService = new SmartMeasureService (URL);
 			appWebService.GetPendingAufmassUpdatesCompleted += new GetPendingAufmassUpdatesCompletedEventHandler (GetPendingAufmassUpdatesFinish);
 			appWebService.GetPendingAufmassUpdateCompleted += new GetPendingAufmassUpdateCompletedEventHandler (GetPendigAufmassUpdateFinish);
 			appWebService.FinishPendingUpdateCompleted += new FinishPendingUpdateCompletedEventHandler (CompletedPendingUpdateAsyc);
@@ -251,21 +251,22 @@ namespace Nordator.Mobile.SmartMeasure.Shared
 		}
 
 		/// <summary>
-		/// Every fetched id is reported finished, then the project list is saved.
+		/// Every fetched id is reported finished (the id is the call's own user state, as calls
+		/// running at the same time need), then the project list is saved before UpdateFinished.
 		/// </summary>
 		private void SetUpdateFinished ()
 		{
 
 			if (ids != null) {
 				for (int i = 0; i < ids.GetLength (0); i++) {
-					appWebService.FinishPendingUpdateAsync (ids [i]);
+					appWebService.FinishPendingUpdateAsync (ids [i], ids [i]);
 				}
 			}
 
+			projects.Save ();
 			if (UpdateFinished != null) {
 				UpdateFinished (true);
 			}
-			projects.Save ();
 		}
 		#endregion
 		/// <summary>

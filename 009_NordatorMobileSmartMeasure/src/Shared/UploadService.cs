@@ -25,23 +25,33 @@ namespace Nordator.Mobile.SmartMeasure.Shared
 
 		public UploadService (string serviceUrl, string tickedID)
 		{
-			appWebservice = new AppWebservice ();
-			smartMeasureService = new SmartMeasureService ();
+			appWebservice = new AppWebservice (serviceUrl);
+			smartMeasureService = new SmartMeasureService (serviceUrl);
 			this.tickedID = tickedID;
 
 			// The project passed as user state comes back here; UploadComplete dereferences it, so
 			// it must not be null.
 			appWebservice.AddAufmassUploadCompleted += (sender, args) => UploadComplete (args.UserState as Project, args.Error);
 
+			// The XML export goes last; its answer completes the upload.
 			smartMeasureService.AddXmlExportCompleted += (sender, e) => {
-				AddXmlExportResponse response = e.Result;
 				var project = e.UserState as Project;
+				if (e.Error != null)
+				{
+					UploadComplete (project, e.Error);
+					return;
+				}
+				AddXmlExportResponse response = e.Result;
 
 				// A failed XML export is resent with the same project as user state, so a server
 				// that keeps refusing causes endless resends.
 				if (!response.Success)
 				{
 					XmlExportAsync (project);
+				}
+				else
+				{
+					UploadComplete (project, null);
 				}
 			};
 		}
@@ -58,7 +68,7 @@ namespace Nordator.Mobile.SmartMeasure.Shared
 
 			projectCounter--;
 			project.LastUpload = error == null ? DateTime.Now.ToString () : "";
-			project.UploadState = UploadState.Uploaded;
+			project.UploadState = error == null ? UploadState.Uploaded : UploadState.Open;
 
 			if (error == null)
 			{
@@ -166,8 +176,6 @@ namespace Nordator.Mobile.SmartMeasure.Shared
 
 			try
 			{
-				XmlExportAsync (project);
-
 				foreach (var position in project.Positions)
 				{
 					foreach (var instance in position.Instances)
@@ -181,15 +189,11 @@ namespace Nordator.Mobile.SmartMeasure.Shared
 					}
 				}
 
-				// Only true if an earlier UploadComplete in this object's life set it, for example
-				// from a picture upload.
-				if (project.DoUploadComplete)
-					UploadComplete (project, null);
+				XmlExportAsync (project);
 			}
 			catch (Exception e)
 			{
 				Console.Error.WriteLine (e.ToString ());
-				// Reset to Open before UploadComplete, which then overwrites it with Uploaded.
 				project.UploadState = UploadState.Open;
 				UploadComplete (project, e);
 			}
@@ -207,10 +211,6 @@ namespace Nordator.Mobile.SmartMeasure.Shared
 				response = smartMeasureService.AddPicture (reqObj);
 
 			}while(!response.Success);
-
-			// Called once per uploaded picture, so UploadComplete can run several times for one
-			// project and decrement projectCounter each time.
-			UploadComplete (project, null);
 		}
 
 		private void UploadPicture (Project project, string guid, string versionGuid, string name, PictureType type, byte[] pic, string path)
@@ -318,12 +318,10 @@ namespace Nordator.Mobile.SmartMeasure.Shared
 
 		protected void AddInstallationPlacePicture (Instance instance, Project project)
 		{
-			if (DoesPictureExists (project, instance.GUID, instance.VersionGUID))
+			if (DoesPictureExists (project, instance.LocationPictureGUID, instance.VersionGUID))
 				return;
 
 			var path = Path.Combine (PathProvider.GetUploadFolder (), project.GUID, "Pictures");
-			// The file is named after LocationPictureGUID, while the existence check above uses
-			// the instance GUID.
 			var name = instance.LocationPictureGUID.ToString () + ".jpg";
 			var fullFilePath = Path.Combine (fileSystem.Pathes.InstallationPath, path, name);
 

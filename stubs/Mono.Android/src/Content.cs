@@ -18,6 +18,7 @@ namespace Android.Content
         public const string InputMethodService = "input_method";
         public const string WindowService = "window";
         public const string ConnectivityService = "connectivity";
+        public const string NotificationService = "notification";
 
         public abstract Android.Content.Res.Resources Resources { get; }
 
@@ -43,6 +44,9 @@ namespace Android.Content
         public bool BindService(Intent service, IServiceConnection conn, Bind flags) { return Android.App.ServiceHost.Bind(service, conn, flags); }
 
         public void UnbindService(IServiceConnection conn) { Android.App.ServiceHost.Unbind(conn); }
+
+        /// <summary>The host starts the service the intent names (Services.cs).</summary>
+        public ComponentName StartService(Intent service) { return Android.App.ServiceHost.Start(service); }
 
         public Android.Content.PM.PackageManager PackageManager { get { return packageManager; } }
 
@@ -75,6 +79,7 @@ namespace Android.Content
                     case InputMethodService: service = new InputMethodManager(); break;
                     case WindowService: service = new WindowManager(); break;
                     case ConnectivityService: service = new Android.Net.ConnectivityManager(); break;
+                    case NotificationService: service = new Android.App.NotificationManager(); break;
                     default: return null;
                 }
                 services[name] = service;

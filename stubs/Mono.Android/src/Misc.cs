@@ -170,10 +170,13 @@ namespace Android.Net
     /// <summary>The stand-in device's network: the host machine's (a network interface that is up).</summary>
     public class ConnectivityManager : Java.Lang.Object
     {
+        /// <summary>A test or run takes the device off the network (as flight mode does).</summary>
+        public static bool Offline;
+
         /// <summary>Null when no network is up, as on Android.</summary>
         public NetworkInfo ActiveNetworkInfo
         {
-            get { return System.Net.NetworkInformation.NetworkInterface.GetIsNetworkAvailable() ? new NetworkInfo() : null; }
+            get { return !Offline && System.Net.NetworkInformation.NetworkInterface.GetIsNetworkAvailable() ? new NetworkInfo() : null; }
         }
     }
 

@@ -6,6 +6,8 @@
 // (OnCreate) if it is not running, asks it once for its binder (OnBind) and hands the binder to
 // the connection on the main loop (OnServiceConnected; Host.RunPending runs it). When the last
 // connection is unbound the service gets OnUnbind and, unless it was started, OnDestroy.
+// StartService creates the service if need be and calls OnStartCommand on the main loop; StopSelf
+// ends a started service (OnDestroy) once no client is bound.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -42,6 +44,9 @@ namespace Android.App
         public virtual bool OnUnbind(Intent intent) { return false; }
 
         public virtual void OnDestroy() { }
+
+        /// <summary>A started service stops: unless a client is still bound, it gets OnDestroy on the main loop.</summary>
+        public void StopSelf() { ServiceHost.Stop(this); }
     }
 
     /// <summary>The host's running services and the connections bound to them.</summary>
@@ -110,6 +115,40 @@ namespace Android.App
             var name = new ComponentName(type.FullName);
             Host.Post(() => conn.OnServiceConnected(name, binder));
             return true;
+        }
+
+        /// <summary>StartService: on the main loop the service is created if need be and gets OnStartCommand.</summary>
+        internal static ComponentName Start(Intent intent)
+        {
+            var type = Resolve(intent);
+            if (type == null) return null;
+            Host.Post(() =>
+            {
+                Running r;
+                lock (running)
+                {
+                    r = Get(type);
+                    r.Started = true;
+                }
+                r.Service.OnStartCommand(intent, 0, 1);
+            });
+            return new ComponentName(type.FullName);
+        }
+
+        internal static void Stop(Service service)
+        {
+            Host.Post(() =>
+            {
+                lock (running)
+                {
+                    Running r;
+                    if (!running.TryGetValue(service.GetType(), out r) || r.Service != service) return;
+                    r.Started = false;
+                    if (r.Connections.Count > 0) return;
+                    running.Remove(service.GetType());
+                }
+                service.OnDestroy();
+            });
         }
 
         internal static void Unbind(IServiceConnection conn)

@@ -1,0 +1,270 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using Android.App;
+using Android.Widget;
+using ICSharpCode.SharpZipLib.Zip;
+using Nordator.Mobile.SmartMeasure.API;
+using Nordator.Mobile.SmartMeasure.Data;
+using Nordator.Mobile.SmartMeasure.Droid;
+using Xunit;
+using Xunit.Abstractions;
+using Xunit.Sdk;
+using Insights = Xamarin.Insights;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Service.Tests
+{
+    /// <summary>The server stand-in (its built binary) on a free port with a fresh data folder.</summary>
+    public sealed class Server : IDisposable
+    {
+        readonly Process process;
+
+        public Server()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            Port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            Data = Path.Combine(Path.GetTempPath(), "smartmeasure-server-" + Guid.NewGuid().ToString("N"));
+            var root = AppDomain.CurrentDomain.BaseDirectory;
+            while (!File.Exists(Path.Combine(root, "SmartMeasure.slnx"))) root = Path.GetDirectoryName(root.TrimEnd('/'));
+            process = Process.Start(new ProcessStartInfo(Path.Combine(root, "stubs/SmartMeasureServer/bin/Debug/net10.0/SmartMeasureServer"), Port + " " + Data)
+            {
+                UseShellExecute = false,
+                RedirectStandardOutput = true,
+            });
+            process.OutputDataReceived += (s, e) => { };
+            process.BeginOutputReadLine();
+            for (var end = DateTime.UtcNow.AddSeconds(30); ; System.Threading.Thread.Sleep(100))
+            {
+                try { using (new TcpClient("127.0.0.1", Port)) break; }
+                catch (SocketException) { if (DateTime.UtcNow > end) throw; }
+            }
+        }
+
+        public int Port { get; private set; }
+        public string Data { get; private set; }
+        public string Url { get { return "http://127.0.0.1:" + Port + "/v4/AppWebservice/AppWebservice.asmx"; } }
+
+        public string PathOf(params string[] names) { return Path.Combine(new[] { Data }.Concat(names).ToArray()); }
+
+        public void Put(string raw, params string[] names)
+        {
+            Directory.CreateDirectory(Path.GetDirectoryName(PathOf(names)));
+            File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Resources", "raw", raw + ".zip"), PathOf(names));
+        }
+
+        public void Dispose()
+        {
+            process.Kill();
+            process.WaitForExit();
+        }
+    }
+
+    /// <summary>
+    /// Update, upload and the background check against the server stand-in, in one installation,
+    /// step by step (the steps run in the order of their names).
+    /// </summary>
+    [TestCaseOrderer("Service.Tests.ByName", "Service.Tests")]
+    public class ServiceTests : IClassFixture<Server>
+    {
+        const string Ticket = "T-1";
+        const string DemoGuid = "{B0AC5B90-4305-4CFD-AD87-4863C96AC228}";
+        const string RoofGuid = "{945F8941-7996-4D0B-B9AB-0795A96CE60D}";
+        static readonly StringWriter log = new StringWriter();
+        readonly Server server;
+
+        static ServiceTests()
+        {
+            Android.Content.Res.Resources.Designers.Add(typeof(Resource));
+            Android.Content.Res.Resources.Directory = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Resources");
+            Host.DataDir = Path.Combine(Path.GetTempPath(), "smartmeasure-service-" + Guid.NewGuid().ToString("N"));
+            Android.Util.Log.Writer = TextWriter.Synchronized(log);
+        }
+
+        public ServiceTests(Server server)
+        {
+            this.server = server;
+        }
+
+        static T View<T>(int id) where T : Android.Views.View { return Host.Current.FindViewById<T>(id); }
+
+        static Project Stored(string guid)
+        {
+            var stored = new Projects();
+            stored.LoadMainList();
+            return stored.SingleOrDefault(p => p.GUID == guid);
+        }
+
+        static IDictionary<string, string> Tracked(string name, int index)
+        {
+            lock (Insights.Tracked)
+                return Insights.Tracked.Where(t => t.Key == name).Select(t => t.Value).ElementAtOrDefault(index);
+        }
+
+        /// <summary>The user picks the menu item on the main screen; the host runs until the outcome is reported.</summary>
+        static IDictionary<string, string> Choose(int item, string reported)
+        {
+            int before;
+            lock (Insights.Tracked) before = Insights.Tracked.Count(t => t.Key == reported);
+            Assert.True(Host.Current.SelectMenuItem(item));
+            Host.RunUntil(() => Tracked(reported, before) != null);
+            return Tracked(reported, before);
+        }
+
+        static void Upload(string guid)
+        {
+            ProjectsProvider.Instance.ProjID = ProjectsProvider.Instance.projects.Single(p => p.GUID == guid).ID;
+        }
+
+        [Fact]
+        public void Step1_TheBackgroundCheckPostsNewProjectsAndStops()
+        {
+            Host.Start<MainActivity>();
+            View<CheckBox>(Resource.Id.checkBoxCreateDemo).PerformClick();
+            View<CheckBox>(Resource.Id.checkBoxSendFeedback).PerformClick();
+            View<Button>(Resource.Id.OkButton).PerformClick();
+            Host.RunUntil(() => Host.Current is MainActivity);
+            SettingsProvider.Instance.TicketID = Ticket;
+            SettingsProvider.Instance.ServiceURL = server.Url;
+            server.Put("Dachschraege", Ticket, "exports", "E1.zip");
+
+            Host.Stop();
+            Host.Start<MainActivity>();
+            Host.RunUntil(() => log.ToString().Contains("Service Stopped"));
+
+            var posted = Assert.Single(NotificationManager.Posted).Value;
+            Assert.Equal("1 new project(s) available!", posted.ContentText);
+        }
+
+        [Fact]
+        public void Step2_UpdateFromALogiKalExportAddsTheProjectAndDeletesTheExport()
+        {
+            var report = Choose(Resource.Id.action_update, "Projects updated");
+            Host.RunUntil(() => !File.Exists(server.PathOf(Ticket, "exports", "E1.zip")));
+
+            Assert.Equal("Update succeeded", report["Status"]);
+            Assert.Equal("1", report["Downloaded projects"]);
+            var roof = Stored(RoofGuid);
+            Assert.Equal(10f, roof.Version);
+            roof.Positions.Load();
+            Assert.All(roof.Positions, pos =>
+            {
+                Assert.True(File.Exists(Path.Combine(pos.Folder, "PositionPicture", pos.GUID + "_main.png")));
+                Assert.True(File.Exists(Path.Combine(pos.Folder, "PositionPicture", pos.GUID + "_white.png")));
+            });
+        }
+
+        [Fact]
+        public void Step3_UpdateFromPendingUpdatesImportsEachAndFinishesThem()
+        {
+            server.Put("demoproject", "pending", "1.zip");
+            server.Put("Dachschraege", "pending", "2.zip");
+
+            var report = Choose(Resource.Id.action_update, "Projects updated");
+            Host.RunUntil(() => !Directory.EnumerateFiles(server.PathOf("pending")).Any());
+
+            Assert.Equal("Update succeeded", report["Status"]);
+            Assert.Equal("2", report["Downloaded projects"]);
+            Assert.Equal(2, ProjectsProvider.Instance.projects.Count);
+        }
+
+        [Fact]
+        public void Step4_AnOlderProjectIsUploadedAsAZip()
+        {
+            Upload(DemoGuid);
+            var report = Choose(Resource.Id.action_upload, "Project uploaded");
+
+            Assert.Equal("Upload succeeded", report["Status"]);
+            Assert.Equal(UploadState.Uploaded, Stored(DemoGuid).UploadState);
+            Assert.Equal(1, Insights.Tracked.Count(t => t.Key == "Project uploaded"));
+            using (var zip = new ZipFile(server.PathOf(Ticket, DemoGuid, DemoGuid + ".zip")))
+            {
+                Assert.NotNull(zip.GetEntry(DemoGuid + ".xml"));
+                Assert.NotNull(zip.GetEntry("Pictures/00000000-0000-0000-0000-000000000070.jpg"));
+            }
+        }
+
+        [Fact]
+        public void Step5_AProjectOfVersion10IsUploadedAsXmlAndPicturesSentOnce()
+        {
+            var roof = ProjectsProvider.Instance.projects.Single(p => p.GUID == RoofGuid);
+            roof.Positions.Load();
+            var instance = roof.Positions[0].Instances[0];
+            instance.LocationPictureGUID = "00000000-0000-0000-0000-000000000070";
+            var picture = instance.Comments.CreateNewComment(instance, Comments.CommentType.Picture);
+            var text = instance.Comments.CreateNewComment(instance, Comments.CommentType.Text);
+            picture.FilePath = Path.Combine(picture.Folder, picture.GUID + ".jpg");
+            File.Copy(instance.Picture, picture.FilePath);
+            text.FilePath = Path.Combine(text.Folder, text.FileName);
+            File.WriteAllText(text.FilePath, "{\\rtf1 note}");
+            instance.Comments.Save();
+            Upload(RoofGuid);
+
+            var report = Choose(Resource.Id.action_upload, "Project uploaded");
+
+            Assert.Equal("Upload succeeded", report["Status"]);
+            Assert.True(File.Exists(server.PathOf(Ticket, RoofGuid, RoofGuid + ".xml")));
+            var place = Assert.Single(Directory.GetDirectories(server.PathOf(Ticket, RoofGuid, "InstallationPlace")));
+            Assert.True(File.Exists(Path.Combine(place, instance.LocationPictureGUID + ".jpg")));
+            var additional = Directory.GetFiles(server.PathOf(Ticket, RoofGuid, "AdditionalPicture"), "*", SearchOption.AllDirectories).Select(Path.GetFileName);
+            Assert.Equal(new[] { picture.GUID + ".jpg", text.GUID + ".rtf" }.OrderBy(n => n), additional.OrderBy(n => n));
+
+            var sent = File.GetLastWriteTimeUtc(Path.Combine(place, instance.LocationPictureGUID + ".jpg"));
+            Choose(Resource.Id.action_upload, "Project uploaded");
+
+            Assert.Equal(new[] { place }, Directory.GetDirectories(server.PathOf(Ticket, RoofGuid, "InstallationPlace")));
+            Assert.Equal(sent, File.GetLastWriteTimeUtc(Path.Combine(place, instance.LocationPictureGUID + ".jpg")));
+        }
+
+        [Fact]
+        public void Step6_WithoutAConnectionTheUpdateFailsAndNothingIsImported()
+        {
+            server.Put("demoproject", Ticket, "exports", "E2.zip");
+            Android.Net.ConnectivityManager.Offline = true;
+            try
+            {
+                var report = Choose(Resource.Id.action_update, "Projects updated");
+
+                Assert.Equal("Update failed", report["Status"]);
+                Assert.Equal("Keine Internetverbindung vorhanden", report["Error"]);
+                Assert.True(File.Exists(server.PathOf(Ticket, "exports", "E2.zip")));
+                var stored = new Projects();
+                stored.LoadMainList();
+                Assert.Equal(2, stored.Count);
+            }
+            finally
+            {
+                Android.Net.ConnectivityManager.Offline = false;
+            }
+        }
+
+        [Fact]
+        public void Step7_AnUploadTheServerDoesNotTakeLeavesTheProjectOpen()
+        {
+            SettingsProvider.Instance.ServiceURL = "http://127.0.0.1:1/v4/AppWebservice/AppWebservice.asmx";
+            var roof = ProjectsProvider.Instance.projects.Single(p => p.GUID == RoofGuid);
+            roof.UploadState = UploadState.Open;
+            Upload(RoofGuid);
+
+            var report = Choose(Resource.Id.action_upload, "Project uploaded");
+
+            Assert.Equal("Upload failed", report["Status"]);
+            Assert.Equal(UploadState.Open, roof.UploadState);
+        }
+    }
+
+    public class ByName : ITestCaseOrderer
+    {
+        public IEnumerable<TTestCase> OrderTestCases<TTestCase>(IEnumerable<TTestCase> testCases) where TTestCase : ITestCase
+        {
+            return testCases.OrderBy(t => t.TestMethod.Method.Name);
+        }
+    }
+}
