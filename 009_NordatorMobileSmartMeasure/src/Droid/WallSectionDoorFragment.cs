@@ -14,10 +14,16 @@ namespace Nordator.Mobile.SmartMeasure.Droid
     public class WallSectionDoorFragment : DialogFragment
     {
         private WallSection wallSection;
+        private bool isDoor;
 
-        public WallSectionDoorFragment(WallSection wallSection)
+        public WallSectionDoorFragment(WallSection wallSection) : this(wallSection, true)
+        {
+        }
+
+        protected WallSectionDoorFragment(WallSection wallSection, bool isDoor)
         {
             this.wallSection = wallSection;
+            this.isDoor = isDoor;
         }
 
         public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
@@ -28,13 +34,13 @@ namespace Nordator.Mobile.SmartMeasure.Droid
             return view;
         }
 
-        private void AddType(View view, int imageId, int thumbnailId, int selectedWallSection)
+        protected void AddType(View view, int imageId, int thumbnailId, int selectedWallSection)
         {
             var image = view.FindViewById<ImageView>(imageId);
             image.SetImageResource(thumbnailId);
             image.Click += (sender, e) =>
             {
-                wallSection.IsDoor = true;
+                wallSection.IsDoor = isDoor;
                 wallSection.SelectedWallSection = selectedWallSection;
                 FragmentManager.FindFragmentByTag<TabSiteDimensionsFragment>("TabSiteDimensionsFragment").ChangeSection(wallSection);
                 Dismiss();

@@ -1,23 +1,16 @@
-using Android.App;
 using Android.OS;
 using Android.Views;
-using Android.Widget;
 using Nordator.Mobile.SmartMeasure.Data;
 
 namespace Nordator.Mobile.SmartMeasure.Droid
 {
     /// <summary>
-    /// Dialog with the window wall-section types: the tapped one becomes the section's type and is
-    /// applied through the site-dimensions tab (TabSiteDimensionsFragment under the tag
-    /// "TabSiteDimensionsFragment").
+    /// Dialog with the window wall-section types; it works as the door dialog does.
     /// </summary>
-    public class WallSectionWindowFragment : DialogFragment
+    public class WallSectionWindowFragment : WallSectionDoorFragment
     {
-        private WallSection wallSection;
-
-        public WallSectionWindowFragment(WallSection wallSection)
+        public WallSectionWindowFragment(WallSection wallSection) : base(wallSection, false)
         {
-            this.wallSection = wallSection;
         }
 
         public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
@@ -27,19 +20,6 @@ namespace Nordator.Mobile.SmartMeasure.Droid
             AddType(view, Resource.Id.imageWindow2, Resource.Drawable.Thumbnails_Window_Win02, 2);
             AddType(view, Resource.Id.imageWindow3, Resource.Drawable.Thumbnails_Window_Win03, 3);
             return view;
-        }
-
-        private void AddType(View view, int imageId, int thumbnailId, int selectedWallSection)
-        {
-            var image = view.FindViewById<ImageView>(imageId);
-            image.SetImageResource(thumbnailId);
-            image.Click += (sender, e) =>
-            {
-                wallSection.IsDoor = false;
-                wallSection.SelectedWallSection = selectedWallSection;
-                FragmentManager.FindFragmentByTag<TabSiteDimensionsFragment>("TabSiteDimensionsFragment").ChangeSection(wallSection);
-                Dismiss();
-            };
         }
     }
 }
