@@ -49,12 +49,12 @@ namespace Nordator.Mobile.SmartMeasure.Droid
         {
             if (convertView == null)
             {
-                convertView = _activity.LayoutInflater.Inflate(Resource.Layout.bt_item, null);
+                convertView = _activity.LayoutInflater.Inflate(Resource.Layout.BluetoothDevicesListCell, null);
             }
 
-            TextView devName = convertView.FindViewById<TextView>(Resource.Id.btDevName);
-            TextView devAddress = convertView.FindViewById<TextView>(Resource.Id.btDevAddress);
-            CheckBox checkBox = convertView.FindViewById<CheckBox>(Resource.Id.btSelect);
+            TextView devName = convertView.FindViewById<TextView>(Resource.Id.textBtDeviceName);
+            TextView devAddress = convertView.FindViewById<TextView>(Resource.Id.textBtDeviceAddress);
+            CheckBox checkBox = convertView.FindViewById<CheckBox>(Resource.Id.imageCheckBox);
 
             devName.Text = _btDevList[position].Name;
             devAddress.Text = _btDevList[position].Address;

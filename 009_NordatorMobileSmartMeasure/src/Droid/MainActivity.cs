@@ -167,6 +167,9 @@ namespace Nordator.Mobile.SmartMeasure.Droid
 			case Resource.Id.action_upload:
 				Upload();
 				return true;
+			case Resource.Id.action_measure_device:
+				StartActivity(typeof(DeviceScannerActivity));
+				return true;
 			}
 			return base.OnOptionsItemSelected(item);
 		}

@@ -469,6 +469,8 @@ namespace Nordator.Mobile.SmartMeasure.Droid {
             
             public const int WelcomeText = 2131492986;
             
+            public const int action_measure_device = 2131493950;
+            
             public const int backLayout = 2131493301;
             
             public const int btn0 = 2131492891;
