@@ -1,6 +1,5 @@
 // Stand-in for Android (Mono.Android): list adapters (IListAdapter, BaseAdapter) and GridView,
-// which shows one cell per adapter item in one column, built by the adapter's GetView, and builds them anew when
-// the adapter reports a change.
+// which shows one cell per adapter item in one column, as ListView does.
 using System;
 using Android.Content;
 using Android.Util;
@@ -28,44 +27,14 @@ namespace Android.Widget
         public void NotifyDataSetChanged() { var h = Changed; if (h != null) h(); }
     }
 
-    public partial class GridView : ViewGroup
+    /// <summary>Cells in one column, as ListView shows its rows.</summary>
+    public class GridView : ListView
     {
-        IListAdapter adapter;
-
         public GridView(Context context) : base(context) { }
 
         public GridView(Context context, IAttributeSet attrs) : base(context, attrs) { }
 
         public GridView(Context context, IAttributeSet attrs, int defStyle) : base(context, attrs, defStyle) { }
-
-        public IListAdapter Adapter
-        {
-            get { return adapter; }
-            set
-            {
-                var old = adapter as BaseAdapter;
-                if (old != null) old.Changed -= Refresh;
-                adapter = value;
-                var b = value as BaseAdapter;
-                if (b != null) b.Changed += Refresh;
-                Refresh();
-            }
-        }
-
-        void Refresh()
-        {
-            RemoveAllViews();
-            if (adapter == null) return;
-            for (int i = 0; i < adapter.Count; i++)
-                AddView(adapter.GetView(i, null, this));
-        }
-
-        /// <summary>Cells follow one another downwards (one column).</summary>
-        internal override int ChildOrigin(View child, int offset, int cw, int ch, int w, int h, ref int x, ref int y)
-        {
-            y += offset;
-            return y + ch;
-        }
     }
 }
 

@@ -247,20 +247,6 @@ namespace Android.Widget
             public long Id { get; private set; }
         }
     }
-
-    public partial class GridView
-    {
-        public event EventHandler<AdapterView.ItemClickEventArgs> ItemClick;
-
-        /// <summary>The user taps the cell (Android's AdapterView call); true when a handler got it.</summary>
-        public bool PerformItemClick(View view, int position, long id)
-        {
-            var h = ItemClick;
-            if (h == null) return false;
-            h(this, new AdapterView.ItemClickEventArgs(this, view, position, id));
-            return true;
-        }
-    }
 }
 
 namespace Android.Animation
