@@ -112,8 +112,10 @@ namespace Main.Tests
         public void Step3_SwipingGoesToTheNextAndThePreviousInstance()
         {
             var positions = Positions;
+            var tab = Host.Current.FragmentManager.FindFragmentById(Resource.Id.frameMain);
             Swipe(700, 100);
             Assert.Equal(positions[1].Instances.Count > 1 ? positions[1].Instances[1].ID : positions[2].Instances[0].ID, ProjectsProvider.Instance.InstID);
+            Assert.NotSame(tab, Host.Current.FragmentManager.FindFragmentById(Resource.Id.frameMain));
 
             Swipe(100, 700);
             Assert.Equal(positions[1].Instances[0].ID, ProjectsProvider.Instance.InstID);

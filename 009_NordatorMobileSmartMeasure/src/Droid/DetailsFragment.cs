@@ -252,6 +252,7 @@ namespace Nordator.Mobile.SmartMeasure.Droid
                                         if (Activity.FindViewById(Resource.Id.expandedPositionFragment) == null)
                                         {
                                             DetailsFragment details = new DetailsFragment();
+                                            details.changePage = changePage;
 
                                             FragmentTransaction ft = FragmentManager.BeginTransaction();
                                             ft.Remove(FragmentManager.FindFragmentById<DetailsFragment>(Resource.Id.headerFragment));
@@ -261,11 +262,14 @@ namespace Nordator.Mobile.SmartMeasure.Droid
                                         else
                                         {
                                             DetailsFragment details = new DetailsFragment();
+                                            details.changePage = changePage;
 
                                             FragmentTransaction ft = FragmentManager.BeginTransaction();
                                             ft.Replace(Resource.Id.expandedPositionFragment, details);
                                             ft.Commit();
                                         }
+                                        if (changePage != null)
+                                            changePage();
 
                                     }), 650);
 

@@ -114,8 +114,20 @@ namespace Nordator.Mobile.SmartMeasure.Droid
 				ft.Remove(header);
 			}
 			if (ProjectsProvider.Instance.InstID != -1) {
-				ft.Add(Resource.Id.headerFragment, new DetailsFragment());
+				var details = new DetailsFragment();
+				details.changePage += ShowSelectedTab;
+				ft.Add(Resource.Id.headerFragment, details);
 			}
+			ShowTab(ActionBar.SelectedNavigationIndex, ft);
+			ft.Commit();
+		}
+
+		/// <summary>
+		/// After the header moved to another instance (a swipe), the selected tab shows that one.
+		/// </summary>
+		void ShowSelectedTab()
+		{
+			FragmentTransaction ft = FragmentManager.BeginTransaction();
 			ShowTab(ActionBar.SelectedNavigationIndex, ft);
 			ft.Commit();
 		}
