@@ -14,15 +14,13 @@ using Xunit.Abstractions;
 using Xunit.Sdk;
 using Resource = Nordator.Mobile.SmartMeasure.Droid.Resource;
 
-[assembly: CollectionBehavior(DisableTestParallelization = true)]
-
 namespace AdditionalItems.Tests
 {
     /// <summary>
     /// The additional-items tab of the demo project's first instance, step by step in one
     /// installation (steps run in the order of their names).
     /// </summary>
-    [TestCaseOrderer("AdditionalItems.Tests.ByName", "AdditionalItems.Tests")]
+    [TestCaseOrderer("SmartMeasure.Tests.ByName", "AdditionalItems.Tests")]
     public class AdditionalItemsTests
     {
         static readonly string DataDir = Path.Combine(Path.GetTempPath(), "smartmeasure-ai-" + Guid.NewGuid().ToString("N"));
@@ -30,9 +28,7 @@ namespace AdditionalItems.Tests
 
         static AdditionalItemsTests()
         {
-            Android.Content.Res.Resources.Designers.Add(typeof(Resource));
-            Android.Content.Res.Resources.Directory = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Resources");
-            Host.DataDir = DataDir;
+            SmartMeasure.Tests.AppTestHost.Init(DataDir);
         }
 
         static T View<T>(int id) where T : Android.Views.View { return Host.Current.FindViewById<T>(id); }
@@ -181,14 +177,6 @@ namespace AdditionalItems.Tests
             Assert.Equal(count - 1, Grid.ChildCount);
             Assert.DoesNotContain(Stored(), c => c.GUID == comment.GUID);
             Assert.False(Directory.Exists(comment.Folder));
-        }
-    }
-
-    public class ByName : ITestCaseOrderer
-    {
-        public IEnumerable<TTestCase> OrderTestCases<TTestCase>(IEnumerable<TTestCase> testCases) where TTestCase : ITestCase
-        {
-            return testCases.OrderBy(t => t.TestMethod.Method.Name);
         }
     }
 }

@@ -13,8 +13,6 @@ using Xunit;
 using Xunit.Abstractions;
 using Xunit.Sdk;
 
-[assembly: CollectionBehavior(DisableTestParallelization = true)]
-
 namespace App.Tests
 {
     /// <summary>
@@ -22,7 +20,7 @@ namespace App.Tests
     /// the database in static fields, so one process holds one installation): the steps run in the
     /// order of their names.
     /// </summary>
-    [TestCaseOrderer("App.Tests.ByName", "App.Tests")]
+    [TestCaseOrderer("SmartMeasure.Tests.ByName", "App.Tests")]
     public class AppStartTests
     {
         static readonly string DataDir = Path.Combine(Path.GetTempPath(), "smartmeasure-app-" + Guid.NewGuid().ToString("N"));
@@ -30,9 +28,7 @@ namespace App.Tests
 
         static AppStartTests()
         {
-            Android.Content.Res.Resources.Designers.Add(typeof(Resource));
-            Android.Content.Res.Resources.Directory = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Resources");
-            Host.DataDir = DataDir;
+            SmartMeasure.Tests.AppTestHost.Init(DataDir);
         }
 
         static T View<T>(int id) where T : Android.Views.View { return Host.Current.FindViewById<T>(id); }
@@ -130,14 +126,6 @@ namespace App.Tests
                 sample.GetInputStream(sample.GetEntry("Nordator.sqlite")).CopyTo(db);
                 Assert.Equal(db.ToArray(), File.ReadAllBytes(Path.Combine(files, "Nordator.sqlite")));
             }
-        }
-    }
-
-    public class ByName : ITestCaseOrderer
-    {
-        public IEnumerable<TTestCase> OrderTestCases<TTestCase>(IEnumerable<TTestCase> testCases) where TTestCase : ITestCase
-        {
-            return testCases.OrderBy(t => t.TestMethod.Method.Name);
         }
     }
 }

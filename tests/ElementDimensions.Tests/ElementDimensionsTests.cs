@@ -15,8 +15,6 @@ using Xunit;
 using Xunit.Abstractions;
 using Xunit.Sdk;
 
-[assembly: CollectionBehavior(DisableTestParallelization = true)]
-
 namespace ElementDimensions.Tests
 {
     /// <summary>
@@ -25,7 +23,7 @@ namespace ElementDimensions.Tests
     /// in the order of their names): first TEDFragment as the main screen's tab shows it, then the
     /// older TabElementDimensionsFragment in its place.
     /// </summary>
-    [TestCaseOrderer("ElementDimensions.Tests.ByName", "ElementDimensions.Tests")]
+    [TestCaseOrderer("SmartMeasure.Tests.ByName", "ElementDimensions.Tests")]
     public class ElementDimensionsTests
     {
         static readonly string DataDir = Path.Combine(Path.GetTempPath(), "smartmeasure-ed-" + Guid.NewGuid().ToString("N"));
@@ -33,9 +31,7 @@ namespace ElementDimensions.Tests
 
         static ElementDimensionsTests()
         {
-            Android.Content.Res.Resources.Designers.Add(typeof(Resource));
-            Android.Content.Res.Resources.Directory = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Resources");
-            Host.DataDir = DataDir;
+            SmartMeasure.Tests.AppTestHost.Init(DataDir);
         }
 
         static T View<T>(int id) where T : Android.Views.View { return Host.Current.FindViewById<T>(id); }
@@ -301,14 +297,6 @@ namespace ElementDimensions.Tests
                 instance.PositionDimensions.Single(d => d.PartialNo == 2).IsAutoCalced = true;
                 instance.PositionDimensions.Save();
             }
-        }
-    }
-
-    public class ByName : ITestCaseOrderer
-    {
-        public IEnumerable<TTestCase> OrderTestCases<TTestCase>(IEnumerable<TTestCase> testCases) where TTestCase : ITestCase
-        {
-            return testCases.OrderBy(t => t.TestMethod.Method.Name);
         }
     }
 }

@@ -12,8 +12,6 @@ using Xunit;
 using Xunit.Abstractions;
 using Xunit.Sdk;
 
-[assembly: CollectionBehavior(DisableTestParallelization = true)]
-
 namespace InstallationPlace.Tests
 {
     /// <summary>
@@ -21,16 +19,14 @@ namespace InstallationPlace.Tests
     /// classes keep the file system and the database in static fields): the steps run in the order
     /// of their names.
     /// </summary>
-    [TestCaseOrderer("InstallationPlace.Tests.ByName", "InstallationPlace.Tests")]
+    [TestCaseOrderer("SmartMeasure.Tests.ByName", "InstallationPlace.Tests")]
     public class InstallationPlaceTests
     {
         static readonly string DataDir = Path.Combine(Path.GetTempPath(), "smartmeasure-place-" + Guid.NewGuid().ToString("N"));
 
         static InstallationPlaceTests()
         {
-            Android.Content.Res.Resources.Designers.Add(typeof(Resource));
-            Android.Content.Res.Resources.Directory = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Resources");
-            Host.DataDir = DataDir;
+            SmartMeasure.Tests.AppTestHost.Init(DataDir);
         }
 
         static T View<T>(int id) where T : Android.Views.View { return Host.Current.FindViewById<T>(id); }
@@ -243,14 +239,6 @@ namespace InstallationPlace.Tests
             Assert.Equal(ViewStates.Gone, Photo.Visibility);
             Assert.Equal(ViewStates.Visible, View<TextView>(Resource.Id.textNoPhoto).Visibility);
             Assert.Empty(Rectangles);
-        }
-    }
-
-    public class ByName : ITestCaseOrderer
-    {
-        public IEnumerable<TTestCase> OrderTestCases<TTestCase>(IEnumerable<TTestCase> testCases) where TTestCase : ITestCase
-        {
-            return testCases.OrderBy(t => t.TestMethod.Method.Name);
         }
     }
 }

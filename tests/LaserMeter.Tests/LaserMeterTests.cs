@@ -16,8 +16,6 @@ using Xunit;
 using Xunit.Abstractions;
 using Xunit.Sdk;
 
-[assembly: CollectionBehavior(DisableTestParallelization = true)]
-
 namespace LaserMeter.Tests
 {
     /// <summary>
@@ -25,7 +23,7 @@ namespace LaserMeter.Tests
     /// (steps run in the order of their names): the stand-in's simulated meter is chosen from the
     /// main screen's menu and measures into the site-dimensions tab.
     /// </summary>
-    [TestCaseOrderer("LaserMeter.Tests.ByName", "LaserMeter.Tests")]
+    [TestCaseOrderer("SmartMeasure.Tests.ByName", "LaserMeter.Tests")]
     public class LaserMeterTests
     {
         static readonly string DataDir = Path.Combine(Path.GetTempPath(), "smartmeasure-laser-" + Guid.NewGuid().ToString("N"));
@@ -33,9 +31,7 @@ namespace LaserMeter.Tests
 
         static LaserMeterTests()
         {
-            Android.Content.Res.Resources.Designers.Add(typeof(Resource));
-            Android.Content.Res.Resources.Directory = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Resources");
-            Host.DataDir = DataDir;
+            SmartMeasure.Tests.AppTestHost.Init(DataDir);
             BluetoothAdapter.DefaultAdapter = new BluetoothAdapter { IsEnabled = true };
             SimulatedMeter.SwitchOn("00:11:22:AA:BB:01", "Laser 1");
         }
@@ -188,14 +184,6 @@ namespace LaserMeter.Tests
             BluetoothAdapter.DefaultAdapter = null;
             ReopenTab();
             Assert.Equal(NotConnected, Arrow(0, "A").LineColor);
-        }
-    }
-
-    public class ByName : ITestCaseOrderer
-    {
-        public IEnumerable<TTestCase> OrderTestCases<TTestCase>(IEnumerable<TTestCase> testCases) where TTestCase : ITestCase
-        {
-            return testCases.OrderBy(t => t.TestMethod.Method.Name);
         }
     }
 }

@@ -12,24 +12,20 @@ using Xunit;
 using Xunit.Abstractions;
 using Xunit.Sdk;
 
-[assembly: CollectionBehavior(DisableTestParallelization = true)]
-
 namespace Main.Tests
 {
     /// <summary>
     /// The main screen on the demo project, step by step in one installation (the data classes keep
     /// the file system and the database in static fields): the steps run in the order of their names.
     /// </summary>
-    [TestCaseOrderer("Main.Tests.ByName", "Main.Tests")]
+    [TestCaseOrderer("SmartMeasure.Tests.ByName", "Main.Tests")]
     public class MainScreenTests
     {
         static readonly string DataDir = Path.Combine(Path.GetTempPath(), "smartmeasure-main-" + Guid.NewGuid().ToString("N"));
 
         static MainScreenTests()
         {
-            Android.Content.Res.Resources.Designers.Add(typeof(Resource));
-            Android.Content.Res.Resources.Directory = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Resources");
-            Host.DataDir = DataDir;
+            SmartMeasure.Tests.AppTestHost.Init(DataDir);
         }
 
         static T View<T>(int id) where T : Android.Views.View { return Host.Current.FindViewById<T>(id); }
@@ -221,14 +217,6 @@ namespace Main.Tests
             Assert.Equal(other.ID, ProjectsProvider.Instance.ProjID);
             Assert.Equal(Positions[0].PosNo, List.GetChildAt(0).FindViewById<TextView>(Resource.Id.txtPosition).Text);
             Assert.Equal(Positions.Count + Positions.Sum(p => p.Instances.Count), List.ChildCount);
-        }
-    }
-
-    public class ByName : ITestCaseOrderer
-    {
-        public IEnumerable<TTestCase> OrderTestCases<TTestCase>(IEnumerable<TTestCase> testCases) where TTestCase : ITestCase
-        {
-            return testCases.OrderBy(t => t.TestMethod.Method.Name);
         }
     }
 }

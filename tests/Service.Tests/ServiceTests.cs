@@ -16,8 +16,6 @@ using Xunit.Abstractions;
 using Xunit.Sdk;
 using Insights = Xamarin.Insights;
 
-[assembly: CollectionBehavior(DisableTestParallelization = true)]
-
 namespace Service.Tests
 {
     /// <summary>The server stand-in (its built binary) on a free port with a fresh data folder.</summary>
@@ -71,7 +69,7 @@ namespace Service.Tests
     /// Update, upload and the background check against the server stand-in, in one installation,
     /// step by step (the steps run in the order of their names).
     /// </summary>
-    [TestCaseOrderer("Service.Tests.ByName", "Service.Tests")]
+    [TestCaseOrderer("SmartMeasure.Tests.ByName", "Service.Tests")]
     public class ServiceTests : IClassFixture<Server>
     {
         const string Ticket = "T-1";
@@ -82,9 +80,7 @@ namespace Service.Tests
 
         static ServiceTests()
         {
-            Android.Content.Res.Resources.Designers.Add(typeof(Resource));
-            Android.Content.Res.Resources.Directory = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Resources");
-            Host.DataDir = Path.Combine(Path.GetTempPath(), "smartmeasure-service-" + Guid.NewGuid().ToString("N"));
+            SmartMeasure.Tests.AppTestHost.Init(Path.Combine(Path.GetTempPath(), "smartmeasure-service-" + Guid.NewGuid().ToString("N")));
             Android.Util.Log.Writer = TextWriter.Synchronized(log);
         }
 
@@ -257,14 +253,6 @@ namespace Service.Tests
 
             Assert.Equal("Upload failed", report["Status"]);
             Assert.Equal(UploadState.Open, roof.UploadState);
-        }
-    }
-
-    public class ByName : ITestCaseOrderer
-    {
-        public IEnumerable<TTestCase> OrderTestCases<TTestCase>(IEnumerable<TTestCase> testCases) where TTestCase : ITestCase
-        {
-            return testCases.OrderBy(t => t.TestMethod.Method.Name);
         }
     }
 }

@@ -13,8 +13,6 @@ using Xunit;
 using Xunit.Abstractions;
 using Xunit.Sdk;
 
-[assembly: CollectionBehavior(DisableTestParallelization = true)]
-
 namespace SiteDimensions.Tests
 {
     /// <summary>
@@ -22,7 +20,7 @@ namespace SiteDimensions.Tests
     /// installation (steps run in the order of their names): first TSDFragment as the main screen's
     /// tab shows it, then the older TabSiteDimensionsFragment in its place.
     /// </summary>
-    [TestCaseOrderer("SiteDimensions.Tests.ByName", "SiteDimensions.Tests")]
+    [TestCaseOrderer("SmartMeasure.Tests.ByName", "SiteDimensions.Tests")]
     public class SiteDimensionsTests
     {
         static readonly string DataDir = Path.Combine(Path.GetTempPath(), "smartmeasure-sd-" + Guid.NewGuid().ToString("N"));
@@ -30,9 +28,7 @@ namespace SiteDimensions.Tests
 
         static SiteDimensionsTests()
         {
-            Android.Content.Res.Resources.Designers.Add(typeof(Resource));
-            Android.Content.Res.Resources.Directory = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Resources");
-            Host.DataDir = DataDir;
+            SmartMeasure.Tests.AppTestHost.Init(DataDir);
         }
 
         static T View<T>(int id) where T : Android.Views.View { return Host.Current.FindViewById<T>(id); }
@@ -336,14 +332,6 @@ namespace SiteDimensions.Tests
             Assert.All(new[] { Section(1), Section(2) }, w => Assert.True(w.IsDoor && w.SelectedWallSection == 2));
             Assert.Equal("Horizontal/Door/Horizontal_02", Section(1).WallSectionImageName);
             Assert.Equal(Section(2).Details.Count, Enumerable.Range(0, OldPage.ChildCount).Select(OldPage.GetChildAt).OfType<Nordator.Mobile.Components.Droid.WSArrowView>().Count());
-        }
-    }
-
-    public class ByName : ITestCaseOrderer
-    {
-        public IEnumerable<TTestCase> OrderTestCases<TTestCase>(IEnumerable<TTestCase> testCases) where TTestCase : ITestCase
-        {
-            return testCases.OrderBy(t => t.TestMethod.Method.Name);
         }
     }
 }
