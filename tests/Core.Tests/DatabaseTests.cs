@@ -52,8 +52,8 @@ namespace Core.Tests
             reloaded.DeleteEntry(reloaded.IndexOf(loaded));
             Assert.False(Directory.Exists(loaded.Folder));
             Assert.Null(reloaded.GetEntryByID(loaded.ID));
-            Assert.Empty(DatabaseConnection.GetData<Instance>("SELECT * FROM Instance WHERE ElevationId = " + loadedPosition.ID));
-            Assert.Empty(DatabaseConnection.GetData<WallSectionMeasure>("SELECT * FROM WallSectionMeasure WHERE WallSectionID = " + sectionId));
+            Assert.Empty(DatabaseConnection.GetConnection().Query<Instance>("SELECT * FROM Instance WHERE ElevationId = ?", loadedPosition.ID));
+            Assert.Empty(DatabaseConnection.GetConnection().Query<WallSectionMeasure>("SELECT * FROM WallSectionMeasure WHERE WallSectionID = ?", sectionId));
         }
 
         [Fact]
@@ -90,7 +90,7 @@ namespace Core.Tests
 
             instance.WallSections.DeleteEntry(0);
 
-            Assert.Empty(DatabaseConnection.GetData<WallSectionMeasure>("SELECT * FROM WallSectionMeasure WHERE WallSectionID = " + section.ID));
+            Assert.Empty(DatabaseConnection.GetConnection().Query<WallSectionMeasure>("SELECT * FROM WallSectionMeasure WHERE WallSectionID = ?", section.ID));
         }
     }
 }

@@ -62,7 +62,7 @@ namespace Droid.Tests
             Type(part1, "300");
             Assert.Equal("700", part2.dimText.Text);
             Assert.Equal(1, changed);
-            var stored = DatabaseConnection.GetData<PositionDimension>("SELECT * FROM PositionDimension WHERE InstanceID = " + instance.ID);
+            var stored = DatabaseConnection.GetConnection().Query<PositionDimension>("SELECT * FROM PositionDimension WHERE InstanceID = ?", instance.ID);
             Assert.Equal("300", stored.Single(d => d.CoordinateID == coords[1].ID).Value);
             Assert.True(stored.Single(d => d.CoordinateID == coords[2].ID).IsAutoCalced);
 
