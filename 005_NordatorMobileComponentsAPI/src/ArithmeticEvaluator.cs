@@ -5,7 +5,8 @@ namespace Nordator.Mobile.Components.API
 {
     /// <summary>
     /// Evaluates the keypad's expressions: decimal numbers with '.', the operators + - * / with the
-    /// usual precedence, and a sign in front of a number.
+    /// usual precedence, and a sign in front of a number. A result that is no finite number (a division
+    /// by zero) is not valid.
     /// </summary>
     public static class ArithmeticEvaluator
     {
@@ -13,8 +14,8 @@ namespace Nordator.Mobile.Components.API
         {
             try
             {
-                Evaluate(expression);
-                return true;
+                double result = Evaluate(expression);
+                return !double.IsNaN(result) && !double.IsInfinity(result);
             }
             catch (FormatException)
             {

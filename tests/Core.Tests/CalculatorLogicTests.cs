@@ -48,6 +48,12 @@ namespace Core.Tests
             Assert.Equal("?", Type("", "5-5").OutValue);
         }
 
+        [Fact]
+        public void ADivisionByZeroIsNotAccepted()
+        {
+            Assert.False(Type("", "1200/0").CanBeAccepted);
+        }
+
         [Theory]
         [InlineData("3..1")]
         [InlineData("*2")]

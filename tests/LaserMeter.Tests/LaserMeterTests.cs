@@ -130,6 +130,27 @@ namespace LaserMeter.Tests
         }
 
         [Fact]
+        public void Step3b_OnAGermanDeviceTheReadingIsAcceptedToo()
+        {
+            var culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+            System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+            try
+            {
+                Assert.True(Arrow(0, "B").PerformClick());
+                var calculator = PopupWindow.Showing.Last().ContentView;
+                Measure(1234.5f, 0.1f);     // arrives in whole millimetres (BluetoothLEAndroid rounds it)
+                calculator.FindViewById<Button>(Resource.Id.btnOK).PerformClick();
+                Host.RunPending();
+
+                Assert.Equal("1234", Value(0, "B"));
+            }
+            finally
+            {
+                System.Threading.Thread.CurrentThread.CurrentCulture = culture;
+            }
+        }
+
+        [Fact]
         public void Step4_WithoutAnOpenCalculatorTheDirectionChoosesTheSection()
         {
             Measure(2500, 0.1f);     // front

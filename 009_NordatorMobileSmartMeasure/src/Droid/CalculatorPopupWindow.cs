@@ -84,7 +84,7 @@ namespace Nordator.Mobile.SmartMeasure.Droid
             // The meter's inclination follows its distance as a reading of its own, with distance 0.
             if (value == 0)
                 return;
-            logic = new CalculatorLogic(value.ToString());
+            logic = new CalculatorLogic(value.ToString(System.Globalization.CultureInfo.InvariantCulture));
             textValue.Text = logic.Value;
         }
     }
