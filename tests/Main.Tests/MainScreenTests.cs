@@ -61,6 +61,16 @@ namespace Main.Tests
             Host.RunPending();
         }
 
+        /// <summary>The current project's positions as a restarted app reads them from the database.</summary>
+        static Positions Stored()
+        {
+            var stored = new Projects();
+            stored.LoadMainList();
+            var project = stored.Single(p => p.ID == ProjectsProvider.Instance.ProjID);
+            project.Positions.Load();
+            return project.Positions;
+        }
+
         static string Header(int id) { return View<ViewFlipper>(Resource.Id.viewFlipper).CurrentView.FindViewById<TextView>(id).Text; }
 
         static int Icon(int row, int id) { return ((ImageView)List.GetChildAt(row).FindViewById(id)).Drawable.ResourceId; }
@@ -147,6 +157,17 @@ namespace Main.Tests
         }
 
         [Fact]
+        public void Step4c_AnInstanceOfAPositionWithoutADrawingShowsItsHeader()
+        {
+            File.Delete(Positions[2].GetImageFile(SettingsProvider.Instance.DisplayProfileColours));
+            Tap(Row(2, 0));
+
+            Assert.Equal(Positions[2].PosNo, Header(Resource.Id.textHeaderPositionName));
+            Assert.Null(View<ViewFlipper>(Resource.Id.viewFlipper).CurrentView.FindViewById<ImageView>(Resource.Id.imageHeaderPosition).Drawable);
+            Tap(Row(1, 0));
+        }
+
+        [Fact]
         public void Step5_CopyingAPositionAddsItToTheList()
         {
             int count = Positions.Count;
@@ -166,6 +187,7 @@ namespace Main.Tests
 
             Assert.Equal(instances + 1, Positions[0].Instances.Count);
             Assert.Equal((instances + 1).ToString(), List.GetChildAt(Row(0, instances)).FindViewById<TextView>(Resource.Id.txtInstanceIndex).Text);
+            Assert.Equal(instances + 1, Stored().Single(p => p.ID == Positions[0].ID).Instances.Count);
         }
 
         [Fact]
@@ -176,11 +198,13 @@ namespace Main.Tests
             Assert.Equal("Delete", options.View.FindViewById<Button>(Resource.Id.btnInstanceDelete).Text);
             Click(options, Resource.Id.btnInstanceDelete);
             Assert.Equal(Instance.State.Deleted, instance.InstanceState);
+            Assert.Equal(Instance.State.Deleted, Stored()[0].Instances.Single(i => i.ID == instance.ID).InstanceState);
 
             options = LongPress(Row(0, 0));
             Assert.Equal("Restore", options.View.FindViewById<Button>(Resource.Id.btnInstanceDelete).Text);
             Click(options, Resource.Id.btnInstanceDelete);
             Assert.Equal(Instance.State.Active, instance.InstanceState);
+            Assert.Equal(Instance.State.Active, Stored()[0].Instances.Single(i => i.ID == instance.ID).InstanceState);
         }
 
         [Fact]
@@ -190,11 +214,7 @@ namespace Main.Tests
             Click(LongPress(Row(1)), Resource.Id.btnPositionDelete);
 
             Assert.DoesNotContain(Positions, p => p.ID == position.ID);
-            var stored = new Projects();
-            stored.LoadMainList();
-            var project = stored.Single(p => p.ID == ProjectsProvider.Instance.ProjID);
-            project.Positions.Load();
-            Assert.DoesNotContain(project.Positions, p => p.ID == position.ID);
+            Assert.DoesNotContain(Stored(), p => p.ID == position.ID);
             Assert.Equal(-1, ProjectsProvider.Instance.InstID);
             Assert.Null(View<ViewFlipper>(Resource.Id.viewFlipper));
         }

@@ -80,13 +80,14 @@ namespace Nordator.Mobile.SmartMeasure.Droid
 		}
 
 		/// <summary>
-		/// A position or instance was copied, added, deleted or restored. A selection whose position
-		/// or instance is gone is cleared.
+		/// A position or instance was copied, added, deleted or restored: the project's positions
+		/// with their instances are stored. A selection whose position or instance is gone is cleared.
 		/// </summary>
 		public override void OnActivityResult(int requestCode, Result resultCode, Intent data)
 		{
 			base.OnActivityResult(requestCode, resultCode, data);
 
+			positions.Save();
 			var provider = ProjectsProvider.Instance;
 			if (provider.InstID != -1 && !positions.Any(p => p.ID == provider.PosID && p.Instances.Any(i => i.ID == provider.InstID))) {
 				provider.PosID = -1;

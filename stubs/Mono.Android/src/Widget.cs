@@ -117,7 +117,7 @@ namespace Android.Widget
 
         public void SetImageResource(int resId) { Drawable = Resources.GetDrawable(resId); Invalidate(); }
 
-        public void SetImageBitmap(Bitmap bm) { Drawable = new BitmapDrawable(bm); Invalidate(); }
+        public void SetImageBitmap(Bitmap bm) { Drawable = bm == null ? null : new BitmapDrawable(bm); Invalidate(); }
 
         public void SetImageDrawable(Drawable drawable) { Drawable = drawable; Invalidate(); }
 
