@@ -77,6 +77,16 @@ namespace InstallationPlace.Tests
             return path;
         }
 
+        /// <summary>The instance as a restarted app reads it from the database.</summary>
+        static Instance Stored(Instance instance)
+        {
+            var stored = new Projects();
+            stored.LoadMainList();
+            var project = stored.Single(p => p.ID == ProjectsProvider.Instance.ProjID);
+            project.Positions.Load();
+            return project.Positions.SelectMany(p => p.Instances).Single(i => i.ID == instance.ID);
+        }
+
         static IEnumerable<string> Tracked { get { return Xamarin.Insights.Tracked.Where(t => t.Value != null).SelectMany(t => t.Value.Keys); } }
 
         [Fact]
@@ -119,6 +129,8 @@ namespace InstallationPlace.Tests
             Assert.NotEqual(before, instance.LocationPictureGUID);
             Assert.Equal(File.ReadAllBytes(Host.CameraImage), File.ReadAllBytes(instance.Picture));
             Assert.Equal(new[] { 4000f, 3000f, 0f, 0f }, new[] { instance.PictureWidth, instance.PictureHeight, instance.Left, instance.WidthInPicture });
+            var stored = Stored(instance);
+            Assert.Equal(new[] { 4000f, 3000f, 0f, 0f }, new[] { stored.PictureWidth, stored.PictureHeight, stored.Left, stored.WidthInPicture });
             Assert.Equal(instance.LocationPictureGUID, SettingsProvider.Instance.LastImage);
             Assert.Contains("Picture taken by camera", Tracked);
         }
@@ -182,11 +194,7 @@ namespace InstallationPlace.Tests
             Assert.IsType<MainActivity>(Host.Current);
             Assert.Equal(new[] { 100 / ratio, 50 / ratio, 200 / ratio, 200 / ratio }.Select(v => Math.Round(v, 2)),
                 new[] { instance.Left, instance.Top, instance.WidthInPicture, instance.HeightInPicture }.Select(v => Math.Round(v, 2)));
-            var stored = new Projects();
-            stored.LoadMainList();
-            var project = stored.Single(p => p.ID == ProjectsProvider.Instance.ProjID);
-            project.Positions.Load();
-            Assert.Equal(instance.Left, project.Positions.SelectMany(p => p.Instances).Single(i => i.ID == instance.ID).Left);
+            Assert.Equal(instance.Left, Stored(instance).Left);
             var mine = Rectangles.Single(r => r.fillColor == Android.Graphics.Color.Argb(128, 255, 0, 0));
             Assert.Equal((int)(instance.Left * Ratio), ((RelativeLayout.LayoutParams)mine.LayoutParameters).LeftMargin);
         }
@@ -221,6 +229,13 @@ namespace InstallationPlace.Tests
             Assert.Equal(other.ID, ProjectsProvider.Instance.InstID);
             Assert.Equal(Positions[0].ID, ProjectsProvider.Instance.PosID);
             Assert.Equal(Positions[0].PosNo, View<ViewFlipper>(Resource.Id.viewFlipper).CurrentView.FindViewById<TextView>(Resource.Id.textHeaderPositionName).Text);
+            Assert.Equal(Positions[0].PosNo + "/1", Rectangles.Single(r => r.fillColor == Android.Graphics.Color.Argb(128, 255, 0, 0)).Text);
+
+            Menu(Resource.Id.menu_delete);
+            AlertDialog.Shown.Last().GetButton((int)Android.Content.DialogButtonType.Positive).PerformClick();
+            Host.RunPending();
+            Assert.Equal("", other.LocationPictureGUID);
+            Assert.NotEqual("", Positions[1].Instances[0].LocationPictureGUID);
         }
 
         [Fact]

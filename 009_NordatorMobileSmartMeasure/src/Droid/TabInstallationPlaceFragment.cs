@@ -238,18 +238,12 @@ namespace Nordator.Mobile.SmartMeasure.Droid
                                     (this.Activity as MainActivity).RefreshPositionsList();
                                 }
 
-                                // Without an expanded position container, the header lives in
-                                // headerFragment and is swapped by remove plus add. Otherwise the
+                                // Without an expanded position container, the main screen shows the
+                                // new instance in its header and in this tab. Otherwise the
                                 // expanded container is replaced.
                                 if (Activity.FindViewById(Resource.Id.expandedPositionFragment) == null)
                                 {
-                                    DetailsFragment fragment = new DetailsFragment();
-                                    
-                                    FragmentTransaction transaction = FragmentManager.BeginTransaction();
-
-                                    transaction.Remove(FragmentManager.FindFragmentById<DetailsFragment>(Resource.Id.headerFragment));
-                                    transaction.Add(Resource.Id.headerFragment, fragment);
-                                    transaction.Commit();
+                                    (this.Activity as MainActivity).ShowSelectedInstance();
                                 }
                                 else
                                 {
@@ -462,8 +456,9 @@ namespace Nordator.Mobile.SmartMeasure.Droid
         }
 
         /// <summary>
-        /// Assigns a picture to the current instance. The rectangle is set to zero because its
-        /// coordinates belong to the previous picture. An empty id shows the "no photo" texts.
+        /// Assigns a picture to the current instance and stores it with the picture's size. The
+        /// rectangle is set to zero because its coordinates belong to the previous picture. An empty
+        /// id shows the "no photo" texts.
         /// </summary>
         void SetImage(string imgID)
         {
@@ -477,6 +472,7 @@ namespace Nordator.Mobile.SmartMeasure.Droid
             _instance.Left = 0;
 
             ReloadImage();
+            _position.Instances.Save();
 
             // As in OnActivityCreated, the view width is read only after layout, now for the new
             // picture.
