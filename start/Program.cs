@@ -16,6 +16,8 @@ static class Program
         Resources.Designers.Add(typeof(Resource));
         Resources.Directory = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Resources");
         if (args.Length > 0) Host.DataDir = Path.GetFullPath(args[0]);
+        // As on a device, the app runs in its own folder and finds its bundled files (Data/) there.
+        Environment.CurrentDirectory = AppDomain.CurrentDomain.BaseDirectory;
 
         Host.Start<MainActivity>();
 

@@ -113,7 +113,6 @@ namespace App.Tests
         public void Step6_RestoringTheSampleReplacesProjectsAndDatabase()
         {
             var files = Path.Combine(DataDir, "files");
-            Environment.CurrentDirectory = AppDomain.CurrentDomain.BaseDirectory;
             Assert.True(Directory.Exists(Path.Combine(files, "Projects")));
 
             DemoProjectManager.ExtractDemoProject(true);

@@ -27,13 +27,14 @@ namespace SmartMeasure.Tests
     {
         /// <summary>
         /// The host's part, as the start program does it: the app's resources (copied to the test
-        /// output) and the app's data folder.
+        /// output), the app's data folder, and the app's folder (the test output) as the current one.
         /// </summary>
         public static void Init(string dataDir)
         {
             Android.Content.Res.Resources.Designers.Add(typeof(Nordator.Mobile.SmartMeasure.Droid.Resource));
             Android.Content.Res.Resources.Directory = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Resources");
             Host.DataDir = dataDir;
+            Environment.CurrentDirectory = AppDomain.CurrentDomain.BaseDirectory;
         }
     }
 }
