@@ -117,13 +117,37 @@ namespace App.Tests
 
             DemoProjectManager.ExtractDemoProject(true);
 
-            Assert.False(Directory.Exists(Path.Combine(files, "Projects")));
             Assert.False(File.Exists(Path.Combine(files, "Sample.zip")));
             using (var sample = new ICSharpCode.SharpZipLib.Zip.ZipFile(Path.Combine("Data", "Sample.zip")))
             using (var db = new MemoryStream())
             {
                 sample.GetInputStream(sample.GetEntry("Nordator.sqlite")).CopyTo(db);
                 Assert.Equal(db.ToArray(), File.ReadAllBytes(Path.Combine(files, "Nordator.sqlite")));
+            }
+            // The next start, as a new process (this one's data classes keep the old connection):
+            // the sample alone, each position with its drawing.
+            var domain = AppDomain.CreateDomain("next start", null, AppDomain.CurrentDomain.SetupInformation);
+            var next = (NextStart)domain.CreateInstanceAndUnwrap(typeof(NextStart).Assembly.FullName, typeof(NextStart).FullName);
+            Assert.Equal(new[] { "Nordator Sample Project", DemoGuid + ": 14/14" }, next.Run(DataDir));
+            AppDomain.Unload(domain);
+        }
+
+        public class NextStart : MarshalByRefObject
+        {
+            /// <summary>Starts the app; returns the project shown, then each stored project's positions with a drawing/all.</summary>
+            public string[] Run(string dataDir)
+            {
+                SmartMeasure.Tests.AppTestHost.Init(dataDir);
+                Host.Start<MainActivity>();
+                var lines = new List<string> { Host.Current.FindViewById<TextView>(Resource.Id.ProjectName).Text };
+                var stored = new Projects();
+                stored.LoadMainList();
+                foreach (var project in stored)
+                {
+                    project.Positions.Load();
+                    lines.Add(project.GUID + ": " + project.Positions.Count(p => File.Exists(p.ImageFileMain)) + "/" + project.Positions.Count);
+                }
+                return lines.ToArray();
             }
         }
     }
