@@ -119,16 +119,26 @@ namespace Service.Tests
             ProjectsProvider.Instance.ProjID = ProjectsProvider.Instance.projects.Single(p => p.GUID == guid).ID;
         }
 
+        /// <summary>The user opens the settings from the main screen; Back leaves them.</summary>
+        static void OpenSettings()
+        {
+            Assert.True(Host.Current.SelectMenuItem(Resource.Id.buttonSettings));
+            Host.RunPending();
+            Assert.IsType<SettingsActivity>(Host.Current);
+        }
+
         [Fact]
-        public void Step1_TheBackgroundCheckPostsNewProjectsAndStops()
+        public void Step1_WithTicketAndAddressSetInTheSettingsTheBackgroundCheckPostsNewProjectsAfterARestart()
         {
             Host.Start<MainActivity>();
             View<CheckBox>(Resource.Id.checkBoxCreateDemo).PerformClick();
             View<CheckBox>(Resource.Id.checkBoxSendFeedback).PerformClick();
             View<Button>(Resource.Id.OkButton).PerformClick();
             Host.RunUntil(() => Host.Current is MainActivity);
-            SettingsProvider.Instance.TicketID = Ticket;
-            SettingsProvider.Instance.ServiceURL = server.Url;
+            OpenSettings();
+            View<EditText>(Resource.Id.textTicketID).Text = Ticket;
+            View<EditText>(Resource.Id.textServiceURL).Text = server.Url;
+            Host.Current.OnBackPressed();
             server.Put("Dachschraege", Ticket, "exports", "E1.zip");
 
             Host.Stop();
@@ -137,6 +147,11 @@ namespace Service.Tests
 
             var posted = Assert.Single(NotificationManager.Posted).Value;
             Assert.Equal("1 new project(s) available!", posted.ContentText);
+            OpenSettings();
+            Assert.Equal(Ticket, View<EditText>(Resource.Id.textTicketID).Text);
+            Assert.Equal(server.Url, View<EditText>(Resource.Id.textServiceURL).Text);
+            Host.Current.OnBackPressed();
+            Host.RunPending();
         }
 
         [Fact]

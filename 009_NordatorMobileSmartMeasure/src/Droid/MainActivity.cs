@@ -182,6 +182,9 @@ namespace Nordator.Mobile.SmartMeasure.Droid
 			case Resource.Id.action_measure_device:
 				StartActivity(typeof(DeviceScannerActivity));
 				return true;
+			case Resource.Id.buttonSettings:
+				StartActivity(typeof(SettingsActivity));
+				return true;
 			}
 			return base.OnOptionsItemSelected(item);
 		}

@@ -829,6 +829,8 @@ namespace Nordator.Mobile.SmartMeasure.Droid {
             
             public const int textQuantity = 2131492952;
             
+            public const int textServiceURL = 2131493951;
+            
             public const int textSystem = 2131492950;
             
             public const int textTextPreview = 2131492905;
