@@ -5,6 +5,7 @@ using System.Linq;
 using Android.App;
 using Android.Views;
 using Android.Widget;
+using ICSharpCode.SharpZipLib.Zip;
 using Nordator.Mobile.Components.Droid;
 using Nordator.Mobile.SmartMeasure.API;
 using Nordator.Mobile.SmartMeasure.Data;
@@ -12,6 +13,7 @@ using Nordator.Mobile.SmartMeasure.Droid;
 using Xunit;
 using Xunit.Abstractions;
 using Xunit.Sdk;
+using SmartMeasure.Tests;
 using Resource = Nordator.Mobile.SmartMeasure.Droid.Resource;
 
 namespace AdditionalItems.Tests
@@ -21,10 +23,17 @@ namespace AdditionalItems.Tests
     /// installation (steps run in the order of their names).
     /// </summary>
     [TestCaseOrderer("SmartMeasure.Tests.ByName", "AdditionalItems.Tests")]
-    public class AdditionalItemsTests
+    public class AdditionalItemsTests : IClassFixture<Server>
     {
         static readonly string DataDir = Path.Combine(Path.GetTempPath(), "smartmeasure-ai-" + Guid.NewGuid().ToString("N"));
         const int AdditionalTab = 3;
+        const string Ticket = "T-1";
+        readonly Server server;
+
+        public AdditionalItemsTests(Server server)
+        {
+            this.server = server;
+        }
 
         static AdditionalItemsTests()
         {
@@ -45,6 +54,23 @@ namespace AdditionalItems.Tests
             var stored = new Comments(ProjectsProvider.Instance.GetCurrnetInstance());
             stored.Load();
             return stored;
+        }
+
+        /// <summary>The main screen's Update or Upload against the server stand-in; returns what it reports.</summary>
+        string Choose(int item)
+        {
+            SettingsProvider.Instance.TicketID = Ticket;
+            SettingsProvider.Instance.ServiceURL = server.Url;
+            int before = Toast.Shown.Count;
+            Host.Current.SelectMenuItem(item);
+            Host.RunUntil(() => Toast.Shown.Count > before);
+            return Toast.Shown.Last().Text;
+        }
+
+        /// <summary>The sketched picture SketchToolActivity wrote beside the comment's picture.</summary>
+        static byte[] Sketched(Comment comment)
+        {
+            return File.ReadAllBytes(Path.Combine(Path.GetDirectoryName(comment.FilePath), "sketch_" + Path.GetFileName(comment.FilePath)));
         }
 
         static void ShowTab(int tab)
@@ -177,6 +203,22 @@ namespace AdditionalItems.Tests
             Assert.Equal(count - 1, Grid.ChildCount);
             Assert.DoesNotContain(Stored(), c => c.GUID == comment.GUID);
             Assert.False(Directory.Exists(comment.Folder));
+        }
+
+        [Fact]
+        public void Step5_TheSketchedPictureIsExportedInPlaceOfThePhoto()
+        {
+            var comment = Comments.Last(c => c.Edited);
+            var project = ProjectsProvider.Instance.GetCurrentProject();
+            Assert.EndsWith(" uploaded", Choose(Resource.Id.action_upload));
+
+            using (var zip = new ZipFile(server.PathOf(Ticket, project.GUID, project.GUID + ".zip")))
+            using (var exported = new MemoryStream())
+            {
+                zip.GetInputStream(zip.Cast<ZipEntry>().Single(e => e.Name.Contains("AdditionalPictures/" + comment.GUID))).CopyTo(exported);
+                Assert.Equal(Sketched(comment), exported.ToArray());
+                Assert.NotEqual(File.ReadAllBytes(comment.FilePath), exported.ToArray());
+            }
         }
     }
 }

@@ -1,18 +1,22 @@
 using System.IO;
 using System.Linq;
 using Android.App;
+using Android.Graphics;
 using Android.OS;
 using Android.Views;
 using Android.Widget;
 using Nordator.Mobile.Components.Droid;
 using Nordator.Mobile.SmartMeasure.API;
 using Nordator.Mobile.SmartMeasure.Data;
+using Path = System.IO.Path;
 
 namespace Nordator.Mobile.SmartMeasure.Droid
 {
 	/// <summary>
 	/// Sketches on the picture the "imagePath" extra names: the current instance's picture comment
 	/// with that picture keeps the sketch in its SketchXML, loaded on start and written by Save.
+	/// Save also writes the sketched picture as "sketch_&lt;name&gt;.jpg" beside the picture and as
+	/// the comment's preview.
 	/// </summary>
 	[Activity(Label = "Smart Measure")]
 	public class SketchToolActivity : Activity
@@ -48,6 +52,15 @@ namespace Nordator.Mobile.SmartMeasure.Droid
 		{
 			if (item.ItemId == Resource.Id.menu_Save) {
 				SketchManager.SaveSketch(XmlPath);
+				var sketch = FindViewById(Resource.Id.layoutSketch);
+				var bitmap = Bitmap.CreateBitmap(sketch.Width, sketch.Height, Bitmap.Config.Argb8888);
+				var canvas = new Canvas(bitmap);
+				FindViewById(Resource.Id.imageSketch).Draw(canvas);
+				sketch.Draw(canvas);
+				string sketched = Path.Combine(Path.GetDirectoryName(comment.FilePath), "sketch_" + Path.GetFileName(comment.FilePath));
+				using (var stream = File.Create(sketched))
+					bitmap.Compress(Bitmap.CompressFormat.Jpeg, 90, stream);
+				File.Copy(sketched, Path.Combine(comment.Folder, comment.ImagePrev), true);
 				var logic = new AdditionalItemsLogic(ProjectsProvider.Instance.GetCurrentProject(), ProjectsProvider.Instance.GetCurrnetInstance(), null);
 				logic.SetSelectedComment(comment);
 				logic.SketchEdited();
