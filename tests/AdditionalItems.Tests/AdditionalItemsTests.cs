@@ -56,6 +56,14 @@ namespace AdditionalItems.Tests
             return stored;
         }
 
+        static void ShowInstance(Position position, Instance instance)
+        {
+            ProjectsProvider.Instance.PosID = position.ID;
+            ProjectsProvider.Instance.InstID = instance.ID;
+            ((MainActivity)Host.Current).ShowSelectedInstance();
+            ShowTab(AdditionalTab);
+        }
+
         /// <summary>The main screen's Update or Upload against the server stand-in; returns what it reports.</summary>
         string Choose(int item)
         {
@@ -219,6 +227,31 @@ namespace AdditionalItems.Tests
                 Assert.Equal(Sketched(comment), exported.ToArray());
                 Assert.NotEqual(File.ReadAllBytes(comment.FilePath), exported.ToArray());
             }
+        }
+
+        [Fact]
+        public void Step6_AnEditedPictureOfAVersion10ProjectIsUploaded()
+        {
+            server.Put("Dachschraege", Ticket, "exports", "E1.zip");
+            Assert.Equal("1 project(s) updated", Choose(Resource.Id.action_update));
+            var project = ProjectsProvider.Instance.projects.Single(p => p.Version == 10f);
+            ProjectsProvider.Instance.ProjID = project.ID;
+            var position = ProjectsProvider.Instance.LoadPositionsMainList(project.ID)[0];
+            ShowInstance(position, position.Instances[0]);
+            Host.CameraImage = Directory.GetFiles(Path.Combine(SettingsProvider.Instance.InstPath, PathProvider.GetPicturesFolder()), "*.jpg")[0];
+            Host.Current.SelectMenuItem(Resource.Id.menu_camera);
+            Host.RunPending();
+            Row<LinearLayout>(Grid.ChildCount - 1, Resource.Id.layoutCommentCell).PerformClick();
+            Host.RunPending();
+            Touch(1000, 500, 1200, 500, 1400, 500);
+            Host.Current.SelectMenuItem(Resource.Id.menu_Save);
+            Host.RunPending();
+
+            var comment = Comments.Last();
+            Assert.EndsWith(" uploaded", Choose(Resource.Id.action_upload));
+
+            var sent = Directory.GetFiles(server.PathOf(Ticket, project.GUID, "AdditionalPicture"), comment.GUID + ".jpg", SearchOption.AllDirectories);
+            Assert.Equal(Sketched(comment), File.ReadAllBytes(Assert.Single(sent)));
         }
     }
 }

@@ -71,12 +71,12 @@ namespace Nordator.Mobile.SmartMeasure.Droid
                     case Comments.CommentType.Picture:
                         if (System.IO.File.Exists(editedFileName))
                         {
-                            // Pictures not marked Edited are named by comment GUID; if their
-                            // sketch XML points at this instance, the picture is skipped, because
-                            // break leaves the switch.
+                            // Pictures are named by comment GUID, as the upload reads them; if the
+                            // sketch XML of one not marked Edited points at this instance, the
+                            // picture is skipped, because break leaves the switch.
+                            filePath = Path.Combine(imagePath, comment.GUID + ".jpg");
                             if (!comment.Edited)
                             {
-                                filePath = Path.Combine(imagePath, comment.GUID + ".jpg");
                                 string xmlFileName = Path.Combine(
                                     _fileSystem.Pathes.InstallationPath,
                                     PathProvider.GetProjectFolder(API.ProjectsProvider.Instance.projects.Where(x => x.ID == API.ProjectsProvider.Instance.ProjID).ToList()[0]),
