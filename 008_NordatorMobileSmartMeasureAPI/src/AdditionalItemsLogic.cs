@@ -1,3 +1,5 @@
+using Nordator.Framework.Common;
+using Nordator.Framework.Common.IO;
 using Nordator.Mobile.Components;
 using Nordator.Mobile.SmartMeasure.Data;
 using static Nordator.Mobile.SmartMeasure.Data.Comments;
@@ -129,6 +131,8 @@ namespace Nordator.Mobile.SmartMeasure.API
             else
             {
                 sketch.ImageGUID = identity;
+                // The picture is the comment's first preview image.
+                DependencyFactory.Instance.GetDependency<IFileSystem>().CopyFile(sketch.ImagePath, this.NewComment.Folder + "/" + this.NewComment.ImagePrev);
             }
             // The file is named after the comment GUID inside the comment folder, so each comment
             // has one sketch file.

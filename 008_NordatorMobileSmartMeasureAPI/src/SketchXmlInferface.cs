@@ -19,9 +19,8 @@ namespace Nordator.Mobile.SmartMeasure.API
         public static void Serialize(SketchXML sketchXML, string Path)
         {
             var Serializer = new XmlSerializer(typeof(SketchXML));
-            // The stream comes from GetFileStream, and nothing here deletes or truncates the file
-            // first.
-            using (Stream stream = fileSystem.GetFileStream(Path))
+            // The file is written anew, so no bytes of a longer earlier sketch remain after the XML.
+            using (Stream stream = fileSystem.CreateFileStream(Path, true))
             {
                 Serializer.Serialize(stream, sketchXML);
             }

@@ -259,18 +259,21 @@ namespace Nordator.Mobile.SmartMeasure.Data
             cloned.Date = DateTime.Now;
             // Setting PreviewText also gives the clone a new VersionGUID.
             cloned.PreviewText = com.PreviewText;
+            cloned.FilePath = com.FilePath;
 
             // The folder must exist before the copies; AddNewEntry creates it only later.
             fileSystem.ForceDirectories(getFolderForEntry(cloned));
             string exportPath = getFolderForEntry(cloned) + "/" + cloned.ImagePrev;
-            // The preview image is copied for both types, so the source must have one.
-            fileSystem.CopyFile(com.Folder + "/" + com.ImagePrev, exportPath, false);
+            // Only picture comments have a preview image to copy.
+            if (cloned.CommentType == CommentType.Picture)
+                fileSystem.CopyFile(com.Folder + "/" + com.ImagePrev, exportPath, false);
 
-            // Only text comments have a separate RTF body to copy.
+            // Only text comments have a separate RTF body to copy; the clone's text is its own.
             if (cloned.CommentType == CommentType.Text)
             {
                 exportPath = getFolderForEntry(cloned) + "/" + cloned.FileName;
                 fileSystem.CopyFile(com.Folder + "/" + com.FileName, exportPath, false);
+                cloned.FilePath = exportPath;
             }
 
             string comXmlPath = com.Folder + "/" + com.XmlFileName;

@@ -253,5 +253,32 @@ namespace AdditionalItems.Tests
             var sent = Directory.GetFiles(server.PathOf(Ticket, project.GUID, "AdditionalPicture"), comment.GUID + ".jpg", SearchOption.AllDirectories);
             Assert.Equal(Sketched(comment), File.ReadAllBytes(Assert.Single(sent)));
         }
+
+        [Fact]
+        public void Step7_TextAndPictureCommentsAreClonedOntoAnotherInstance()
+        {
+            var picture = Comments.Last();
+            Host.Current.SelectMenuItem(Resource.Id.menu_add_text);
+            Row<LinearLayout>(Grid.ChildCount - 1, Resource.Id.layoutCommentCell).PerformClick();
+            Host.RunPending();
+            View<EditText>(Resource.Id.editTextEditor).Text = "Lintel";
+            Host.Current.SelectMenuItem(Resource.Id.menu_SaveText);
+            Host.RunPending();
+            var text = Comments.Last();
+            var position = ProjectsProvider.Instance.GetCurrentProject().Positions.First(p => p.Instances.Any(i => i.ID != text.ElevationId));
+            var other = position.Instances.First(i => i.ID != text.ElevationId);
+
+            other.Comments.CloneComment(text);
+            CommentInterface.CloneComment(picture, other.Comments);
+            ShowInstance(position, other);
+
+            int count = Grid.ChildCount;
+            Assert.Equal("Lintel", Row<TextView>(count - 2, Resource.Id.textTextPreview).Text);
+            Assert.NotNull(Row<ImageView>(count - 1, Resource.Id.imageCommentPreview).Drawable);
+            Assert.Equal(count, Stored().Count);
+            Row<LinearLayout>(count - 1, Resource.Id.layoutCommentCell).PerformClick();
+            Host.RunPending();
+            Assert.Equal(new[] { 1000f, 500, 1400, 500 }, Xy(Assert.IsType<SketchArrowView>(Sketch().Single())));
+        }
     }
 }

@@ -56,6 +56,8 @@ namespace Api.Tests
             Assert.NotEqual("given", logic.NewComment.GUID);
 
             logic.CreateComment(Comments.CommentType.Picture, "sketch-1");
+            Files.ForceDirectories("Pictures");
+            Files.WriteAllBytes("Pictures/img.jpg", new byte[] { 1 });
             logic.SetImage("img");
             var comment = logic.NewComment;
             Assert.Equal("sketch-1", comment.GUID);
@@ -65,7 +67,6 @@ namespace Api.Tests
             Assert.True(comment.Edited);
             Assert.True(project.HasChanges);
 
-            Files.WriteAllBytes(comment.Folder + "/" + comment.ImagePrev, new byte[] { 1 });
             var clone = CommentInterface.CloneComment(comment, instance.Comments);
             Assert.NotEqual(comment.GUID, clone.GUID);
             var sketch = SketchXML.LoadFromXML(clone.Folder + "/" + clone.XmlFileName);

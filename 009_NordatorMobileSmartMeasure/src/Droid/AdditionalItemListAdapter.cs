@@ -135,16 +135,15 @@ namespace Nordator.Mobile.SmartMeasure.Droid
                     Data.Project thisProject = ProjectsProvider.Instance.projects.Where(x => x.ID == ProjectsProvider.Instance.ProjID).ToList()[0];
                     thisProject.HasChanges = true;
 
-                    // Text comments live in InstPath as "<GUID>.txt"; for example GUID "ab12"
-                    // gives "ab12.txt".
-                    string txtPath = Path.Combine(SettingsProvider.Instance.InstPath, _comments[position].GUID + ".txt");
+                    // Text comments live in their FilePath, for example "<comment folder>/ab12.rtf".
+                    string txtPath = _comments[position].FilePath;
 
                     var intent = new Intent(_activity, typeof(TextEditorActivity));
                     intent.PutExtra("filename", txtPath);
                     _activity.StartActivity(intent);
                 };
 
-                string commentFilePath = Path.Combine(SettingsProvider.Instance.InstPath, _comments[position].GUID + ".txt");
+                string commentFilePath = _comments[position].FilePath;
                 if (System.IO.File.Exists(commentFilePath))
                 {
                     string textContent = "";

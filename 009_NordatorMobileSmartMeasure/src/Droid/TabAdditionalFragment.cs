@@ -73,8 +73,9 @@ namespace Nordator.Mobile.SmartMeasure.Droid
 			switch (item.ItemId) {
 			case Resource.Id.menu_add_text:
 				_logic.CreateComment(Comments.CommentType.Text);
-				// The rows edit the text as "<InstPath>/<GUID>.txt"; the export copies it from FilePath.
-				_logic.NewComment.FilePath = Path.Combine(SettingsProvider.Instance.InstPath, _logic.NewComment.GUID + ".txt");
+				// The rows edit the text in the comment's folder as "<GUID>.rtf", where a clone reads
+				// it; the export copies it from FilePath.
+				_logic.NewComment.FilePath = Path.Combine(_logic.NewComment.Folder, _logic.NewComment.FileName);
 				_instance.Comments.Save();
 				_logic.SetProjectHasChanges(true);
 				adapter.NotifyDataSetChanged();
