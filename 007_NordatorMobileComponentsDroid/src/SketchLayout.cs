@@ -304,6 +304,18 @@ namespace Nordator.Mobile.Components.Droid
             return true;
         }
 
+        /// <summary>
+        /// A gesture an object keeps after its Down never reaches OnTouchEvent; it ends back in
+        /// Draw mode too.
+        /// </summary>
+        public override bool DispatchTouchEvent(MotionEvent e)
+        {
+            bool handled = base.DispatchTouchEvent(e);
+            if (e.Action == MotionEventActions.Up)
+                SketchManager.currentMode = SketchManager.Mode.Draw;
+            return handled;
+        }
+
         public void DrawAllObjectsOnLayout()
         {
             foreach (var obj in SketchManager.objects)

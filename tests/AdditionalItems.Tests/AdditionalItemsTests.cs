@@ -280,5 +280,21 @@ namespace AdditionalItems.Tests
             Host.RunPending();
             Assert.Equal(new[] { 1000f, 500, 1400, 500 }, Xy(Assert.IsType<SketchArrowView>(Sketch().Single())));
         }
+
+        [Fact]
+        public void Step8_AStrokeAfterALabelEditDraws()
+        {
+            var arrow = Sketch().Single();
+            Touch(1200, 500);
+            Touch(1200, 500);
+            var edit = PopupWindow.Showing.Last().ContentView.FindViewById<EditText>(Nordator.Mobile.Components.Droid.Resource.Id.editText);
+            edit.Append("Lintel");
+            edit.OnEditorAction(Android.Views.InputMethods.ImeAction.Done);
+            View<ImageView>(Resource.Id.imgIcoLinieFrei).PerformClick();
+            Touch(1000, 900, 1100, 950, 1200, 900);
+
+            Assert.IsType<FreeLineView>(Sketch().Last());
+            Assert.Equal(new[] { 1000f, 500, 1400, 500 }, Xy(arrow));
+        }
     }
 }
