@@ -48,7 +48,6 @@ namespace Nordator.Mobile.Components.Droid
             { 
                 DrawManager.CurrentFunction = DrawingFunction;
             }
-            SketchManager.currentFunction = (SketchManager.DrawingFunctions)Enum.Parse(typeof(SketchManager.DrawingFunctions), DrawManager.CurrentFunction.ToString());
         }
 
         /// <summary>

@@ -296,5 +296,17 @@ namespace AdditionalItems.Tests
             Assert.IsType<FreeLineView>(Sketch().Last());
             Assert.Equal(new[] { 1000f, 500, 1400, 500 }, Xy(arrow));
         }
+
+        [Fact]
+        public void Step9_AStrokeAfterTappingTheChosenToolAgainDoesNotCrash()
+        {
+            int count = Sketch().Count;
+            View<ImageView>(Resource.Id.imgIcoLinieFrei).PerformClick();
+            Touch(1000, 1100, 1100, 1150, 1200, 1100);
+
+            Assert.Equal(count + 1, Sketch().Count);
+            Host.Current.OnBackPressed();
+            Host.RunPending();
+        }
     }
 }

@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using System.Linq;
 using Android.App;
@@ -39,7 +40,13 @@ namespace Nordator.Mobile.SmartMeasure.Droid
 			DrawManager.CurrentFunction = DrawManager.DrawingFunctions.Pfeil;
 			DrawManager.CurrentColor = SketchManager.currentColor;
 			SketchManager.LoadSketch(this, XmlPath);
-			FindViewById<SketchLayout>(Resource.Id.layoutSketch).DrawAllObjectsOnLayout();
+			var layout = FindViewById<SketchLayout>(Resource.Id.layoutSketch);
+			layout.DrawAllObjectsOnLayout();
+			// A stroke draws with the tool chosen in the toolbar; with none chosen, with the last one.
+			layout.TouchBegin += e => {
+				if (DrawManager.CurrentFunction != DrawManager.DrawingFunctions.None)
+					SketchManager.currentFunction = (SketchManager.DrawingFunctions)Enum.Parse(typeof(SketchManager.DrawingFunctions), DrawManager.CurrentFunction.ToString());
+			};
 		}
 
 		public override bool OnCreateOptionsMenu(IMenu menu)
