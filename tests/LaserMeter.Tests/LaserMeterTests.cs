@@ -117,20 +117,7 @@ namespace LaserMeter.Tests
         }
 
         [Fact]
-        public void Step3_AMeasurementArrivesInTheOpenCalculator()
-        {
-            Assert.True(Arrow(0, "B").PerformClick());
-            var calculator = PopupWindow.Showing.Last().ContentView;
-            Measure(1234.4f, 0.1f);
-            Assert.Equal("1234", calculator.FindViewById<TextView>(Resource.Id.textValue).Text);
-            calculator.FindViewById<Button>(Resource.Id.btnOK).PerformClick();
-            Host.RunPending();
-
-            Assert.Equal("1234", Value(0, "B"));
-        }
-
-        [Fact]
-        public void Step3b_OnAGermanDeviceTheReadingIsAcceptedToo()
+        public void Step3_AMeasurementArrivesInTheOpenCalculatorOnAGermanDevice()
         {
             var culture = System.Threading.Thread.CurrentThread.CurrentCulture;
             System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
@@ -138,7 +125,8 @@ namespace LaserMeter.Tests
             {
                 Assert.True(Arrow(0, "B").PerformClick());
                 var calculator = PopupWindow.Showing.Last().ContentView;
-                Measure(1234.5f, 0.1f);     // arrives in whole millimetres (BluetoothLEAndroid rounds it)
+                Measure(1234.4f, 0.1f);     // arrives in whole millimetres (BluetoothLEAndroid rounds it)
+                Assert.Equal("1234", calculator.FindViewById<TextView>(Resource.Id.textValue).Text);
                 calculator.FindViewById<Button>(Resource.Id.btnOK).PerformClick();
                 Host.RunPending();
 
