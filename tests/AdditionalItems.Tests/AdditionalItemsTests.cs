@@ -111,11 +111,7 @@ namespace AdditionalItems.Tests
         [Fact]
         public void Step1_ATextCommentIsAddedAndItsTextEdited()
         {
-            Host.Start<MainActivity>();
-            View<RadioButton>(Resource.Id.radioMetric).PerformClick();
-            View<CheckBox>(Resource.Id.checkBoxCreateDemo).PerformClick();
-            View<Button>(Resource.Id.OkButton).PerformClick();
-            Host.RunUntil(() => Host.Current is MainActivity);
+            SmartMeasure.Tests.AppTestHost.StartWithDemo();
             var provider = ProjectsProvider.Instance;
             var position = provider.LoadPositionsMainList(provider.ProjID)[0];
             provider.PosID = position.ID;

@@ -79,11 +79,7 @@ namespace ElementDimensions.Tests
         [Fact]
         public void Step01_TheTabShowsTheDimensionsWithTheAutoPart()
         {
-            Host.Start<MainActivity>();
-            View<RadioButton>(Resource.Id.radioMetric).PerformClick();
-            View<CheckBox>(Resource.Id.checkBoxCreateDemo).PerformClick();
-            View<Button>(Resource.Id.OkButton).PerformClick();
-            Host.RunUntil(() => Host.Current is MainActivity);
+            SmartMeasure.Tests.AppTestHost.StartWithDemo();
             SettingsProvider.Instance.DimensionChangeThreshold = 10;
             var provider = ProjectsProvider.Instance;
             var position = provider.LoadPositionsMainList(provider.ProjID)[1];

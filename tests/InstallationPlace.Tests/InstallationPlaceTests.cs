@@ -80,11 +80,7 @@ namespace InstallationPlace.Tests
         /// <summary>The instance as a restarted app reads it from the database.</summary>
         static Instance Stored(Instance instance)
         {
-            var stored = new Projects();
-            stored.LoadMainList();
-            var project = stored.Single(p => p.ID == ProjectsProvider.Instance.ProjID);
-            project.Positions.Load();
-            return project.Positions.SelectMany(p => p.Instances).Single(i => i.ID == instance.ID);
+            return SmartMeasure.Tests.AppTestHost.StoredPositions().SelectMany(p => p.Instances).Single(i => i.ID == instance.ID);
         }
 
         static IEnumerable<string> Tracked { get { return Xamarin.Insights.Tracked.Where(t => t.Value != null).SelectMany(t => t.Value.Keys); } }
@@ -92,12 +88,7 @@ namespace InstallationPlace.Tests
         [Fact]
         public void Step1_TheTabShowsThePhotoWithTheRectangleAndStoresThePictureSize()
         {
-            Host.Start<MainActivity>();
-            View<RadioButton>(Resource.Id.radioMetric).PerformClick();
-            View<CheckBox>(Resource.Id.checkBoxCreateDemo).PerformClick();
-            View<CheckBox>(Resource.Id.checkBoxSendFeedback).PerformClick();
-            View<Button>(Resource.Id.OkButton).PerformClick();
-            Host.RunUntil(() => Host.Current is MainActivity && View<ExpandableListView>(Resource.Id.expListPositions) != null);
+            SmartMeasure.Tests.AppTestHost.StartWithDemo(sendFeedback: true);
             Tap(0, 0);
 
             var instance = Current;

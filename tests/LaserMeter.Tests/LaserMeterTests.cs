@@ -70,11 +70,7 @@ namespace LaserMeter.Tests
         [Fact]
         public void Step1_AMeterIsChosenFromTheDeviceList()
         {
-            Host.Start<MainActivity>();
-            Host.Current.FindViewById<RadioButton>(Resource.Id.radioMetric).PerformClick();
-            Host.Current.FindViewById<CheckBox>(Resource.Id.checkBoxCreateDemo).PerformClick();
-            Host.Current.FindViewById<Button>(Resource.Id.OkButton).PerformClick();
-            Host.RunUntil(() => Host.Current is MainActivity && Host.Current.FindViewById<ExpandableListView>(Resource.Id.expListPositions).ChildCount > 0);
+            SmartMeasure.Tests.AppTestHost.StartWithDemo();
 
             Assert.True(Host.Current.SelectMenuItem(Resource.Id.action_measure_device));
             Host.RunPending();

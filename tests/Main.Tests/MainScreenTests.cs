@@ -61,16 +61,6 @@ namespace Main.Tests
             Host.RunPending();
         }
 
-        /// <summary>The current project's positions as a restarted app reads them from the database.</summary>
-        static Positions Stored()
-        {
-            var stored = new Projects();
-            stored.LoadMainList();
-            var project = stored.Single(p => p.ID == ProjectsProvider.Instance.ProjID);
-            project.Positions.Load();
-            return project.Positions;
-        }
-
         static string Header(int id) { return View<ViewFlipper>(Resource.Id.viewFlipper).CurrentView.FindViewById<TextView>(id).Text; }
 
         static int Icon(int row, int id) { return ((ImageView)List.GetChildAt(row).FindViewById(id)).Drawable.ResourceId; }
@@ -78,11 +68,7 @@ namespace Main.Tests
         [Fact]
         public void Step1_TheListShowsPositionsAndInstancesWithTheirStatusIcons()
         {
-            Host.Start<MainActivity>();
-            View<RadioButton>(Resource.Id.radioMetric).PerformClick();
-            View<CheckBox>(Resource.Id.checkBoxCreateDemo).PerformClick();
-            View<Button>(Resource.Id.OkButton).PerformClick();
-            Host.RunUntil(() => Host.Current is MainActivity && List != null && List.ChildCount > 0);
+            SmartMeasure.Tests.AppTestHost.StartWithDemo();
 
             var positions = Positions;
             Assert.Equal(positions.Count + positions.Sum(p => p.Instances.Count), List.ChildCount);
@@ -187,7 +173,7 @@ namespace Main.Tests
 
             Assert.Equal(instances + 1, Positions[0].Instances.Count);
             Assert.Equal((instances + 1).ToString(), List.GetChildAt(Row(0, instances)).FindViewById<TextView>(Resource.Id.txtInstanceIndex).Text);
-            Assert.Equal(instances + 1, Stored().Single(p => p.ID == Positions[0].ID).Instances.Count);
+            Assert.Equal(instances + 1, SmartMeasure.Tests.AppTestHost.StoredPositions().Single(p => p.ID == Positions[0].ID).Instances.Count);
         }
 
         [Fact]
@@ -198,13 +184,13 @@ namespace Main.Tests
             Assert.Equal("Delete", options.View.FindViewById<Button>(Resource.Id.btnInstanceDelete).Text);
             Click(options, Resource.Id.btnInstanceDelete);
             Assert.Equal(Instance.State.Deleted, instance.InstanceState);
-            Assert.Equal(Instance.State.Deleted, Stored()[0].Instances.Single(i => i.ID == instance.ID).InstanceState);
+            Assert.Equal(Instance.State.Deleted, SmartMeasure.Tests.AppTestHost.StoredPositions()[0].Instances.Single(i => i.ID == instance.ID).InstanceState);
 
             options = LongPress(Row(0, 0));
             Assert.Equal("Restore", options.View.FindViewById<Button>(Resource.Id.btnInstanceDelete).Text);
             Click(options, Resource.Id.btnInstanceDelete);
             Assert.Equal(Instance.State.Active, instance.InstanceState);
-            Assert.Equal(Instance.State.Active, Stored()[0].Instances.Single(i => i.ID == instance.ID).InstanceState);
+            Assert.Equal(Instance.State.Active, SmartMeasure.Tests.AppTestHost.StoredPositions()[0].Instances.Single(i => i.ID == instance.ID).InstanceState);
         }
 
         [Fact]
@@ -214,7 +200,7 @@ namespace Main.Tests
             Click(LongPress(Row(1)), Resource.Id.btnPositionDelete);
 
             Assert.DoesNotContain(Positions, p => p.ID == position.ID);
-            Assert.DoesNotContain(Stored(), p => p.ID == position.ID);
+            Assert.DoesNotContain(SmartMeasure.Tests.AppTestHost.StoredPositions(), p => p.ID == position.ID);
             Assert.Equal(-1, ProjectsProvider.Instance.InstID);
             Assert.Null(View<ViewFlipper>(Resource.Id.viewFlipper));
         }

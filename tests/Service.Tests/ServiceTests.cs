@@ -81,11 +81,7 @@ namespace Service.Tests
         [Fact]
         public void Step1_WithTicketAndAddressSetInTheSettingsTheBackgroundCheckPostsNewProjectsAfterARestart()
         {
-            Host.Start<MainActivity>();
-            View<CheckBox>(Resource.Id.checkBoxCreateDemo).PerformClick();
-            View<CheckBox>(Resource.Id.checkBoxSendFeedback).PerformClick();
-            View<Button>(Resource.Id.OkButton).PerformClick();
-            Host.RunUntil(() => Host.Current is MainActivity);
+            SmartMeasure.Tests.AppTestHost.StartWithDemo(sendFeedback: true);
             OpenSettings();
             View<EditText>(Resource.Id.textTicketID).Text = Ticket;
             View<EditText>(Resource.Id.textServiceURL).Text = server.Url;

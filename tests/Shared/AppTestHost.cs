@@ -5,6 +5,10 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Android.App;
+using Android.Widget;
+using Nordator.Mobile.SmartMeasure.API;
+using Nordator.Mobile.SmartMeasure.Data;
+using Nordator.Mobile.SmartMeasure.Droid;
 using Xunit.Abstractions;
 using Xunit.Sdk;
 
@@ -35,6 +39,32 @@ namespace SmartMeasure.Tests
             Android.Content.Res.Resources.Directory = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Resources");
             Host.DataDir = dataDir;
             Environment.CurrentDirectory = AppDomain.CurrentDomain.BaseDirectory;
+        }
+
+        /// <summary>
+        /// The first start as a user makes it: setup in metric units with the demo project (and
+        /// feedback, where asked), until the main screen lists the positions.
+        /// </summary>
+        public static void StartWithDemo(bool sendFeedback = false)
+        {
+            Host.Start<MainActivity>();
+            Host.Current.FindViewById<RadioButton>(Resource.Id.radioMetric).PerformClick();
+            Host.Current.FindViewById<CheckBox>(Resource.Id.checkBoxCreateDemo).PerformClick();
+            if (sendFeedback)
+                Host.Current.FindViewById<CheckBox>(Resource.Id.checkBoxSendFeedback).PerformClick();
+            Host.Current.FindViewById<Button>(Resource.Id.OkButton).PerformClick();
+            Host.RunUntil(() => Host.Current is MainActivity && Host.Current.FindViewById<ExpandableListView>(Resource.Id.expListPositions) != null
+                && Host.Current.FindViewById<ExpandableListView>(Resource.Id.expListPositions).ChildCount > 0);
+        }
+
+        /// <summary>The current project's positions as a restarted app reads them from the database.</summary>
+        public static Positions StoredPositions()
+        {
+            var stored = new Projects();
+            stored.LoadMainList();
+            var project = stored.Single(p => p.ID == ProjectsProvider.Instance.ProjID);
+            project.Positions.Load();
+            return project.Positions;
         }
     }
 }

@@ -87,11 +87,7 @@ namespace SiteDimensions.Tests
         [Fact]
         public void Step01_TheTabShowsOnePagePerWallSection()
         {
-            Host.Start<MainActivity>();
-            View<RadioButton>(Resource.Id.radioMetric).PerformClick();
-            View<CheckBox>(Resource.Id.checkBoxCreateDemo).PerformClick();
-            View<Button>(Resource.Id.OkButton).PerformClick();
-            Host.RunUntil(() => Host.Current is MainActivity && View<ExpandableListView>(Resource.Id.expListPositions).ChildCount > 0);
+            SmartMeasure.Tests.AppTestHost.StartWithDemo();
             var list = View<ExpandableListView>(Resource.Id.expListPositions);
             list.PerformItemClick(list.GetChildAt(1), 1, 0);   // the first position's first instance
             Host.RunPending();
