@@ -29,8 +29,7 @@ namespace Nordator.Mobile.Components.API
                     // Comma becomes dot so culture-formatted numbers always show a dot separator,
                     // e.g. "2,5" becomes "2.5".
                     var result = ArithmeticEvaluator.Evaluate(Value).ToString().Replace(',', '.');
-                    // An exact "0" result is shown as "?".
-                    return result == "0" ? "?" : result;
+                    return result;
                 }
                 else
                     throw new Exception("CanBeAccepted has to be checked first.");

@@ -43,9 +43,9 @@ namespace Core.Tests
         }
 
         [Fact]
-        public void ZeroResultShowsAsQuestionMark()
+        public void AZeroResultIsANumber()
         {
-            Assert.Equal("?", Type("", "5-5").OutValue);
+            Assert.Equal("0", Type("", "5-5").OutValue);
         }
 
         [Fact]
