@@ -62,7 +62,7 @@ namespace Nordator.Framework.Common.Geometry
 
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return System.Tuple.Create(Direction, Normal).GetHashCode();
         }
     }
 }
