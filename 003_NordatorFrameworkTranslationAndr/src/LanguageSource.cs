@@ -52,8 +52,10 @@ namespace Nordator.Framework.Translation.Android
                 string line;
                 while ((line = r_default_lang.ReadLine()) != null)
                 {
+                    if (line.Length == 0)
+                        continue;
                     // exemple de ligne : "[Key]=[translation]"
-                    var splits = line.Split('=');
+                    var splits = line.Split(new[] { '=' }, 2);
                     // stocke le couple Key,translation dans le dictionnaire
                     DefaultLanguageTranslations.Add(splits[0].Substring(1, splits[0].Length - 2), splits[1].Substring(1, splits[1].Length - 3));
                 }
@@ -68,8 +70,10 @@ namespace Nordator.Framework.Translation.Android
                 string line;
                 while ((line = r.ReadLine()) != null)
                 {
+                    if (line.Length == 0)
+                        continue;
                     // exemple de ligne : "[Key]=[translation]"
-                    var splits = line.Split('=');
+                    var splits = line.Split(new[] { '=' }, 2);
                     // stocke le couple Key,translation dans le dictionnaire
                     Translations.Add(splits[0].Substring(1, splits[0].Length - 2), splits[1].Substring(1, splits[1].Length - 3));
                 }
