@@ -84,8 +84,9 @@ namespace Nordator.Mobile.Components.Droid
                         SketchManager.coordsHistory.Add(new PointF(e.GetX(), e.GetY()));
 
                         // ObjectFactory returns null for functions it does not build. Those
-                        // functions fail here on the coords assignment.
+                        // functions draw nothing, to the end of the gesture.
                         newObject = SketchManager.ObjectFactory(Context);
+                        if (newObject == null) break;
 
                         newObject.coords = new List<PointF>();
                         newObject.coords.Add(SketchManager.lastCoord);
@@ -95,6 +96,7 @@ namespace Nordator.Mobile.Components.Droid
                         newObject.Refresh(SketchManager.lastCoord, new PointF(e.GetX(), e.GetY()));
                         break;
                     case MotionEventActions.Move:
+                        if (newObject == null) break;
 
                         // Only freehand strokes collect intermediate points. Other shapes keep
                         // just the start point until Up.
@@ -107,6 +109,7 @@ namespace Nordator.Mobile.Components.Droid
                         newObject.Refresh(SketchManager.lastCoord, new PointF(e.GetX(), e.GetY()));
                         break;
                     case MotionEventActions.Up:
+                        if (newObject == null) break;
 
                         SketchManager.coordsHistory.Add(new PointF(e.GetX(), e.GetY()));
 

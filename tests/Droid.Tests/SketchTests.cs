@@ -28,6 +28,9 @@ namespace Droid.Tests
             Host.Drag(layout, 400, 400, 500, 450, 600, 500);
             SketchManager.currentFunction = SketchManager.DrawingFunctions.LinieFrei;
             Host.Drag(layout, 100, 300, 150, 320, 200, 300, 250, 310);
+            // A tool the sketch does not draw (a plain line) makes nothing.
+            SketchManager.currentFunction = SketchManager.DrawingFunctions.Linie;
+            Host.Drag(layout, 700, 100, 800, 100);
 
             var arrow = (SketchArrowView)SketchManager.objects[0];
             var box = (SketchTextFieldView)SketchManager.objects[1];
