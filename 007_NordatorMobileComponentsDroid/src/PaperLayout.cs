@@ -50,8 +50,10 @@ namespace Nordator.Mobile.Components.Droid
 
             // Get the available area
             var availableArea = GetDrawingArea();
+            // A drawing that is a single point has no size to fit to; it stays as it is.
+            if (availableArea.Width() == 0 && availableArea.Height() == 0) return;
             // Width() and Height() are floats, so this ratio keeps its fraction; a zero-height
-            // area gives infinity or NaN.
+            // area gives infinity and fits to width.
             var availableAreaScale = availableArea.Width() / availableArea.Height();
 
             // Calculate the scale factor

@@ -68,9 +68,9 @@ namespace Droid.Tests
             root.DispatchTouchEvent(MotionEvent.Obtain(down, clock += 100, MotionEventActions.Up, xy[xy.Length - 2], xy[xy.Length - 1], MetaState.None));
         }
 
-        public static void Tap(View root, float x, float y)
+        public static void Tap(View root, float x, float y, long after = 1000)
         {
-            long down = clock += 1000;
+            long down = clock += after;
             root.DispatchTouchEvent(MotionEvent.Obtain(down, down, MotionEventActions.Down, x, y, MetaState.None));
             root.DispatchTouchEvent(MotionEvent.Obtain(down, clock += 50, MotionEventActions.Up, x, y, MetaState.None));
         }

@@ -77,6 +77,20 @@ namespace Droid.Tests
         }
 
         [Fact]
+        public void ADoubleTapLeavesADrawingOfOnePointWhereItIs()
+        {
+            var paper = NewPaper();
+            DrawManager.CurrentFunction = DrawManager.DrawingFunctions.Linie;
+            Host.Tap(paper, 300, 200);
+            DrawManager.CurrentFunction = DrawManager.DrawingFunctions.None;
+            // A double tap fits the drawing to the view: a single point has nothing to fit.
+            Host.Tap(paper, 100, 700);
+            Host.Tap(paper, 100, 700, 100);
+            var dot = (BaseView)paper.GetChildAt(0);
+            Assert.Equal(new[] { 300f, 200 }, new[] { dot.Points[0].X, dot.Points[0].Y });
+        }
+
+        [Fact]
         public void ToolbarsChooseTheToolAndTheColourThePaperDraws()
         {
             var tools = Host.Show(new FunctionsToolBarLayout(Host.Activity), 1000, 100);
