@@ -37,7 +37,7 @@ namespace Nordator.Mobile.Components.Droid
 			this.deduction = 0;
 			this.color = Color.Black;
 			this.strokeWidth = dp(2);
-            this.textSize = Width;
+            this.textSize = dp(20);
             this.circleSize = dp(20);
 			ArrowHeadAngle = (float)(Math.PI / 8);
 			ArrowHeadLenght = 40f;

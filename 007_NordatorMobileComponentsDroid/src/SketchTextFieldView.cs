@@ -37,7 +37,7 @@ namespace Nordator.Mobile.Components.Droid
 			this.textColor = Color.Black;
 			this.color = Color.Black;
 			this.strokeWidth = dp(2);
-            this.textSize = Width;
+            this.textSize = dp(20);
             this.circleSize = dp(20);
 			this.paint = new Paint()
 			{
