@@ -141,6 +141,8 @@ namespace Nordator.Mobile.Components.Droid
 
 		protected override void OnDraw(Canvas canvas)
 		{    
+            if (this.coords.Count > 1)
+            {
 			// Normalising with min/max keeps the box correct when it is dragged so that coords[1]
 			// lies above or left of coords[0].
 			var x1 = Math.Min(this.coords[0].X, this.coords[1].X);
@@ -157,8 +159,6 @@ namespace Nordator.Mobile.Components.Droid
 			var pnt = new Paint() { Color = Color.Argb(128, (int)this.color.R, (int)this.color.G, (int)this.color.B) };
 			var pntText = new Paint() { Color = this.textColor, TextSize = this.textSize };
 
-            if (this.coords.Count > 1)
-            {
 			    canvas.DrawRect(x1, y1, x2, y2, pnt);
 			    canvas.DrawLine(x1, y1, x2, y1, border);
 			    canvas.DrawLine(x2, y1, x2, y2, border);
