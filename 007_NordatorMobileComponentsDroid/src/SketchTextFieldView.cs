@@ -180,6 +180,7 @@ namespace Nordator.Mobile.Components.Droid
 			    }
 
 			    this.paint.TextSize = this.textSize;
+			    this.paint.Color = this.textColor;
 			    this.paint.TextAlign = Paint.Align.Center;
 			    var measure = x2 - x1;
 			    string[] strSplit = text.Split(new string[] { "\n" }, System.StringSplitOptions.None);
