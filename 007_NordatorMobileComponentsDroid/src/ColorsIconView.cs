@@ -1,6 +1,7 @@
 using System;
 using Android.Content;
 using Android.Util;
+using Android.Views;
 using Android.Widget;
 using Android.Graphics;
 
@@ -42,6 +43,10 @@ namespace Nordator.Mobile.Components.Droid
             // Selecting a colour only affects shapes created after this point.
             DrawManager.CurrentColor = IconColor;
             SketchManager.currentColor = IconColor;
+            // Every swatch of the toolbar redraws, so the highlight moves to this one.
+            ViewGroup toolbar = (ViewGroup)Parent;
+            for (int i = 0; i < toolbar.ChildCount; i++)
+                toolbar.GetChildAt(i).Invalidate();
         }
 
         protected override void OnDraw(Canvas canvas)
