@@ -32,9 +32,10 @@ namespace Nordator.Mobile.Components.Droid
 		public static bool checkIsTablet (Context context)
 		{
 			// Creates a WebView only to read its user agent string, which is costly; call this
-			// once and keep the answer in isTablet.
+			// once and keep the answer in isTablet. The WebView is destroyed once read.
 			WebView webview = new WebView (context);
 			String userAgent = webview.Settings.UserAgentString;
+			webview.Destroy ();
 			// Tablet detection relies solely on the user agent: any agent that lacks "Mobile" is
 			// treated as a tablet.
 			if (userAgent.Contains ("Mobile"))

@@ -128,6 +128,8 @@ namespace Android.Webkit
         public WebView(Android.Content.Context context) : base(context) { }
 
         public WebSettings Settings { get; } = new WebSettings();
+
+        public void Destroy() { }
     }
 }
 
