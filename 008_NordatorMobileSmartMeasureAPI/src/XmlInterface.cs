@@ -595,12 +595,16 @@ namespace Nordator.Mobile.SmartMeasure.API
 
                     if (oldInstance != null)
                     {
-                        MoveInstanceToPosition(position, oldPosition, oldInstance);
-                        // The target position is moved to the index of the position the instance
-                        // came from, so the list order follows the old position; IndexOf is read
-                        // after the removal, so the index is already shifted.
-                        project.Positions.RemoveAt(project.Positions.IndexOf(position));
-                        project.Positions.Insert(project.Positions.IndexOf(oldPosition), position);
+                        // An instance an earlier import already moved here stays where it is.
+                        if (oldPosition != position)
+                        {
+                            MoveInstanceToPosition(position, oldPosition, oldInstance);
+                            // The target position is moved to the index of the position the instance
+                            // came from, so the list order follows the old position; IndexOf is read
+                            // after the removal, so the index is already shifted.
+                            project.Positions.RemoveAt(project.Positions.IndexOf(position));
+                            project.Positions.Insert(project.Positions.IndexOf(oldPosition), position);
+                        }
 
                         i = oldInstance;
                         i.InstanceState = positionHasChanges ? Instance.State.HasChanges : Instance.State.Unchanged;

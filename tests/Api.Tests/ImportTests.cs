@@ -65,6 +65,10 @@ namespace Api.Tests
                 var stored = reloaded.Single(p => p.GUID == guid);
                 stored.Positions.Load();
                 Assert.Contains(a3, stored.Positions.Single(p => p.GUID == pb).Instances.Select(i => i.GUID));
+
+                // The same export again: the moved instance is found under its old GUID where it now is.
+                project = Import(xmlUpdate, guid);
+                Assert.Single(project.Positions.Single(p => p.GUID == pb).Instances, i => i.GUID == a3);
             }
             finally
             {
