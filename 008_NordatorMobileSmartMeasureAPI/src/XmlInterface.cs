@@ -641,8 +641,10 @@ namespace Nordator.Mobile.SmartMeasure.API
             foreach (var instance in position.Instances)
             {
                 instance.PositionDimensions.Load();
-                // Position dimensions are rebuilt on every import from the position's coordinates,
-                // with each value reset to the default value.
+                // Position dimensions are rebuilt on every import from the position's coordinates;
+                // one whose coordinate kept its default value keeps its measured value, the others
+                // start at the default value.
+                var measured = instance.PositionDimensions.ToList();
                 instance.PositionDimensions.ClearAllEntries();
 
                 foreach (var dimension in position.DimensionCoordinates)
@@ -653,7 +655,8 @@ namespace Nordator.Mobile.SmartMeasure.API
                     posDim.Orientation = dimension.Orientation;
                     posDim.PartialNo = dimension.PartialNo;
 					posDim.IsAutoCalced = dimension.IsAutomaticFilled;
-                    posDim.Value = dimension.DefaultValue;
+                    var kept = measured.FirstOrDefault(d => d.Orientation == dimension.Orientation && d.PartialNo == dimension.PartialNo && d.InsideView == dimension.InsideView && d.DefaultValue == dimension.DefaultValue);
+                    posDim.Value = kept != null ? kept.Value : dimension.DefaultValue;
                     posDim.CoordinateID = dimension.ID;
                    posDim.Full = dimension.Full;
                    posDim.InsideView = dimension.InsideView;

@@ -44,6 +44,8 @@ namespace Api.Tests
                 Assert.Equal(posA.DimensionCoordinates.Count, inst.PositionDimensions.Count);
                 Assert.Equal(new[] { "2", "1" }, inst.WallSections.Select(w => w.LogiID).ToArray());
                 Assert.All(inst.WallSections, w => Assert.Equal(-1, w.SelectedWallSection));
+                inst.PositionDimensions.Single(d => d.Orientation == 2).Value = "1390";
+                inst.PositionDimensions.Save();
 
                 var xmlUpdate = Export(guid, Position(pb, "2", "900", Inst(b1), Inst(G(), a3)), Position(pa, "1", "1300", Inst(a1)));
                 project = Import(xmlUpdate, guid);
@@ -55,6 +57,8 @@ namespace Api.Tests
                 Assert.Equal(PositionState.HasChanges, posA.PositionState);
                 Assert.Equal(Instance.State.HasChanges, posA.Instances[0].InstanceState);
                 Assert.Equal("1300", posA.Instances[0].PositionDimensions.Single(d => d.Orientation == 1).Value);
+                // The height kept its default, so its measured value stays.
+                Assert.Equal("1390", posA.Instances[0].PositionDimensions.Single(d => d.Orientation == 2).Value);
                 var moved = posB.Instances.Single(i => i.GUID == a3);
                 Assert.Equal(Instance.State.Updated, moved.InstanceState);
                 Assert.Equal(Instance.State.Unchanged, posB.Instances.Single(i => i.GUID == b1).InstanceState);
