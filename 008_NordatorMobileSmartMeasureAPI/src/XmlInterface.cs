@@ -51,13 +51,12 @@ namespace Nordator.Mobile.SmartMeasure.API
         #region methods
 
         /// <summary>
-        /// The serializers are static, so disposing one instance nulls them for every instance and
-        /// SaveProject or ExtractWallSectionData afterwards.
+        /// Releases this instance's document; the static serializers are shared by every instance
+        /// and by SaveProject and ExtractWallSectionData, so they stay.
         /// </summary>
         public void Dispose()
         {
-            wallSectionDataSerializer = null;
-            projectSerializer = null;
+            document = null;
         }
 
         public void LoadDocument(string path)

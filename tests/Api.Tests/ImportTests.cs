@@ -99,6 +99,7 @@ namespace Api.Tests
             var project = Import(Export(guid, Position(G(), "7", "1000", Inst(G()), Inst(G()))), guid);
             Files.ForceDirectories("Backup");
             var path = "Backup/" + guid + ".xml";
+            new XmlInterface().Dispose();
 
             XmlInterface.SaveProject(project, path);
             XmlInterface.SaveProject(project, path);
