@@ -216,9 +216,8 @@ namespace Nordator.Mobile.SmartMeasure.API
         /// </summary>
         private void BtInterface_OnReceiveMeasurement(float value, float inclination)
         {
-            // WallSections is null until SetWallSections runs, and a reading before then throws
-            // here.
-            if(this.WallSections.Count == 2 && this.WallSections[0].Orientation != this.WallSections[1].Orientation) 
+            // WallSections is null until SetWallSections runs; a reading before then is ignored.
+            if(this.WallSections != null && this.WallSections.Count == 2 && this.WallSections[0].Orientation != this.WallSections[1].Orientation) 
             {
                 MeasureDirection direction = GetDirection(inclination);
                 var fId = this.WallSections[0].Orientation == 1 ? 0 : 1;

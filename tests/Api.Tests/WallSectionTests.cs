@@ -121,5 +121,13 @@ namespace Api.Tests
             int f = logics.WallSectionLogics.IndexOf(front), b = logics.WallSectionLogics.IndexOf(back);
             Assert.Equal(new[] { f, f, b, b }, received);
         }
+
+        [Fact]
+        public void AReadingBeforeTheSectionsAreSetIsIgnored()
+        {
+            var early = new Meter();
+            new WallSectionsLogic(early);
+            early.Measure(1500, 0.3f);
+        }
     }
 }
