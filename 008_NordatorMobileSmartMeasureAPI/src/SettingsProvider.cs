@@ -264,6 +264,7 @@ namespace Nordator.Mobile.SmartMeasure.API
             set
             {
                 _imageSize = value;
+                _platformPrefImpl.SetPreferenceValue("imgSize", value.ToString().ToLower());
             }
         }
         /// <summary>
@@ -291,6 +292,7 @@ namespace Nordator.Mobile.SmartMeasure.API
             set
             {
                 _unit = value;
+                _platformPrefImpl.SetPreferenceValue("measureUnit", value == DimensionUnit.Inch ? "inch" : "metric");
             }
         }
         /// <summary>

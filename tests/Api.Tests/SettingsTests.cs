@@ -49,6 +49,9 @@ namespace Api.Tests
             Assert.Equal(DimensionUnit.Inch, restarted.MeasurementSystem);
             prefs.Values["measureUnit"] = "imperial";
             Assert.Equal(DimensionUnit.Inch, restarted.MeasurementSystem);
+            restarted.MeasurementSystem = DimensionUnit.Metric;
+            Assert.Equal("metric", Start().MeasureUnit);
+            Assert.Equal(DimensionUnit.Metric, restarted.MeasurementSystem);
         }
 
         [Fact]
@@ -68,6 +71,8 @@ namespace Api.Tests
             Assert.Equal(2.5f, Start().DimensionChangeThreshold);
             settings.ImgSize = "Big";
             Assert.Equal(ImageSizes.Small, settings.ImageSize);
+            settings.ImageSize = ImageSizes.Medium;
+            Assert.Equal(ImageSizes.Medium, Start().ImageSize);
         }
     }
 }
