@@ -139,14 +139,16 @@ namespace Nordator.Mobile.SmartMeasure.API
                 // missing file.
                 sktech = (SketchXML)serializer.Deserialize(textReader);
 
-                // Runs only on success. After an exception the stream and reader are not closed
-                // here.
+                // The stream and reader are closed here on success and in the catch after an
+                // exception.
                 fileSystem.CloseFileStream(stream);
                 textReader.Dispose();
                 textReader = null;
             }
             catch (Exception)
             {
+                fileSystem.CloseFileStream(stream);
+                textReader.Dispose();
             }
             return sktech;
         }
