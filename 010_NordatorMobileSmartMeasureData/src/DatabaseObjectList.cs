@@ -33,7 +33,7 @@ namespace Nordator.Mobile.SmartMeasure.Data
 
         #region Methods
         /// <summary>
-        /// Saves items to database in an own transaction
+        /// Saves items to database in an own transaction; a failing update rolls it back and throws
         /// </summary>
         /// <returns>true - save was successful</returns>
         public virtual bool Save()
@@ -44,8 +44,16 @@ namespace Nordator.Mobile.SmartMeasure.Data
             {
                 Connection.BeginTransaction();
 
-                foreach (DatabaseObjectListItem item in this)
-                    Connection.Update(item);
+                try
+                {
+                    foreach (DatabaseObjectListItem item in this)
+                        Connection.Update(item);
+                }
+                catch
+                {
+                    Connection.Rollback();
+                    throw;
+                }
 
                 Connection.Commit();
                 return true;

@@ -40,13 +40,16 @@ namespace Nordator.Mobile.SmartMeasure.Data
         /// <summary>
         /// Writes the whole item to the database in its own transaction on every property change;
         /// failures, including an already open transaction, are swallowed and then no event is
-        /// raised.
+        /// raised. A transaction begun here whose update fails is rolled back, so later changes
+        /// can begin theirs.
         /// </summary>
         protected void NotifyPropertyChanged([CallerMemberName] string propertyName = "")
         {
+            bool begun = false;
             try
             {
                 connection.BeginTransaction();
+                begun = true;
                 connection.Update(this);
                 connection.Commit();
                 if (PropertyChanged != null)
@@ -54,6 +57,8 @@ namespace Nordator.Mobile.SmartMeasure.Data
             }
             catch (Exception exc)
             {
+                if (begun)
+                    connection.Rollback();
             }
         }
 

@@ -92,5 +92,29 @@ namespace Core.Tests
 
             Assert.Empty(DatabaseConnection.GetConnection().Query<WallSectionMeasure>("SELECT * FROM WallSectionMeasure WHERE WallSectionID = ?", section.ID));
         }
+
+        [Fact]
+        public void AFailedUpdateIsRolledBackSoLaterChangesAreStored()
+        {
+            var projects = new Projects();
+            projects.LoadMainList();
+            var project = NewProject(projects, "refused");
+            var position = project.Positions.CreateNewEntry(project, "R", false);
+            var instance = position.Instances[0];
+            var connection = DatabaseConnection.GetConnection();
+            connection.CreateCommand("CREATE TRIGGER refuse BEFORE UPDATE ON Instance WHEN NEW.InstanceDescription = 'refused' BEGIN SELECT RAISE(ABORT, 'refused'); END").ExecuteNonQuery();
+            try
+            {
+                instance.InstanceDescription = "refused";
+                Assert.ThrowsAny<System.Exception>(() => position.Instances.Save());
+                instance.InstanceDescription = "stored";
+            }
+            finally
+            {
+                connection.CreateCommand("DROP TRIGGER refuse").ExecuteNonQuery();
+            }
+
+            Assert.Equal("stored", connection.Query<Instance>("SELECT * FROM Instance WHERE ID = ?", instance.ID).Single().InstanceDescription);
+        }
     }
 }

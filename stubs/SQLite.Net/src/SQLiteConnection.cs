@@ -1,8 +1,8 @@
 // Stand-in for SQLite.Net-PCL's SQLiteConnection (namespace SQLite.Net): one open database file, worked
 // through Mono.Data.Sqlite (libsqlite3). Offers the members 006/DatabaseConnection and the lists and items
 // of 010 call: queries with "?" parameters mapped onto objects, Insert/Update/Delete by primary key,
-// CreateTable/DropTable from the mapping attributes, and one level of transaction. One lock guards the
-// connection, so it may be used from several threads.
+// CreateTable/DropTable from the mapping attributes, and one level of transaction (begin, commit, rollback).
+// One lock guards the connection, so it may be used from several threads.
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -74,6 +74,24 @@ namespace SQLite.Net
                     try { RunNonQuery("rollback", new object[0]); }
                     catch (SqliteException) { }
                     throw;
+                }
+                finally
+                {
+                    inTransaction = false;
+                }
+            }
+        }
+
+        /// <summary>Rolls the open transaction back; does nothing when none is open.</summary>
+        public void Rollback()
+        {
+            lock (sync)
+            {
+                if (!inTransaction)
+                    return;
+                try
+                {
+                    RunNonQuery("rollback", new object[0]);
                 }
                 finally
                 {
