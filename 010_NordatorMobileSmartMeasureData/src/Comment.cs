@@ -204,8 +204,8 @@ namespace Nordator.Mobile.SmartMeasure.Data
         }
 
         /// <summary>
-        /// VersionGUID is not selected, so a loaded comment keeps the fresh GUID its constructor
-        /// made.
+        /// VersionGUID is selected after PreviewText, so the stored version replaces the one the
+        /// PreviewText setter makes while the row is read.
         /// </summary>
         protected override List<Comment> getTable()
         {
@@ -216,6 +216,7 @@ namespace Nordator.Mobile.SmartMeasure.Data
                 "XmlPath, " +
                 "Date, " +
                 "PreviewText, " +
+                "VersionGUID, " +
                 "CommentType, " +
                 "GUID, " +
                 "ID, " +

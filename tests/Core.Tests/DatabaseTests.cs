@@ -32,7 +32,8 @@ namespace Core.Tests
             instance.InstanceDescription = "left of door";
             instance.WallSections.GenerateNewWallSection(2, false);
             instance.WallSections[0].Details.AddNewEntry(new WallSectionMeasure { Value = "120", WallSectionID = instance.WallSections[0].ID });
-            instance.Comments.CreateNewComment(instance, Comments.CommentType.Text).PreviewText = "check sill";
+            var comment = instance.Comments.CreateNewComment(instance, Comments.CommentType.Text);
+            comment.PreviewText = "check sill";
             projects.Save();
 
             var reloaded = new Projects();
@@ -46,6 +47,7 @@ namespace Core.Tests
             Assert.Equal("left of door", loadedInstance.InstanceDescription);
             Assert.Equal("120", loadedInstance.WallSections.Single().Details.Single().Value);
             Assert.Equal("check sill", loadedInstance.Comments.Single().PreviewText);
+            Assert.Equal(comment.VersionGUID, loadedInstance.Comments.Single().VersionGUID);
             Assert.True(Directory.Exists(loadedInstance.Folder));
 
             int sectionId = loadedInstance.WallSections[0].ID;
