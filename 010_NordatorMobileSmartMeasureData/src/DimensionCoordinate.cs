@@ -36,17 +36,15 @@ namespace Nordator.Mobile.SmartMeasure.Data
         #endregion
 
         /// <summary>
-        /// Clone is inserted into the parent's coordinate list, which gives it a new ID, then
-        /// linked to the parent position.
+        /// Clone is linked to the parent position, then inserted into the parent's coordinate list,
+        /// which gives it a new ID.
         /// </summary>
         public override DatabaseObjectListItem Clone(DatabaseObjectListItem parent)
         {
             DimensionCoordinate clonedEntry = base.Clone(parent) as DimensionCoordinate;
             clonedEntry.ID = -1;
-            (parent as Position).DimensionCoordinates.AddNewEntry(clonedEntry);
-            // PositionID is set after the insert, so the stored row keeps the old position ID
-            // until the list is saved.
             clonedEntry.PositionID = parent.ID;
+            (parent as Position).DimensionCoordinates.AddNewEntry(clonedEntry);
             return clonedEntry;
         }
 

@@ -91,16 +91,19 @@ namespace Nordator.Mobile.SmartMeasure.Data
         }
 
         /// <summary>
-        /// The shallow copy still shares wall sections and dimensions with the source; only
-        /// comments are cleared, and that also empties the source's list because the Comments
-        /// object is shared.
+        /// The clone gets ID -1 (the setters below write to the row of its ID) and its own empty
+        /// comment, wall-section and dimension lists, so nothing done to it reaches the source;
+        /// CloneWallSections and CloneDimensions fill them.
         /// </summary>
         public override DatabaseObjectListItem Clone(DatabaseObjectListItem parent)
         {
             Instance clonedEntry = base.Clone(parent) as Instance;
 
+            clonedEntry.ID = -1;
             clonedEntry.GUID = GUIDGenerator.GetNewGUID();
-            clonedEntry.Comments.Clear();
+            clonedEntry.Comments = new Comments(clonedEntry);
+            clonedEntry.WallSections = new WallSections(clonedEntry);
+            clonedEntry.PositionDimensions = new PositionDimensions(clonedEntry);
             clonedEntry.InstanceState = State.New;
             clonedEntry.LocationPictureGUID = string.Empty;
 

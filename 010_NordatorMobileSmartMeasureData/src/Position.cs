@@ -318,9 +318,9 @@ namespace Nordator.Mobile.SmartMeasure.Data
             clone.Instances = null;
             clone.Instances = new Instances(clone);
 
-            // Only the first instance is copied, so the source must have at least one, or
-            // Instances[0] throws.
-            for (int i = 0; i < 1; i++)
+            // Only the first instance is copied; a source without instances gives a clone without
+            // them.
+            for (int i = 0; i < 1 && i < Instances.Count; i++)
             {
 
                 Instance newInstance = new Instance();

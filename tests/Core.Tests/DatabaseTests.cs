@@ -96,6 +96,33 @@ namespace Core.Tests
         }
 
         [Fact]
+        public void ClonesAreStoredUnderTheirNewParentAndLeaveTheSourceAlone()
+        {
+            var projects = new Projects();
+            projects.LoadMainList();
+            var project = NewProject(projects, "clones");
+            var position = project.Positions.CreateNewEntry(project, "C", false);
+            var instance = position.Instances[0];
+            instance.Comments.CreateNewComment(instance, Comments.CommentType.Text);
+            var connection = DatabaseConnection.GetConnection();
+
+            instance.Clone(position);
+            Assert.Single(instance.Comments);
+            Assert.Equal(instance.GUID, connection.Query<Instance>("SELECT * FROM Instance WHERE ID = ?", instance.ID).Single().GUID);
+
+            var coordinate = new DimensionCoordinate { PositionID = position.ID };
+            position.DimensionCoordinates.AddNewEntry(coordinate);
+            var other = project.Positions.CreateNewEntry(project, "D", false);
+            var cloned = coordinate.Clone(other);
+            Assert.Equal(other.ID, connection.Query<DimensionCoordinate>("SELECT * FROM DimensionCoordinate WHERE ID = ?", cloned.ID).Single().PositionID);
+
+            position.Instances.DeleteEntry(0);
+            File.WriteAllBytes(position.ImageFileMain, new byte[1]);
+            File.WriteAllBytes(position.ImageFileWhite, new byte[1]);
+            Assert.Empty(position.Clone("C Copy", project).Instances);
+        }
+
+        [Fact]
         public void AFailedUpdateIsRolledBackSoLaterChangesAreStored()
         {
             var projects = new Projects();
