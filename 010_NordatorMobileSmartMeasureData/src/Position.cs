@@ -288,10 +288,10 @@ namespace Nordator.Mobile.SmartMeasure.Data
         public Instance CreateNewMeasurement()
         {
              Instance instance = new Instance();
+             instance.GUID = GUIDGenerator.GetNewGUID();
              // ElevationId takes the current ID, so a position not yet saved hands its unsaved ID
              // to the instance.
              instance.ElevationId = this.ID;
-             Instances.Add(instance);
              Instances.AddNewEntry(instance);
             return instance;
         }

@@ -171,10 +171,8 @@ namespace Nordator.Mobile.SmartMeasure.Data
         public Position CreateNewPosition()
         {
             Position position = new Position();
+            position.GUID = GUIDGenerator.GetNewGUID();
             position.ProjectID = ID;
-            // Calling both Add and AddNewEntry may put the position in the list twice, as in
-            // CreateNewMeasurement.
-            positions.Add(position);
             positions.AddNewEntry(position);
             return position;
         }

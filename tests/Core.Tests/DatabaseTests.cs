@@ -96,6 +96,21 @@ namespace Core.Tests
         }
 
         [Fact]
+        public void NewPositionsAndMeasurementsAreListedOnceInTheirOwnFolders()
+        {
+            var projects = new Projects();
+            projects.LoadMainList();
+            var project = NewProject(projects, "new");
+            var position = project.CreateNewPosition();
+            var instance = position.CreateNewMeasurement();
+
+            Assert.Equal(new[] { position }, project.Positions);
+            Assert.Equal(new[] { instance }, position.Instances);
+            position.Instances.DeleteEntry(0);
+            Assert.True(Directory.Exists(position.Folder));
+        }
+
+        [Fact]
         public void ClonesAreStoredUnderTheirNewParentAndLeaveTheSourceAlone()
         {
             var projects = new Projects();
