@@ -94,7 +94,7 @@ namespace Nordator.Mobile.SmartMeasure.Data
                 // Without a connection the list is empty.
                 if (Connection != null)
                 {
-                    query.AddRange(Connection.Table<PictureUploadState>());
+                    query.AddRange(Connection.Table<PictureUploadState>().Where(x => x.CurrentState == CurrentState.NotUploaded));
                 }
                 return query; 
             }

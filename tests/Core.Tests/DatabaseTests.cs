@@ -138,6 +138,21 @@ namespace Core.Tests
         }
 
         [Fact]
+        public void OnlyPicturesNotYetUploadedAreListedAsNotUploaded()
+        {
+            var projects = new Projects();
+            projects.LoadMainList();
+            var project = NewProject(projects, "pictures");
+            var sent = project.PictureUploadStates.CreateNewEntry("a.jpg", "a.xml", project.ID);
+            var waiting = project.PictureUploadStates.CreateNewEntry("b.jpg", "b.xml", project.ID);
+            sent.CurrentState = CurrentState.Uploaded;
+            project.PictureUploadStates.Save();
+
+            Assert.Contains(PictureUploadStates.GetAllNotUploaded, p => p.ID == waiting.ID);
+            Assert.DoesNotContain(PictureUploadStates.GetAllNotUploaded, p => p.ID == sent.ID);
+        }
+
+        [Fact]
         public void AFailedUpdateIsRolledBackSoLaterChangesAreStored()
         {
             var projects = new Projects();
