@@ -173,11 +173,19 @@ namespace Nordator.Mobile.SmartMeasure.Data
         public bool SaveOneProjectMainList(int ID)
         {
             // Saves only when no transaction is running and returns false otherwise, so it never
-            // nests in an outer transaction.
+            // nests in an outer transaction. A failing update rolls the transaction back and throws.
             if (!Connection.IsInTransaction)
             {
                 Connection.BeginTransaction();
-                Connection.Update(this.Where(x => x.ID == ID).ToList().FirstOrDefault());
+                try
+                {
+                    Connection.Update(this.Where(x => x.ID == ID).ToList().FirstOrDefault());
+                }
+                catch
+                {
+                    Connection.Rollback();
+                    throw;
+                }
                 Connection.Commit();
                 return true;
             }

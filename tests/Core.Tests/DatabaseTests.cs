@@ -162,15 +162,19 @@ namespace Core.Tests
             var instance = position.Instances[0];
             var connection = DatabaseConnection.GetConnection();
             connection.CreateCommand("CREATE TRIGGER refuse BEFORE UPDATE ON Instance WHEN NEW.InstanceDescription = 'refused' BEGIN SELECT RAISE(ABORT, 'refused'); END").ExecuteNonQuery();
+            connection.CreateCommand("CREATE TRIGGER refuseProject BEFORE UPDATE ON Project WHEN NEW.Name = 'refused' BEGIN SELECT RAISE(ABORT, 'refused'); END").ExecuteNonQuery();
             try
             {
                 instance.InstanceDescription = "refused";
                 Assert.ThrowsAny<System.Exception>(() => position.Instances.Save());
+                project.Name = "refused";
+                Assert.ThrowsAny<System.Exception>(() => projects.SaveOneProjectMainList(project.ID));
                 instance.InstanceDescription = "stored";
             }
             finally
             {
                 connection.CreateCommand("DROP TRIGGER refuse").ExecuteNonQuery();
+                connection.CreateCommand("DROP TRIGGER refuseProject").ExecuteNonQuery();
             }
 
             Assert.Equal("stored", connection.Query<Instance>("SELECT * FROM Instance WHERE ID = ?", instance.ID).Single().InstanceDescription);
