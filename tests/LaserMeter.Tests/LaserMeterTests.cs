@@ -190,5 +190,17 @@ namespace LaserMeter.Tests
             ReopenTab();
             Assert.Equal(NotConnected, Arrow(0, "A").LineColor);
         }
+
+        [Fact]
+        public void Step7_TheOlderScreenConnectsTheMeterAndTakesAReading()
+        {
+            BluetoothAdapter.DefaultAdapter = new BluetoothAdapter { IsEnabled = true };
+            Host.Current.FragmentManager.BeginTransaction().Replace(Resource.Id.frameMain, new TabSiteDimensionsFragment(), "TabSiteDimensionsFragment").Commit();
+            Host.RunPending();
+            Measure(1800, 0.1f);
+
+            var section = ProjectsProvider.Instance.GetCurrnetInstance().WallSections.Single(w => w.Orientation == 1);
+            Assert.Equal("1800", section.Details.Single(d => d.LocationID == "A").Value);
+        }
     }
 }

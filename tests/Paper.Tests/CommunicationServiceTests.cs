@@ -25,7 +25,7 @@ namespace Paper.Tests
         {
             var first = new Client();
             var second = new Client();
-            Assert.True(Application.Context.BindService(new Intent("CommunicationService"), first, Bind.AutoCreate));
+            Assert.True(Application.Context.BindService(new Intent(Application.Context, typeof(CommunicationService)), first, Bind.AutoCreate));
             Assert.True(Application.Context.BindService(new Intent(Application.Context, typeof(CommunicationService)), second, Bind.AutoCreate));
             Host.RunPending();
 
@@ -35,7 +35,7 @@ namespace Paper.Tests
             Application.Context.UnbindService(first);
             Application.Context.UnbindService(second);
             var third = new Client();
-            Application.Context.BindService(new Intent("CommunicationService"), third, Bind.AutoCreate);
+            Application.Context.BindService(new Intent(Application.Context, typeof(CommunicationService)), third, Bind.AutoCreate);
             Host.RunPending();
             Assert.NotSame(Service(first), Service(third));
             Application.Context.UnbindService(third);

@@ -97,7 +97,7 @@ namespace Nordator.Mobile.SmartMeasure.Droid
 					}
 				};
 
-				var serviceIntent = new Intent("BluetoothLeService");
+				var serviceIntent = new Intent(activity, typeof(BluetoothLeService));
 				// AutoCreate starts the service if it is not running; OnServiceConnected then
 				// connects to the stored address.
 				activity.BindService(serviceIntent, _connection, Bind.AutoCreate);

@@ -7,7 +7,7 @@ using Android.OS;
 namespace Nordator.Mobile.SmartMeasure.Droid
 {
     /// <summary>
-    /// The laser meter's service, bound by the action "BluetoothLeService": Connect opens a GATT
+    /// The laser meter's service, bound by its class: Connect opens a GATT
     /// connection to the meter, and the service broadcasts ACTION_GATT_CONNECTED/DISCONNECTED,
     /// ACTION_GATT_SERVICES_DISCOVERED, and ACTION_DATA_AVAILABLE once with the float extra
     /// "distance" (mm) and once with "inclination" (radians) for each measurement. The meter's GATT

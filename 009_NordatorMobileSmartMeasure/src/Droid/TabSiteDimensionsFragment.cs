@@ -97,6 +97,7 @@ namespace Nordator.Mobile.SmartMeasure.Droid
                     _fragment._service = serviceBinder.GetBluetoothLeService();
                     _fragment._isBound = true;
                     _fragment._service.Init();
+                    _fragment._service.Connect(SettingsProvider.Instance.MeasureDeviceAddr);
                 }
             }
 
@@ -486,7 +487,7 @@ namespace Nordator.Mobile.SmartMeasure.Droid
             if (_isBtSupported)
             {
                 _connection = new BluetoothLeServiceConnection(this);
-                Intent gattServiceIntent = new Intent("BluetoothLeService");
+                Intent gattServiceIntent = new Intent(_activity, typeof(BluetoothLeService));
                 _activity.BindService(gattServiceIntent, _connection, Bind.AutoCreate);
             }
         }

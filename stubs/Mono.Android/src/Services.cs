@@ -2,16 +2,16 @@
 // binding to them (Context.BindService/UnbindService, IServiceConnection, ComponentName, Bind).
 //
 // The host plays the system's part: an intent names a service by its class (new Intent(context,
-// typeof(S))) or by an action of the service's [IntentFilter]; BindService creates the service
-// (OnCreate) if it is not running, asks it once for its binder (OnBind) and hands the binder to
-// the connection on the main loop (OnServiceConnected; Host.RunPending runs it). When the last
+// typeof(S))); as on Android 5.0 and later, an intent with only an action (implicit) is refused
+// with an ArgumentException. BindService creates the service (OnCreate) if it is not running,
+// asks it once for its binder (OnBind) and hands the binder to the connection on the main loop
+// (OnServiceConnected; Host.RunPending runs it). When the last
 // connection is unbound the service gets OnUnbind and, unless it was started, OnDestroy.
 // StartService creates the service if need be and calls OnStartCommand on the main loop; StopSelf
 // ends a started service (OnDestroy) once no client is bound.
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using Android.Content;
 using Android.OS;
 
@@ -63,19 +63,11 @@ namespace Android.App
 
         static readonly Dictionary<Type, Running> running = new Dictionary<Type, Running>();
 
-        /// <summary>The service class the intent names: its class, or the service whose [IntentFilter] has its action.</summary>
+        /// <summary>The service class the intent names; an implicit intent (only an action) throws, as on Android 5.0 and later.</summary>
         internal static Type Resolve(Intent intent)
         {
-            if (intent.ActivityType != null) return intent.ActivityType;
-            foreach (var asm in AppDomain.CurrentDomain.GetAssemblies())
-            {
-                Type[] types;
-                try { types = asm.GetTypes(); } catch (ReflectionTypeLoadException e) { types = e.Types.Where(t => t != null).ToArray(); }
-                foreach (var t in types)
-                    if (typeof(Service).IsAssignableFrom(t) && t.GetCustomAttributes<IntentFilterAttribute>(false).Any(f => f.Actions.Contains(intent.Action)))
-                        return t;
-            }
-            return null;
+            if (intent.ActivityType == null) throw new ArgumentException("Service Intent must be explicit: " + intent.Action);
+            return intent.ActivityType;
         }
 
         /// <summary>The running service of the class, created (OnCreate) if it is not running.</summary>
