@@ -270,6 +270,16 @@ namespace SiteDimensions.Tests
             Arrow(1).dimText.PerformClick();
             Host.RunPending();
             var dialog = Dialog.Shown.Last();
+            // A fraction without its denominator and a whole-inch value beyond an int are refused.
+            foreach (var entry in new[] { new[] { "4", "1" }, new[] { "99999999999", "" } })
+            {
+                dialog.FindViewById<EditText>(Resource.Id.editNumber).Text = entry[0];
+                dialog.FindViewById<EditText>(Resource.Id.editNumerator).Text = entry[1];
+                dialog.FindViewById<EditText>(Resource.Id.editDenominator).Text = "";
+                dialog.FindViewById<Button>(Resource.Id.btnInchDone).PerformClick();
+                Assert.Equal("Invalid value!", Toast.Shown.Last().Text);
+                Assert.True(dialog.IsShowing);
+            }
             dialog.FindViewById<EditText>(Resource.Id.editNumber).Text = "4";
             dialog.FindViewById<EditText>(Resource.Id.editNumerator).Text = "1";
             dialog.FindViewById<EditText>(Resource.Id.editDenominator).Text = "2";

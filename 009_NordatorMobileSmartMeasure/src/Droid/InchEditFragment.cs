@@ -61,12 +61,14 @@ namespace Nordator.Mobile.SmartMeasure.Droid
 
             btnOk.Click += (sender, e) =>
                 {
-                    // int.Parse throws on text that is not an integer or is too large, for example
-                    // a number with more than ten digits.
-                    _valueInInch.Number = editNumber.Text == "" ? 0 : int.Parse(editNumber.Text);
-                    _valueInInch.Numerator = editNumerator.Text == "" ? 0 : int.Parse(editNumerator.Text);
+                    // Text that is not an integer or is too large (more than ten digits, say)
+                    // becomes -1, which Validate refuses.
+                    int parsed;
+                    _valueInInch.Number = editNumber.Text == "" ? 0 : int.TryParse(editNumber.Text, out parsed) ? parsed : -1;
+                    _valueInInch.Numerator = editNumerator.Text == "" ? 0 : int.TryParse(editNumerator.Text, out parsed) ? parsed : -1;
                     // A fully empty fraction becomes 0/2 so it passes as zero; a denominator with
-                    // no numerator becomes 0 and is left to Validate.
+                    // no numerator, or a numerator with an empty or unreadable denominator, becomes
+                    // 0 and is left to Validate.
                     if (editNumerator.Text == "")
                     {
                         if (editDenominator.Text == "")
@@ -80,7 +82,7 @@ namespace Nordator.Mobile.SmartMeasure.Droid
                     }
                     else
                     {
-                        _valueInInch.Denominator = int.Parse(editDenominator.Text);
+                        _valueInInch.Denominator = int.TryParse(editDenominator.Text, out parsed) ? parsed : 0;
                     }
 
                     if (_valueInInch.Validate())
