@@ -339,5 +339,25 @@ namespace SiteDimensions.Tests
             Assert.Equal("Horizontal/Door/Horizontal_02", Section(1).WallSectionImageName);
             Assert.Equal(Section(2).Details.Count, Enumerable.Range(0, OldPage.ChildCount).Select(OldPage.GetChildAt).OfType<Nordator.Mobile.Components.Droid.WSArrowView>().Count());
         }
+
+        [Fact]
+        public void Step12_WithOnlyInsideViewSectionsBothScreensOpenAndTheirSectionTypeMenuDoesNothing()
+        {
+            foreach (var w in CurrentInstance.WallSections)
+                w.InnerView = ProjectsProvider.Instance.GetCurrentPosition().InsideView;
+            Host.Current.ActionBar.SelectTab(Host.Current.ActionBar.GetTabAt(0));
+            Host.Current.ActionBar.SelectTab(Host.Current.ActionBar.GetTabAt(1));
+            Host.RunPending();
+            int dialogs = Dialog.Shown.Count;
+
+            Host.Current.SelectMenuItem(Resource.Id.menu_door_wall_section);
+            Host.RunPending();
+            Assert.Equal(0, Tab.WallSectionsLayout.ChildCount);
+            Show();
+            Host.Current.SelectMenuItem(Resource.Id.menu_window_wall_section);
+            Host.RunPending();
+
+            Assert.Equal(dialogs, Dialog.Shown.Count);
+        }
     }
 }

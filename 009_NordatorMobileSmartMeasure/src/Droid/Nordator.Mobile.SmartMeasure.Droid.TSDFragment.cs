@@ -171,8 +171,9 @@ namespace Nordator.Mobile.SmartMeasure.Droid
           newFragment.Show(this.FragmentManager, "Info");
           break;
         case Resource.Id.menu_window_wall_section:
-          // Indexing with CurrentSection needs at least one section; with an empty list this
-          // throws.
+          // Without a section (an instance with only inside-view sections) there is none to change.
+          if (this.wallSectionLayout.ChildCount == 0)
+            break;
           SelectSectionDialogFragment dialogSelectSectionType2 = new SelectSectionDialogFragment(
             ProjectsProvider.Instance.wsdml.WallType.Window, this.wallSectionLayout.WallSections[this.wallSectionLayout.CurrentSection], false);
           dialogSelectSectionType2.ShowsDialog = true;
@@ -181,6 +182,8 @@ namespace Nordator.Mobile.SmartMeasure.Droid
         // The last argument is true for doors and false for windows; it is the only difference
         // besides the wall type.
         case Resource.Id.menu_door_wall_section:
+          if (this.wallSectionLayout.ChildCount == 0)
+            break;
           SelectSectionDialogFragment dialogSelectSectionType1 = new SelectSectionDialogFragment(
             ProjectsProvider.Instance.wsdml.WallType.Door, this.wallSectionLayout.WallSections[this.wallSectionLayout.CurrentSection], true);
           dialogSelectSectionType1.ShowsDialog = true;

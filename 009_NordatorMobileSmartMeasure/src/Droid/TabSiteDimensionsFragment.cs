@@ -640,7 +640,9 @@ namespace Nordator.Mobile.SmartMeasure.Droid
                 
             }
             // Arrow drawing is posted to the image, so it uses measured sizes once layout has run.
-            AddArrows();
+            // An instance with only inside-view sections has no page to draw on.
+            if (_viewFlipper.ChildCount > 0)
+                AddArrows();
             float lastX = 0, lastY = 0;
             bool longClickFlag = true;
             _viewFlipper.Touch += new EventHandler<View.TouchEventArgs>((object sender, View.TouchEventArgs e) =>
@@ -2026,7 +2028,10 @@ namespace Nordator.Mobile.SmartMeasure.Droid
 
         public override bool OnOptionsItemSelected(IMenuItem item)
         {
-            
+            // Without a page (an instance with only inside-view sections) no section can be
+            // changed or reset.
+            if (_viewFlipper.ChildCount == 0 && item.ItemId != Resource.Id.menu_info)
+                return base.OnOptionsItemSelected(item);
             switch (item.ItemId)
             {
                 case Resource.Id.menu_info:
