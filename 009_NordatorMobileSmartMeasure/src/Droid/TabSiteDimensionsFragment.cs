@@ -198,7 +198,10 @@ namespace Nordator.Mobile.SmartMeasure.Droid
             {
                 if (CurrentArrow.dimText.Text != "")
                 { 
-                    var od = float.Parse(_instance.PositionDimensions.Where(x => x.Orientation == wallSection.Orientation && x.InstanceID == _instance.ID && x.Full && x.InsideView == _instance.InsideView).ToList()[0].Value);
+                    // An element dimension that is not set ("?" once its field was cleared) reads
+                    // as 0 and gives no warning.
+                    float od;
+                    float.TryParse(_instance.PositionDimensions.Where(x => x.Orientation == wallSection.Orientation && x.InstanceID == _instance.ID && x.Full && x.InsideView == _instance.InsideView).ToList()[0].Value, out od);
                     var nd = float.Parse(CurrentArrow.dimText.Text);
                     if (od > nd) {
                         new AlertDialog.Builder(Activity)
