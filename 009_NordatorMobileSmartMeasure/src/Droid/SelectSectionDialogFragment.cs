@@ -20,9 +20,13 @@ namespace Nordator.Mobile.SmartMeasure.Droid
         private bool isDoor;
 
         /// <summary>
-        /// Android re-creates fragments through a parameterless constructor. After re-creation,
-        /// these fields would be empty.
+        /// Android re-creates fragments through the parameterless constructor (after a rotation,
+        /// say); such a dialog has no section to change and closes at once.
         /// </summary>
+        public SelectSectionDialogFragment()
+        {
+        }
+
         public SelectSectionDialogFragment(WallSectionDataEntries wallSectionDataEntries, WallSection wallSection, bool isDoor)
             : base()
         {
@@ -34,11 +38,17 @@ namespace Nordator.Mobile.SmartMeasure.Droid
         public override void OnCreate(Bundle savedInstanceState)
         {
             base.OnCreate(savedInstanceState);
-
+            if (wallSection == null)
+            {
+                ShowsDialog = false;
+                Dismiss();
+            }
         }
 
         public override View OnCreateView(Android.Views.LayoutInflater inflater, Android.Views.ViewGroup container, Bundle savedInstanceState)
         {
+            if (wallSection == null)
+                return null;
             var view = inflater.Inflate(Resource.Layout.SelectSectionDialog, container, false);
 
             var mainLayout = view.FindViewById<LinearLayout>(Resource.Id.mainLayout);
