@@ -181,13 +181,16 @@ namespace Nordator.Mobile.SmartMeasure.Droid
         /// <summary>
         /// Rebuilds every group and child view from _positions and invalidates the list. The
         /// selection passed to the constructor is applied here by ID and kept in selectedPos and
-        /// selectedInst, so that Select takes the highlight off it.
+        /// selectedInst, so that Select takes the highlight off it; indexes into the old rows are
+        /// dropped.
         /// </summary>
         public void GetPositionsList()
         {
             GetPositionsBitmap();
 
             listPositions = new List<positionsData>();
+            selectedPos = -1;
+            selectedInst = -1;
             
             int groupPosition = 0;
 
