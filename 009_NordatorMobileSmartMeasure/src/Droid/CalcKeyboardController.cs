@@ -17,7 +17,7 @@ namespace Nordator.Mobile.SmartMeasure.Droid
 	/// Drives a custom calculator keypad that edits whichever EditText has focus, instead of the
 	/// system keyboard.
 	/// </summary>
-	public class CalcKeyboardController : KeyboardView.IOnKeyboardActionListener
+	public class CalcKeyboardController : Java.Lang.Object, KeyboardView.IOnKeyboardActionListener
 	{
 		private KeyboardView _keyboardView;
 		private Activity _activity;
@@ -195,15 +195,6 @@ namespace Nordator.Mobile.SmartMeasure.Droid
 		public void SwipeUp ()		
 		{}
 
-		public void Dispose ()
-		{}
-
-		public IntPtr Handle {
-			get {
-				return IntPtr.Zero;
-			}
-		}
-
 		public void registerEditText(EditText editText)
 		{
 			editText.FocusChange += delegate(object sender, View.FocusChangeEventArgs e)  {
@@ -216,14 +207,15 @@ namespace Nordator.Mobile.SmartMeasure.Droid
 			editText.Click += delegate {
 			};
 
-			// Swapping the input type and marking the touch handled stops the system keyboard from
-			// opening when the field is tapped.
+			// The field handles the touch (focus, cursor) while its input type is Null, so the
+			// system keyboard does not open when the field is tapped.
 			editText.Touch += delegate(object sender, View.TouchEventArgs e) {
 				// this block is a hack because setShowSoftInput on edittext can't work
 				InputTypes inType = editText.InputType;
 				// Backup the input type
 				editText.InputType = InputTypes.Null;
 				// Disable standard keyboard
+				editText.OnTouchEvent(e.Event);
 				editText.InputType = inType;
 				e.Handled = true;
 				// Enable standard keyboard
