@@ -126,8 +126,7 @@ namespace Nordator.Mobile.SmartMeasure.Droid
             ReloadImage();
 
             // The ImageView has no width until layout has run, so the width is read in a posted
-            // callback. The flag keeps the rectangles from being built twice when the activity is
-            // created again.
+            // callback. The flag keeps the rectangles from being built twice for one view.
             layoutInstallationPlace.Post(() =>
                 {
                     imageViewWidth = img.Width;
@@ -580,6 +579,8 @@ namespace Nordator.Mobile.SmartMeasure.Droid
             // Drops the bitmap reference so the ImageView no longer holds it after the view is
             // gone.
             img.SetImageDrawable(null);
+            // The rectangles went with the view; a new view gets them again.
+            isSelectorsCreated = false;
         }
     }
 }
