@@ -356,11 +356,12 @@ namespace Nordator.Mobile.SmartMeasure.Droid
             WallSectionLogic.NeedsRefresh -= WallSectionLogic_NeedsRefresh;
             WallSectionLogic.OnError -= WallSectionLogic_OnError;
             WallSectionLogic.OnWarning -= WallSectionLogic_OnWarning;
+            BtInterface.OnConnectionStateChanged -= BtInterface_OnConnectionStateChanged;
         }
 
         /// <summary>
         /// Handlers are subscribed here and removed only in UnsubscribeEvents. Calling this method
-        /// twice doubles them. The Bluetooth handler is never removed.
+        /// twice doubles them.
         /// </summary>
         public void SetWallSection(WallSection wallSection, IBluetoothLE btInterface)
         {
