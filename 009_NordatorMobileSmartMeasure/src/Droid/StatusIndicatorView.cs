@@ -64,10 +64,10 @@ namespace Nordator.Mobile.SmartMeasure.Droid
 			get {
 				return _IndicatorStatus;
 			}
-			// Setting the status does not invalidate the view, so the icon changes only on the
-			// next redraw.
+			// Setting the status redraws the icon.
 			set {
 				_IndicatorStatus = value;
+				Invalidate();
 			}
 		}
 
