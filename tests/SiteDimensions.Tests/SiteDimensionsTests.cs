@@ -330,6 +330,11 @@ namespace SiteDimensions.Tests
         [Fact]
         public void Step11_DoorTypeChosenInTheOlderScreensDialog()
         {
+            // Seen from inside, the pages show the outside view mirrored along their own orientation.
+            ProjectsProvider.Instance.GetCurrentPosition().InsideView = true;
+            foreach (var w in CurrentInstance.WallSections)
+                w.InnerView = false;
+            Show();
             Host.Current.SelectMenuItem(Resource.Id.menu_door_wall_section);
             Host.RunPending();
             Dialog.Shown.Last().FindViewById<ImageView>(Resource.Id.imageDoor2).PerformClick();
@@ -338,6 +343,8 @@ namespace SiteDimensions.Tests
             Assert.All(new[] { Section(1), Section(2) }, w => Assert.True(w.IsDoor && w.SelectedWallSection == 2));
             Assert.Equal("Horizontal/Door/Horizontal_02", Section(1).WallSectionImageName);
             Assert.Equal(Section(2).Details.Count, Enumerable.Range(0, OldPage.ChildCount).Select(OldPage.GetChildAt).OfType<Nordator.Mobile.Components.Droid.WSArrowView>().Count());
+            var otherPage = ((Android.Graphics.Drawables.BitmapDrawable)((ImageView)((FrameLayout)View<ViewFlipper>(Resource.Id.view_flipper).GetChildAt(1)).GetChildAt(0)).Drawable).Bitmap;
+            Assert.True(otherPage.MirroredLeftRight && !otherPage.MirroredTopBottom);   // the other page by its own orientation (2)
         }
 
         [Fact]

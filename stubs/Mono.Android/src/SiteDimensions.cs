@@ -189,8 +189,13 @@ namespace Android.Graphics
         public static Bitmap CreateBitmap(Bitmap source, int x, int y, int width, int height, Matrix m, bool filter)
         {
             if (m.Rotation % 180 != 0) { int w = width; width = height; height = w; }
-            return new Bitmap((int)Math.Abs(width * m.ScaleX), (int)Math.Abs(height * m.ScaleY)) { Encoded = source.Encoded };
+            return new Bitmap((int)Math.Abs(width * m.ScaleX), (int)Math.Abs(height * m.ScaleY)) { Encoded = source.Encoded,
+                MirroredLeftRight = source.MirroredLeftRight ^ m.ScaleX < 0, MirroredTopBottom = source.MirroredTopBottom ^ m.ScaleY < 0 };
         }
+
+        /// <summary>The mirrors (negative matrix scales) the bitmap was made with, as its pixels would show them.</summary>
+        public bool MirroredLeftRight { get; private set; }
+        public bool MirroredTopBottom { get; private set; }
     }
 
     public static partial class BitmapFactory
