@@ -215,6 +215,8 @@ namespace AdditionalItems.Tests
             var comment = Comments.Last(c => c.Edited);
             var project = ProjectsProvider.Instance.GetCurrentProject();
             Assert.EndsWith(" uploaded", Choose(Resource.Id.action_upload));
+            Assert.Equal(AppTestHost.StoredPositions().SelectMany(p => p.Instances).Select(i => i.PictureWidth),
+                project.Positions.SelectMany(p => p.Instances).Select(i => i.PictureWidth));
 
             using (var zip = new ZipFile(server.PathOf(Ticket, project.GUID, project.GUID + ".zip")))
             using (var exported = new MemoryStream())

@@ -92,11 +92,9 @@ namespace Nordator.Mobile.SmartMeasure.Droid
                                 }
                             }
 
-                            // This sets the shared imageScale field, so every later picture in the
-                            // same export also uses full scale.
-                            if (skipResize)
-                                imageScale = 1.0f;
-                            CompressImage(editedFileName, filePath, imageScale);
+                            // Only this picture is exported at full scale; the shared imageScale
+                            // stays for later pictures and for scaling the project back.
+                            CompressImage(editedFileName, filePath, skipResize ? 1.0f : imageScale);
                         }
                         break;
                     case Comments.CommentType.Text:
@@ -132,16 +130,29 @@ namespace Nordator.Mobile.SmartMeasure.Droid
         }
 
         /// <summary>
-        /// Returns as soon as the thread starts, so callers cannot tell when or whether the export
-        /// finished, and an exception on that thread is not caught here.
+        /// Raised on the export's thread when the export fails.
+        /// </summary>
+        public event Action<Project, Exception> ExportFailed;
+
+        /// <summary>
+        /// Returns as soon as the thread starts; ProjectZipped tells the caller that the export
+        /// finished, ExportFailed that it failed.
         /// </summary>
         public override void ExportData(Project project)
         {                
             // execute routine in separate thread to avoid blocking issue
             Thread exportThread = new Thread(() =>
                 {
-                    SetImageScale();
-                    base.ExportData(project);
+                    try
+                    {
+                        SetImageScale();
+                        base.ExportData(project);
+                    }
+                    catch (Exception e)
+                    {
+                        if (ExportFailed != null)
+                            ExportFailed(project, e);
+                    }
                 });
             exportThread.Start();
         }

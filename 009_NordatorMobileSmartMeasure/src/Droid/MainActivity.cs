@@ -243,6 +243,7 @@ namespace Nordator.Mobile.SmartMeasure.Droid
 				Toast.MakeText(this, p.Name + ": " + e.Message, ToastLength.Long).Show();
 			});
 			var exporter = new Exporter();
+			exporter.ExportFailed += upload.UploadComplete;
 			exporter.ProjectZipped += p => {
 				try {
 					upload.UploadProjectAsync(p);
