@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
 using Android.App;
 using Android.Widget;
 using ICSharpCode.SharpZipLib.Zip;
@@ -47,6 +49,11 @@ namespace Service.Tests
             var stored = new Projects();
             stored.LoadMainList();
             return stored.SingleOrDefault(p => p.GUID == guid);
+        }
+
+        static int Logged(string text)
+        {
+            return System.Text.RegularExpressions.Regex.Matches(log.ToString(), text).Count;
         }
 
         static IDictionary<string, string> Tracked(string name, int index)
@@ -215,6 +222,35 @@ namespace Service.Tests
 
             Assert.Equal("Upload failed", report["Status"]);
             Assert.Equal(UploadState.Open, roof.UploadState);
+        }
+
+        [Fact]
+        public void Step9_WithAServerThatDoesNotAnswerTheMainScreenStartsAndWithAMistypedAddressTheCheckStopsAndTheUpdateFails()
+        {
+            var silent = new TcpListener(IPAddress.Loopback, 0);
+            silent.Start();
+            try
+            {
+                SettingsProvider.Instance.ServiceURL = "http://127.0.0.1:" + ((IPEndPoint)silent.LocalEndpoint).Port + "/v4/AppWebservice/AppWebservice.asmx";
+                Host.Stop();
+                var watch = System.Diagnostics.Stopwatch.StartNew();
+                Host.Start<MainActivity>();
+
+                Assert.True(watch.Elapsed < TimeSpan.FromSeconds(30));
+            }
+            finally
+            {
+                silent.Stop();
+            }
+
+            File.Delete(server.PathOf(Ticket, "exports", "E2.zip"));
+            SettingsProvider.Instance.ServiceURL = server.Url.Replace("AppWebservice.asmx", "AppWebservic.asmx");
+            int stopped = Logged("Service Stopped");
+            Host.Stop();
+            Host.Start<MainActivity>();
+            Host.RunUntil(() => Logged("Service Stopped") > stopped);
+
+            Assert.Equal("Update failed", Choose(Resource.Id.action_update, "Projects updated")["Status"]);
         }
     }
 }

@@ -27,7 +27,8 @@ namespace Nordator.Mobile.SmartMeasure.Droid
 
 		public override StartCommandResult OnStartCommand (Intent intent, StartCommandFlags flags, int startId)
 		{
-			DoStuff ();
+			// The check waits for the server, so it runs off the main thread.
+			System.Threading.Tasks.Task.Run (() => DoStuff ());
 			// NotSticky: the system does not restart the check if it is killed.
 			return StartCommandResult.NotSticky;
 		}
@@ -79,7 +80,7 @@ namespace Nordator.Mobile.SmartMeasure.Droid
 					appWebService.GetPendingAufmassUpdatesAsync (TicketID.GetTicketID (), AppType.MeasureMe);
 					appWebService.GetPendingAufmassUpdatesCompleted +=  delegate (object sender, GetPendingAufmassUpdatesCompletedEventArgs e) 
 						{                    
-							if (e.Result.Length > 0)
+							if (e.Error == null && !e.Cancelled && e.Result.Length > 0)
 							{
 								CreateNotification (e.Result.Length);
 							}

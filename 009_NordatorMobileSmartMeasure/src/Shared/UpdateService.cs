@@ -192,6 +192,10 @@ namespace Nordator.Mobile.SmartMeasure.Shared
 		#region AufmaßService
 		private void GetPendingAufmassUpdatesFinish (object sender, GetPendingAufmassUpdatesCompletedEventArgs args)
 		{
+			if (args.Cancelled || args.Error != null) {
+				UpdateFail ("", "");
+				return;
+			}
 
 			// An empty result ends the run with UpdateFinished(false), meaning nothing was
 			// imported.
