@@ -225,6 +225,19 @@ namespace Service.Tests
         }
 
         [Fact]
+        public void Step8_TwoLogiKalExportsAreBothImported()
+        {
+            SettingsProvider.Instance.ServiceURL = server.Url;
+            server.Put("Dachschraege", Ticket, "exports", "E3.zip");
+
+            var report = Choose(Resource.Id.action_update, "Projects updated");
+            Host.RunUntil(() => !Directory.EnumerateFiles(server.PathOf(Ticket, "exports")).Any());
+
+            Assert.Equal("Update succeeded", report["Status"]);
+            Assert.Equal("2", report["Downloaded projects"]);
+        }
+
+        [Fact]
         public void Step9_WithAServerThatDoesNotAnswerTheMainScreenStartsAndWithAMistypedAddressTheCheckStopsAndTheUpdateFails()
         {
             var silent = new TcpListener(IPAddress.Loopback, 0);
@@ -243,7 +256,6 @@ namespace Service.Tests
                 silent.Stop();
             }
 
-            File.Delete(server.PathOf(Ticket, "exports", "E2.zip"));
             SettingsProvider.Instance.ServiceURL = server.Url.Replace("AppWebservice.asmx", "AppWebservic.asmx");
             int stopped = Logged("Service Stopped");
             Host.Stop();

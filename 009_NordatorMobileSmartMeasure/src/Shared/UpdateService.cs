@@ -49,8 +49,11 @@ namespace Nordator.Mobile.SmartMeasure.Shared
 			try {
 				if (!args.Cancelled && args.Error == null) {
 					// The export is deleted on the server only after it was saved and imported; if
-					// SaveByteArrayToFile throws, the export stays pending.
-					SaveByteArrayToFile (args.Result.Content, args.UserState as String);
+					// SaveByteArrayToFile throws, the export stays pending. The downloads finish on
+					// their own threads, so one export at a time is imported.
+					lock (xml) {
+						SaveByteArrayToFile (args.Result.Content, args.UserState as String);
+					}
 					DeleteLogikalExportRequest request = new DeleteLogikalExportRequest () {
 						TicketId = tickedID,
 						ExportId = args.UserState as String
