@@ -222,6 +222,15 @@ namespace Service.Tests
 
             Assert.Equal("Upload failed", report["Status"]);
             Assert.Equal(UploadState.Open, roof.UploadState);
+            Assert.False(roof.DoUploadComplete);
+
+            SettingsProvider.Instance.ServiceURL = server.Url;
+            var xml = server.PathOf(Ticket, RoofGuid, RoofGuid + ".xml");
+            File.Delete(xml);
+            Directory.CreateDirectory(xml);
+
+            Assert.Equal("Upload failed", Choose(Resource.Id.action_upload, "Project uploaded")["Status"]);
+            Assert.Equal(UploadState.Open, roof.UploadState);
         }
 
         [Fact]

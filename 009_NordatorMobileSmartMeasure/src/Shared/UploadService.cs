@@ -19,6 +19,7 @@ namespace Nordator.Mobile.SmartMeasure.Shared
 		protected SmartMeasureService smartMeasureService;
 		private string tickedID;
 		private int projectCounter = 0;
+		private int xmlExportAttempts = 0;
 	  private static object _lockObject = new object();
 
 		public static IFileSystem fileSystem = DependencyFactory.Instance.GetDependency<IFileSystem>();
@@ -43,15 +44,22 @@ namespace Nordator.Mobile.SmartMeasure.Shared
 				}
 				AddXmlExportResponse response = e.Result;
 
-				// A failed XML export is resent with the same project as user state, so a server
-				// that keeps refusing causes endless resends.
-				if (!response.Success)
+				// A refused XML export is resent with the same project as user state, three times
+				// in all; then, or when the export can no longer be read, the upload fails.
+				if (!response.Success && ++xmlExportAttempts < 3)
 				{
-					XmlExportAsync (project);
+					try
+					{
+						XmlExportAsync (project);
+					}
+					catch (Exception ex)
+					{
+						UploadComplete (project, ex);
+					}
 				}
 				else
 				{
-					UploadComplete (project, null);
+					UploadComplete (project, response.Success ? null : new Exception ("The server did not take the XML export"));
 				}
 			};
 		}
@@ -62,9 +70,8 @@ namespace Nordator.Mobile.SmartMeasure.Shared
 
 		public void UploadComplete (Project project, Exception error)
 		{
-			// Set before the outcome is checked, so even a failed call marks the project as having
-			// completed an upload pass.
-			project.DoUploadComplete = true;
+			// Only a successful call marks the project as having completed an upload.
+			project.DoUploadComplete = error == null;
 
 			projectCounter--;
 			project.LastUpload = error == null ? DateTime.Now.ToString () : "";
@@ -75,8 +82,8 @@ namespace Nordator.Mobile.SmartMeasure.Shared
 				try
 				{
 					// The zip is deleted before the upload folder, and both before states are
-					// closed; an exception here skips the remaining steps but still raises
-					// ProjectUploaded below.
+					// closed; an exception here skips the remaining steps and reports the upload
+					// failed.
 					CleanUp (project);
 
 					fileSystem.DeleteDirectory (Path.Combine (fileSystem.Pathes.InstallationPath, PathProvider.GetUploadFolder (), project.GUID), false);
@@ -92,6 +99,7 @@ namespace Nordator.Mobile.SmartMeasure.Shared
 				{
 				  if (ProjectUploadFailed != null)
 				    ProjectUploadFailed(project, e);
+				  return;
 				}
 
 				if (ProjectUploaded != null)
@@ -203,14 +211,17 @@ namespace Nordator.Mobile.SmartMeasure.Shared
 		public virtual void UploadInBackground (AddPictureRequest reqObj, string xmlFileName, string picFileName, Project project)
 		{
 			AddPictureResponse response;
+			int attempts = 0;
 
-			// Retries until the server reports success, with no limit and no delay, so a
-			// persistently failing picture blocks this thread and the held lock.
+			// Sent three times at most; a picture the server keeps refusing fails the upload.
 			do
 			{
 				response = smartMeasureService.AddPicture (reqObj);
 
-			}while(!response.Success);
+			}while(!response.Success && ++attempts < 3);
+
+			if (!response.Success)
+				throw new Exception ("The server did not take the picture " + picFileName);
 		}
 
 		private void UploadPicture (Project project, string guid, string versionGuid, string name, PictureType type, byte[] pic, string path)
