@@ -33,6 +33,7 @@ namespace Nordator.Mobile.SmartMeasure.Droid
 			string tempZip = Path.Combine(SettingsProvider.Instance.InstPath, PathProvider.GetDownloadFolder(), "0.zip");
 
 			// File.Create overwrites a leftover zip from an earlier run.
+			using (stream)
 			using (FileStream outfs = System.IO.File.Create (tempZip)) {
 				stream.CopyTo (outfs);
 			}
@@ -59,11 +60,13 @@ namespace Nordator.Mobile.SmartMeasure.Droid
 			maskLayout.AddView(spinner);
 			SetContentView(maskLayout);
 
-			// ContinueWith runs whether or not extraction failed, so MainActivity always starts;
-			// NoHistory removes this screen from the back stack.
+			// ContinueWith runs whether or not extraction failed (then after a toast), so
+			// MainActivity always starts; NoHistory removes this screen from the back stack.
 			Task.Run(() => {
 				CreateDemoProject();
 			}).ContinueWith((x) => {
+				if (x.IsFaulted)
+					RunOnUiThread(() => Toast.MakeText(this, x.Exception.InnerException.Message, ToastLength.Long).Show());
 				StartActivity(typeof(MainActivity));
 			});
 			

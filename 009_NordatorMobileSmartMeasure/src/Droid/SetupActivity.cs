@@ -47,6 +47,7 @@ namespace Nordator.Mobile.SmartMeasure.Droid
 				SettingsProvider.Instance.InstPath,
 				PathProvider.GetDownloadFolder (), "0.zip");
 
+			using (stream)
 			using (var fileStream = System.IO.File.Create(filename)) {
 				stream.CopyTo (fileStream);
 			}
@@ -122,12 +123,14 @@ namespace Nordator.Mobile.SmartMeasure.Droid
 
 					// create demo-project and open project-list
 					if (CheckBoxCreateDemo.Checked) {
-						// CreateDemoProject is started but not awaited here, so MainActivity may
-						// start before extraction and saving have finished.
+						// CreateDemoProject runs off the UI thread; MainActivity starts once it has
+						// finished, after a toast if it failed.
 						var task = Task.Run(() => 
 						{ 
-							CreateDemoProject();
+							return CreateDemoProject();
 						}).ContinueWith(x => { 
+							if (x.IsFaulted)
+								RunOnUiThread(() => Toast.MakeText(this, x.Exception.InnerException.Message, ToastLength.Long).Show());
 							StartActivity(typeof(MainActivity));
 						});
 

@@ -63,7 +63,7 @@ namespace Nordator.Mobile.SmartMeasure.Shared
 					UpdateFail ("", "");
 				}
 			} catch (Exception e) {
-				UpdateFail ("", "");
+				UpdateFail ("Fehler beim Update", e.Message);
 			}
 		}
 
@@ -247,7 +247,7 @@ namespace Nordator.Mobile.SmartMeasure.Shared
 					UpdateFail ("", "");
 				}
 			} catch (Exception e) {
-				UpdateFail ("", "");
+				UpdateFail ("Fehler beim Update", e.Message);
 			}
 		}
 
@@ -337,8 +337,8 @@ namespace Nordator.Mobile.SmartMeasure.Shared
 
 		/// <summary>
 		/// Writes the archive as "&lt;ID&gt;.zip" and unpacks it into a sibling folder
-		/// "&lt;ID&gt;", then imports "export.xml" from there. Errors are reported through
-		/// UpdateFailed and then rethrown to the caller.
+		/// "&lt;ID&gt;", then imports "export.xml" from there. Errors are rethrown to the caller,
+		/// which reports them through UpdateFailed.
 		/// </summary>
 		private void SaveByteArrayToFile (byte[] bytes, String ID)
 		{
@@ -355,7 +355,6 @@ namespace Nordator.Mobile.SmartMeasure.Shared
 				UpdateProjects (extractPath, ID);
 
 			} catch (Exception e) {
-				UpdateFail ("Fehler beim Update", e.Message);
 				throw e;
 			}
 		}
