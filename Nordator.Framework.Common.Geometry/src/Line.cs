@@ -51,13 +51,11 @@ namespace Nordator.Framework.Common.Geometry
         {
             // The matrix is applied to both vectors and the result is a new Line, so this instance
             // is left unchanged.
-            Curve curve = new Line
+            return new Line
             {
                 Direction = matrix*Direction,
                 Normal = matrix*Normal
             };
-
-            return curve;
         }
 
         public override int GetHashCode()
