@@ -70,8 +70,7 @@ namespace Nordator.Framework.Translation
                 // Placeholders are one-based, so values[0] fills "#1". "#1" also matches inside
                 // "#10", so with ten or more values "#10" is replaced wrongly.
                 string placeholder = "#" + (i + 1).ToString(CultureInfo.InvariantCulture);
-                string value = values[i];
-                result = result.Replace(placeholder, value);
+                result = result.Replace(placeholder, values[i]);
             }
 
             return result;
