@@ -81,7 +81,7 @@ namespace Nordator.Mobile.Components
 				return false;
 			var point = (Point<T>)obj;
 			// Points of different runtime types are never equal, even when their components match.
-			return point == (Point<T>)this && point.GetType().Equals(this.GetType());
+			return point == this && point.GetType().Equals(this.GetType());
 		}
 
 		public override string ToString()
