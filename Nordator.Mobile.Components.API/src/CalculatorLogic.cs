@@ -16,7 +16,7 @@ namespace Nordator.Mobile.Components.API
                 value = string.Empty;
 
             Value = value;
-            CanBeAccepted = Nordator.Mobile.Components.API.ArithmeticEvaluator.Validate(Value);
+            CanBeAccepted = ArithmeticEvaluator.Validate(Value);
         }
 
         public string Value { get; set; }
@@ -28,8 +28,7 @@ namespace Nordator.Mobile.Components.API
                 {
                     // Comma becomes dot so culture-formatted numbers always show a dot separator,
                     // e.g. "2,5" becomes "2.5".
-                    var result = ArithmeticEvaluator.Evaluate(Value).ToString().Replace(',', '.');
-                    return result;
+                    return ArithmeticEvaluator.Evaluate(Value).ToString().Replace(',', '.');
                 }
                 else
                     throw new Exception("CanBeAccepted has to be checked first.");
