@@ -1,5 +1,5 @@
 // The library's generated resource ids (the library's former name Framework.Language.Android, as the
-// app's designer names it). The app's designer (009 Resource.UpdateIdValues) assigns the app's values
+// app's designer names it). The app's designer (Resource.UpdateIdValues) assigns the app's values
 // to these fields.
 #pragma warning disable 1591
 

@@ -1,5 +1,5 @@
 #pragma warning disable 1591
-// The library's generated resource ids. The app's designer (009 Resource.UpdateIdValues) assigns
+// The library's generated resource ids. The app's designer (Resource.UpdateIdValues) assigns
 // the app's values to these fields.
 
 namespace Nordator.Mobile.Components.Droid

@@ -1,5 +1,5 @@
 // The generated resource ids of the library's Android build (Nordator.Framework.Common.Android). The
-// app's designer (009 Resource.UpdateIdValues) assigns the app's values to these fields.
+// app's designer (Resource.UpdateIdValues) assigns the app's values to these fields.
 #pragma warning disable 1591
 
 namespace Nordator.Framework.Common.Android

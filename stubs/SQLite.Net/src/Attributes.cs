@@ -1,5 +1,5 @@
 // Stand-in for the SQLite.Net-PCL attributes (namespace SQLite.Net.Attributes): the mapping attributes the
-// table classes of 006 and 010 put on their classes and properties. Read by TableMapping.
+// table classes of Components.Database and SmartMeasure.Data put on their classes and properties. Read by TableMapping.
 using System;
 
 namespace SQLite.Net.Attributes

@@ -1,6 +1,6 @@
 // Stand-in for SQLite.Net-PCL's SQLiteConnection (namespace SQLite.Net): one open database file, worked
-// through Mono.Data.Sqlite (libsqlite3). Offers the members 006/DatabaseConnection and the lists and items
-// of 010 call: queries with "?" parameters mapped onto objects, Insert/Update/Delete by primary key,
+// through Mono.Data.Sqlite (libsqlite3). Offers the members DatabaseConnection and the lists and items
+// of SmartMeasure.Data call: queries with "?" parameters mapped onto objects, Insert/Update/Delete by primary key,
 // CreateTable/DropTable from the mapping attributes, and one level of transaction (begin, commit, rollback).
 // One lock guards the connection, so it may be used from several threads.
 using System;
