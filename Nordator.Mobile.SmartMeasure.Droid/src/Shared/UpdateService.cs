@@ -30,7 +30,7 @@ namespace Nordator.Mobile.SmartMeasure.Shared
 
 		public Action<XmlInterface, Project, XElement> ProjectExists;
 
-		private string tickedID;
+		private string ticketID;
 		private AppWebservice appWebService;
 		private SmartMeasureService smartMeasureService;
 		private int[] ids;
@@ -55,7 +55,7 @@ namespace Nordator.Mobile.SmartMeasure.Shared
 						SaveByteArrayToFile (args.Result.Content, args.UserState as String);
 					}
 					DeleteLogikalExportRequest request = new DeleteLogikalExportRequest () {
-						TicketId = tickedID,
+						TicketId = ticketID,
 						ExportId = args.UserState as String
 					};
 					smartMeasureService.DeleteLogiKalExport (request);
@@ -88,7 +88,7 @@ namespace Nordator.Mobile.SmartMeasure.Shared
 					for (int i = 0; i < response.Exports.GetLength (0); i++) {
 						smartMeasureService.GetLogiKalExportAsync (new GetLogiKalExportRequest () {
 							ExportId = response.Exports [i],
-							TicketId = tickedID,
+							TicketId = ticketID,
 							Version = new Version () {
 								Major = 0,
 								Minor = 1
@@ -113,12 +113,12 @@ namespace Nordator.Mobile.SmartMeasure.Shared
 			}
 		}
 
-		public UpdateService (string tickedID, string URL)
+		public UpdateService (string ticketID, string URL)
 		{
 			// The xml handlers below share currentID and updatesCount with the download callbacks;
 			// each imported project advances currentID once, and reaching updatesCount resets both
 			// to zero, which UpdateProjects reads as "all updates done".
-			this.tickedID = tickedID;
+			this.ticketID = ticketID;
 			appWebService = new AppWebservice (URL);
 			smartMeasureService = new SmartMeasureService (URL);
 			appWebService.GetPendingAufmassUpdatesCompleted += new GetPendingAufmassUpdatesCompletedEventHandler (GetPendingAufmassUpdatesFinish);
@@ -294,7 +294,7 @@ namespace Nordator.Mobile.SmartMeasure.Shared
 				CleanUp ();
 
 				GetLogiKalExportsRequest request = new GetLogiKalExportsRequest () {
-					TicketId = tickedID,
+					TicketId = ticketID,
 					Version = new Version () {
 						Major = 0,
 						Minor = 1
@@ -310,7 +310,7 @@ namespace Nordator.Mobile.SmartMeasure.Shared
 				if (response.Success && response.Exports.GetLength (0) > 0) {
 					AnalyzeLogiKalExportsResponse (response);
 				} else {
-					appWebService.GetPendingAufmassUpdatesAsync (tickedID, AppType.MeasureMe);
+					appWebService.GetPendingAufmassUpdatesAsync (ticketID, AppType.MeasureMe);
 				}
 			} else {
 				UpdateFail ("Fehler beim Update", "Keine Internetverbindung vorhanden");

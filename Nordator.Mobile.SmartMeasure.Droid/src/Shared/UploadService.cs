@@ -17,18 +17,18 @@ namespace Nordator.Mobile.SmartMeasure.Shared
 	{
 		private AppWebservice appWebservice;
 		protected SmartMeasureService smartMeasureService;
-		private string tickedID;
+		private string ticketID;
 		private int projectCounter = 0;
 		private int xmlExportAttempts = 0;
 	  private static object _lockObject = new object();
 
 		public static IFileSystem fileSystem = DependencyFactory.Instance.GetDependency<IFileSystem>();
 
-		public UploadService (string serviceUrl, string tickedID)
+		public UploadService (string serviceUrl, string ticketID)
 		{
 			appWebservice = new AppWebservice (serviceUrl);
 			smartMeasureService = new SmartMeasureService (serviceUrl);
-			this.tickedID = tickedID;
+			this.ticketID = ticketID;
 
 			// The project passed as user state comes back here; UploadComplete dereferences it, so
 			// it must not be null.
@@ -148,7 +148,7 @@ namespace Nordator.Mobile.SmartMeasure.Shared
 			var xmlRequest = new AddXmlExportRequest
 			{
 				Content = xmlContent,
-				TicketId = tickedID,
+				TicketId = ticketID,
 				Version = new global::Version
 				{
 					Major = 0,
@@ -164,7 +164,7 @@ namespace Nordator.Mobile.SmartMeasure.Shared
 
 		public void UploadProjectAsync (Project project)
 		{
-			if (String.IsNullOrEmpty(tickedID))
+			if (String.IsNullOrEmpty(ticketID))
         throw new NullReferenceException("Ticked ID ist null");
 
 			project.Positions.Load ();
@@ -178,7 +178,7 @@ namespace Nordator.Mobile.SmartMeasure.Shared
 			if (project.Version < 10)
 			{
 				var content = fileSystem.ReadAllBytes (Path.Combine (fileSystem.Pathes.InstallationPath, PathProvider.GetUploadFolder (), project.GUID + ".zip"));
-				appWebservice.AddAufmassUploadAsync (tickedID, project.GUID, content, AppType.MeasureMe, project);
+				appWebservice.AddAufmassUploadAsync (ticketID, project.GUID, content, AppType.MeasureMe, project);
 				return;
 			}
 
@@ -236,7 +236,7 @@ namespace Nordator.Mobile.SmartMeasure.Shared
 		      Name = name,
 		      Type = type,
 		      VersionGuid = versionGuid,
-		      TicketId = tickedID,
+		      TicketId = ticketID,
 		      Version = new global::Version
 		      {
 		        Major = 0,
@@ -270,7 +270,7 @@ namespace Nordator.Mobile.SmartMeasure.Shared
 			{
 				Guid = guid,
 				VersionGuid = versionGuid,
-				TicketId = tickedID,
+				TicketId = ticketID,
 				Version = new global::Version
 				{
 					Major = 0,
