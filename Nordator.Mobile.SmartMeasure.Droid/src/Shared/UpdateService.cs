@@ -122,8 +122,8 @@ namespace Nordator.Mobile.SmartMeasure.Shared
 			appWebService = new AppWebservice (URL);
 			smartMeasureService = new SmartMeasureService (URL);
 			appWebService.GetPendingAufmassUpdatesCompleted += new GetPendingAufmassUpdatesCompletedEventHandler (GetPendingAufmassUpdatesFinish);
-			appWebService.GetPendingAufmassUpdateCompleted += new GetPendingAufmassUpdateCompletedEventHandler (GetPendigAufmassUpdateFinish);
-			appWebService.FinishPendingUpdateCompleted += new FinishPendingUpdateCompletedEventHandler (CompletedPendingUpdateAsyc);
+			appWebService.GetPendingAufmassUpdateCompleted += new GetPendingAufmassUpdateCompletedEventHandler (GetPendingAufmassUpdateFinish);
+			appWebService.FinishPendingUpdateCompleted += new FinishPendingUpdateCompletedEventHandler (FinishPendingUpdateFinish);
 
 			smartMeasureService.GetLogiKalExportCompleted += new GetLogiKalExportCompletedEventHandler (SmartMeasureService_GetLogiKalExportCompleted);
 			smartMeasureService.GetLogiKalExportsCompleted += new GetLogiKalExportsCompletedEventHandler (SmartMeasureService_GetLogiKalExportsCompleted);
@@ -228,7 +228,7 @@ namespace Nordator.Mobile.SmartMeasure.Shared
 
 
 
-		private void GetPendigAufmassUpdateFinish (object sender, GetPendingAufmassUpdateCompletedEventArgs args)
+		private void GetPendingAufmassUpdateFinish (object sender, GetPendingAufmassUpdateCompletedEventArgs args)
 		{
 			try {
 				if (!args.Cancelled && args.Error == null) {
@@ -253,7 +253,7 @@ namespace Nordator.Mobile.SmartMeasure.Shared
 
 		public Func<bool> IsConnectedToInternet { get { return this._IsConnectedToInternet; } set { this._IsConnectedToInternet = value; } }
 
-		private void CompletedPendingUpdateAsyc (object sender, FinishPendingUpdateCompletedEventArgs args)
+		private void FinishPendingUpdateFinish (object sender, FinishPendingUpdateCompletedEventArgs args)
 		{
 		}
 
