@@ -40,13 +40,13 @@ namespace Nordator.Mobile.SmartMeasure.Shared
 		
 		static void CleanUpPicturesFolder()
 		{
-			string invoicePath = Path.Combine(fileSystem.Pathes.InstallationPath, PathProvider.GetPicturesFolder());
-			if (!Directory.Exists(invoicePath))
+			string picturesPath = Path.Combine(fileSystem.Pathes.InstallationPath, PathProvider.GetPicturesFolder());
+			if (!Directory.Exists(picturesPath))
 			{
-				Directory.CreateDirectory(invoicePath);
+				Directory.CreateDirectory(picturesPath);
 			}
 			else{
-				string[] installationPlacePics = Directory.GetFiles (invoicePath);
+				string[] installationPlacePics = Directory.GetFiles (picturesPath);
 				foreach (string picture in installationPlacePics) {
 					// Only files whose name is empty apart from the extension, such as ".png", are
 					// deleted; named pictures stay.

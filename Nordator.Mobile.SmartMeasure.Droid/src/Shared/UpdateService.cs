@@ -426,15 +426,15 @@ namespace Nordator.Mobile.SmartMeasure.Shared
 
 		private static void ExtractInstallationPlacePicturesForDemoProject (string toPath)
 		{
-			string invoicePath = Path.Combine (fileSystem.Pathes.InstallationPath, PathProvider.GetPicturesFolder ());
-			if (!Directory.Exists (invoicePath)) {
-				Directory.CreateDirectory (invoicePath);
+			string picturesPath = Path.Combine (fileSystem.Pathes.InstallationPath, PathProvider.GetPicturesFolder ());
+			if (!Directory.Exists (picturesPath)) {
+				Directory.CreateDirectory (picturesPath);
 			}
 			string[] installationPlacePics = Directory.GetFiles (Path.Combine (toPath, "Pictures"));
 
 			for (int i = 0; i < installationPlacePics.Length; i++) {
 				// Overwrites a picture of the same name from an earlier demo extraction.
-				File.Copy (installationPlacePics [i], Path.Combine (invoicePath, Path.GetFileName (installationPlacePics [i])), true);
+				File.Copy (installationPlacePics [i], Path.Combine (picturesPath, Path.GetFileName (installationPlacePics [i])), true);
 			}
 		}
 	}
