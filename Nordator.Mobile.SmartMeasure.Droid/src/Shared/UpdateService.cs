@@ -185,10 +185,10 @@ namespace Nordator.Mobile.SmartMeasure.Shared
 			this.projects = projects;
 		}
 
-		private void UpdateFail (String message1, String message2)
+		private void UpdateFail (String title, String message)
 		{
 			if (UpdateFailed != null) {
-				UpdateFailed (message1, message2);
+				UpdateFailed (title, message);
 			}
 		}
 
