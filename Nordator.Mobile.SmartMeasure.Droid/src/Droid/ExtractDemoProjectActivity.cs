@@ -41,7 +41,7 @@ namespace Nordator.Mobile.SmartMeasure.Droid
 			service.ExtractDemoProject(ProjectsProvider.Instance.projects, tempZip);
 
 			ProjectsProvider.Instance.SetupDemoProject();
-			((DatabaseObjectList<Project>)ProjectsProvider.Instance.projects).Save();
+			ProjectsProvider.Instance.projects.Save();
 
 		}
 
