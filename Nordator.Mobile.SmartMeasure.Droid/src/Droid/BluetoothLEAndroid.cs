@@ -166,8 +166,8 @@ namespace Nordator.Mobile.SmartMeasure.Droid
 					_service = serviceBinder.GetBluetoothLeService();
 					_isBound = true;
 
-					var result = _service.Init();
-					var result2 = _service.Connect(SettingsProvider.Instance.MeasureDeviceAddr);
+					_service.Init();
+					_service.Connect(SettingsProvider.Instance.MeasureDeviceAddr);
 				}
 			}
 

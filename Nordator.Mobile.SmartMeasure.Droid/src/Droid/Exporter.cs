@@ -28,9 +28,8 @@ namespace Nordator.Mobile.SmartMeasure.Droid
 
         public override void CompressImage(string inputFile, string outputFile, float imageScale)
         {
-            string tempFilePath = outputFile;
             // Quality is always 90, and only the scale changes.
-            ImageTool.ResizeImageFile(inputFile, tempFilePath, imageScale, 90);
+            ImageTool.ResizeImageFile(inputFile, outputFile, imageScale, 90);
         }
 
         protected override void ExportAdditionalImages(Project project, Position position, Instance instance)

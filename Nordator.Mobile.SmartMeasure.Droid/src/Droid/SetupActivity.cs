@@ -125,7 +125,7 @@ namespace Nordator.Mobile.SmartMeasure.Droid
 					if (CheckBoxCreateDemo.Checked) {
 						// CreateDemoProject runs off the UI thread; MainActivity starts once it has
 						// finished, after a toast if it failed.
-						var task = Task.Run(() => 
+						Task.Run(() => 
 						{ 
 							return CreateDemoProject();
 						}).ContinueWith(x => { 

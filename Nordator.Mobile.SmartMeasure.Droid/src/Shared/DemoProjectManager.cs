@@ -19,8 +19,7 @@ namespace Nordator.Mobile.SmartMeasure.Shared
             CleanUpPicturesFolder();
             if (restore)
             {
-				bool DatabaseExists = DemoProjectManager.DatabaseExists();
-				if (DatabaseExists)
+				if (DatabaseExists())
                 {
 					
                     var ProjectsPath = Path.Combine(fileSystem.Pathes.InstallationPath, "Projects");
@@ -73,8 +72,7 @@ namespace Nordator.Mobile.SmartMeasure.Shared
 
         public static bool DatabaseExists()
 		{
-            var bReturn = File.Exists (Path.Combine (fileSystem.Pathes.InstallationPath, "Nordator.sqlite"));
-            return bReturn;
+            return File.Exists (Path.Combine (fileSystem.Pathes.InstallationPath, "Nordator.sqlite"));
 
         }
     }
