@@ -28,7 +28,7 @@ namespace Nordator.Mobile.SmartMeasure.Droid
 		public override StartCommandResult OnStartCommand (Intent intent, StartCommandFlags flags, int startId)
 		{
 			// The check waits for the server, so it runs off the main thread.
-			System.Threading.Tasks.Task.Run (() => DoStuff ());
+			System.Threading.Tasks.Task.Run (() => CheckForNewProjects ());
 			// NotSticky: the system does not restart the check if it is killed.
 			return StartCommandResult.NotSticky;
 		}
@@ -39,7 +39,7 @@ namespace Nordator.Mobile.SmartMeasure.Droid
 			Log.Debug (this.ToString (), "Service Stopped");
 		}
 
-		public void DoStuff() 
+		public void CheckForNewProjects() 
 		{
 			appWebService = new AppWebservice ();
 			smartMeasureService = new SmartMeasureService ();
