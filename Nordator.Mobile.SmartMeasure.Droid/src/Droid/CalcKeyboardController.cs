@@ -57,12 +57,12 @@ namespace Nordator.Mobile.SmartMeasure.Droid
 			int length = edittext.Length ();
 
 			// The key's character comes from the first key code, not from primaryCode.
-			string test = ((char)keyCodes [0]).ToString ();
+			string key = ((char)keyCodes [0]).ToString ();
 
 			Boolean isEvaluateOk = ArithmeticEvaluator.Validate (edittext.Text);
 			char lastChar;
 
-			switch (test) {
+			switch (key) {
 			// "O" evaluates the expression, but only when it validates; otherwise the text stays
 			// unchanged and the keypad stays open.
 			case "O":
@@ -93,7 +93,7 @@ namespace Nordator.Mobile.SmartMeasure.Droid
 					lastChar = edittext.Text [edittext.Length () - 1];
 					// check if last char was an operator or decimal seperator
 					if (!"+-/*.".Contains (lastChar.ToString ())) {
-						if (test == ".") {
+						if (key == ".") {
 							// Scans back from the end: "." is added only if the current number has
 							// no "." yet, so "1.2+3" accepts one and "1.2" does not.
 							for (int i = edittext.Length () - 1; i >= 0; i--) {
@@ -102,18 +102,18 @@ namespace Nordator.Mobile.SmartMeasure.Droid
 									break;
 								if ("+-*/".Contains(edittext.Text [i].ToString ())) {
 									// add "." only if there is an operator in front of it
-									AddNewChar (test);
+									AddNewChar (key);
 									break;
 								}
 								if(i == 0){
 									// add "." if there isin't a "."
-									AddNewChar (test);
+									AddNewChar (key);
 									break;
 								} 
 							}
 						} else {
 							// add other operator
-							AddNewChar (test);
+							AddNewChar (key);
 						}
 
 					}
@@ -125,7 +125,7 @@ namespace Nordator.Mobile.SmartMeasure.Droid
 				if (isEditBegin)
 					edittext.Text = "";
 				// add number
-				AddNewChar (test);
+				AddNewChar (key);
 				break;
 			}
 
