@@ -37,7 +37,7 @@ namespace Nordator.Mobile.SmartMeasure.Droid
 
 		async Task<bool> CreateDemoProject() 
 		{
-			Shared.UpdateService us = new Shared.UpdateService ();
+			Shared.UpdateService updateService = new Shared.UpdateService ();
 
 			// The bundled demo project is copied to a zip file in the download folder first,
 			// because ExtractDemoProject takes a file path rather than a stream.
@@ -53,7 +53,7 @@ namespace Nordator.Mobile.SmartMeasure.Droid
 			}
 			// Extract, set up, then save: the demo project must be in the projects list before
 			// SetupDemoProject and Save act on it.
-			us.ExtractDemoProject (ProjectsProvider.Instance.projects, filename);
+			updateService.ExtractDemoProject (ProjectsProvider.Instance.projects, filename);
 			ProjectsProvider.Instance.SetupDemoProject ();
 			ProjectsProvider.Instance.projects.Save ();
 			return true;
