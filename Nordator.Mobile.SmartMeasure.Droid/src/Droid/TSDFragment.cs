@@ -153,10 +153,10 @@ namespace Nordator.Mobile.SmartMeasure.Droid
       inflater.Inflate(Resource.Menu.SiteDimensions, menu);
 
       // Declare addSection icon
-      IMenuItem menuItemAddSectionType1 = menu.FindItem(Resource.Id.menu_door_wall_section);
-      IMenuItem menuItemAddSectionType2 = menu.FindItem(Resource.Id.menu_window_wall_section);
-      menuItemAddSectionType1.SetTitle(GlobalTranslation.Instance.Tx("Tür", 500, 524, new string[0]));
-      menuItemAddSectionType2.SetTitle(GlobalTranslation.Instance.Tx("Fenster", 500, 525, new string[0]));
+      IMenuItem menuItemAddDoorSection = menu.FindItem(Resource.Id.menu_door_wall_section);
+      IMenuItem menuItemAddWindowSection = menu.FindItem(Resource.Id.menu_window_wall_section);
+      menuItemAddDoorSection.SetTitle(GlobalTranslation.Instance.Tx("Tür", 500, 524, new string[0]));
+      menuItemAddWindowSection.SetTitle(GlobalTranslation.Instance.Tx("Fenster", 500, 525, new string[0]));
 
       base.OnCreateOptionsMenu(menu, inflater);
     }
@@ -174,20 +174,20 @@ namespace Nordator.Mobile.SmartMeasure.Droid
           // Without a section (an instance with only inside-view sections) there is none to change.
           if (this.wallSectionLayout.ChildCount == 0)
             break;
-          SelectSectionDialogFragment dialogSelectSectionType2 = new SelectSectionDialogFragment(
+          SelectSectionDialogFragment dialogSelectWindowSection = new SelectSectionDialogFragment(
             ProjectsProvider.Instance.wsdml.WallType.Window, this.wallSectionLayout.WallSections[this.wallSectionLayout.CurrentSection], false);
-          dialogSelectSectionType2.ShowsDialog = true;
-          dialogSelectSectionType2.Show(this.FragmentManager, "Window wall sections");
+          dialogSelectWindowSection.ShowsDialog = true;
+          dialogSelectWindowSection.Show(this.FragmentManager, "Window wall sections");
           break;
         // The last argument is true for doors and false for windows; it is the only difference
         // besides the wall type.
         case Resource.Id.menu_door_wall_section:
           if (this.wallSectionLayout.ChildCount == 0)
             break;
-          SelectSectionDialogFragment dialogSelectSectionType1 = new SelectSectionDialogFragment(
+          SelectSectionDialogFragment dialogSelectDoorSection = new SelectSectionDialogFragment(
             ProjectsProvider.Instance.wsdml.WallType.Door, this.wallSectionLayout.WallSections[this.wallSectionLayout.CurrentSection], true);
-          dialogSelectSectionType1.ShowsDialog = true;
-          dialogSelectSectionType1.Show(this.FragmentManager, "Door wall sections");
+          dialogSelectDoorSection.ShowsDialog = true;
+          dialogSelectDoorSection.Show(this.FragmentManager, "Door wall sections");
           break;
         case Resource.Id.reset:
           AlertDialog dialog = new AlertDialog.Builder(this.Activity)
