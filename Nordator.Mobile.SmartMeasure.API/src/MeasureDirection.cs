@@ -23,18 +23,4 @@ namespace Nordator.Mobile.SmartMeasure.API
 		Down = 4
 
 	}
-
-	/// <summary>
-	/// Defines the possible Image Sizes
-	/// </summary>
-	public enum ImageSizes
-	{
-		Original,
-
-		Small,
-
-		Medium,
-
-		Big
-	}
 }
