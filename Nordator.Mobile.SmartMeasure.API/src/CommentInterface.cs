@@ -24,11 +24,11 @@ namespace Nordator.Mobile.SmartMeasure.API
 		    if (!fileSystem.FileExists(tempPath))
 		        return null;
 
-		    var sketch = SketchXmlInferface.Deserialize(tempPath);
+		    var sketch = SketchXmlInterface.Deserialize(tempPath);
 		    // The copied sketch file keeps the source comment's GUID until it is rewritten here to
 		    // match the clone.
 		    sketch.GUID = clone.GUID;
-		    SketchXmlInferface.Serialize(sketch, tempPath);
+		    SketchXmlInterface.Serialize(sketch, tempPath);
 		    return clone;
 		}
     }

@@ -9,7 +9,7 @@ namespace Nordator.Mobile.SmartMeasure.API
     /// Static helpers that write and read a SketchXML through the shared file system. Each call
     /// builds its own XmlSerializer, so no setup call is needed first.
     /// </summary>
-    public static class SketchXmlInferface
+    public static class SketchXmlInterface
     {
         /// <summary>
         /// serialize a xml sketch to xml
