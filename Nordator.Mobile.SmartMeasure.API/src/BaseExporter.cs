@@ -53,11 +53,10 @@ namespace Nordator.Mobile.SmartMeasure.API
         {
             lock (lockObject)
             {
-                string sourceFolder = FromPath;
                 string filePath = Path.Combine(_fileSystem.Pathes.InstallationPath, DestinationPath, ArchiveName + ".zip");
                 // Removes an old archive of the same name before zipping.
                 _fileSystem.DeleteFile(filePath);
-                zip.ZipDirectory(sourceFolder, filePath);
+                zip.ZipDirectory(FromPath, filePath);
             }
         }
 

@@ -320,7 +320,7 @@ namespace Nordator.Mobile.SmartMeasure.API
             {
                 // The default is null rather than empty, so null means no update has been recorded
                 // yet.
-                return _platformPrefImpl.GetPreferenceValue("lastUpdate", (string)null);
+                return _platformPrefImpl.GetPreferenceValue("lastUpdate", null);
             }
             set
             {

@@ -439,7 +439,6 @@ namespace Nordator.Mobile.SmartMeasure.API
                     // other and is flagged instead of stored.
                     if (operatoins * result >= 0)
                     {
-                        var item = MeasureCoords[autocalcCoord];
                         MeasureCoords[autocalcCoord].Value = (operatoins * result).ToString();
                         MeasureCoords[autocalcCoord].IsAutoCalced = true;
                     }

@@ -373,8 +373,7 @@ namespace Nordator.Mobile.SmartMeasure.API
         {
             foreach (var section in this.WallSections)
             {
-                var bm = this.GetLogicForSection(section);
-                bm.RenewDetails(false);
+                this.GetLogicForSection(section).RenewDetails(false);
             }
             if (NeedsRefresh != null)
             {
@@ -396,16 +395,13 @@ namespace Nordator.Mobile.SmartMeasure.API
                 this.WallSections[1].SelectedWallSection = section.SelectedWallSection;
                 this.WallSections[1].IsDoor = section.IsDoor;
 
-                var f1MLogic = GetLogicForSection(this.WallSections[0]);
-                f1MLogic.RenewDetails(false);
+                GetLogicForSection(this.WallSections[0]).RenewDetails(false);
 
-                var f2mLogic = GetLogicForSection(this.WallSections[1]);
-                f2mLogic.RenewDetails(false);
+                GetLogicForSection(this.WallSections[1]).RenewDetails(false);
             }
             else
             {
-                var anMLogic = GetLogicForSection(section);
-                anMLogic.RenewDetails(false);
+                GetLogicForSection(section).RenewDetails(false);
             }
 
             if (NeedsRefresh != null)

@@ -309,9 +309,7 @@ namespace Nordator.Mobile.SmartMeasure.API
                 p.BaseColor = getStringValueFromXElement(pos, "BaseColor");
                 p.WindowColor = getStringValueFromXElement(pos, "WindowColor");
 
-                var inside = getStringValueFromXElement(pos, "InsideView") == "True";
-                
-                p.InsideView = inside;
+                p.InsideView = getStringValueFromXElement(pos, "InsideView") == "True";
                 p.System = getStringValueFromXElement(pos, "System");
                 p.ScaleFactor = Globalization.floatParse(getStringValueFromXElement(pos, "ScaleFactor"));
                 p.ImageHeight = Globalization.floatParse(getStringValueFromXElement(pos, "Height"));
@@ -445,9 +443,7 @@ namespace Nordator.Mobile.SmartMeasure.API
                     // returns an empty string for absent attributes.
                     wallSection.Orientation = int.Parse(getStringValueFromXElement(wall, "Orientation"));
 
-                    string id = getStringValueFromXElement(wall, "ID").Trim();
-
-                    wallSection.LogiID = id;
+                    wallSection.LogiID = getStringValueFromXElement(wall, "ID").Trim();
 
                     wallSection.IsDoor = getStringValueFromXElement(wall, "Door") == "True";
                     wallSection.SelectedWallSection = -1;
