@@ -132,12 +132,12 @@ namespace Nordator.Mobile.SmartMeasure.API
           
             Stream stream = fileSystem.GetFileStream(path);
             var textReader = new StreamReader(stream);
-            SketchXML sktech = null;
+            SketchXML sketch = null;
             try
             {
-                // A read or parse error leaves sktech null, so callers get the same null as for a
+                // A read or parse error leaves sketch null, so callers get the same null as for a
                 // missing file.
-                sktech = (SketchXML)serializer.Deserialize(textReader);
+                sketch = (SketchXML)serializer.Deserialize(textReader);
 
                 // The stream and reader are closed here on success and in the catch after an
                 // exception.
@@ -150,7 +150,7 @@ namespace Nordator.Mobile.SmartMeasure.API
                 fileSystem.CloseFileStream(stream);
                 textReader.Dispose();
             }
-            return sktech;
+            return sketch;
         }
 
 

@@ -400,7 +400,7 @@ namespace Nordator.Mobile.SmartMeasure.API
                 // consistency.
                 if (group.ContentCoordData.Where(x => MeasureCoords[x].IsAutoCalced || MeasureCoords[x].Value == "?").Count() == 1) 
                 {
-                    float operatoins = 1;
+                    float sign = 1;
                     float result = 0f;
                     foreach (var Coord in group.ContentCoordData)
                     {
@@ -411,7 +411,7 @@ namespace Nordator.Mobile.SmartMeasure.API
                             // changableCoord is then null.
                             if (Coord.LocationIdentifier == changableCoord.LocationIdentifier)
                             {
-                                operatoins = -1;
+                                sign = -1;
                                 result -= d;
                             }
                             else
@@ -432,14 +432,14 @@ namespace Nordator.Mobile.SmartMeasure.API
                         MeasureCoords[Coord].IsAutoCalced = false;
                     }
                     // The changeable measure is the whole, the rest are parts. If the whole is
-                    // known, result = parts - whole and operatoins = -1, so the missing part is
+                    // known, result = parts - whole and sign = -1, so the missing part is
                     // whole - parts; e.g. whole 2000, parts 800 and 700 give result -500 and the
-                    // missing part 500. If the whole is missing, operatoins stays 1 and it becomes
+                    // missing part 500. If the whole is missing, sign stays 1 and it becomes
                     // the sum of the parts. A negative answer means the values contradict each
                     // other and is flagged instead of stored.
-                    if (operatoins * result >= 0)
+                    if (sign * result >= 0)
                     {
-                        MeasureCoords[autocalcCoord].Value = (operatoins * result).ToString();
+                        MeasureCoords[autocalcCoord].Value = (sign * result).ToString();
                         MeasureCoords[autocalcCoord].IsAutoCalced = true;
                     }
                     else
