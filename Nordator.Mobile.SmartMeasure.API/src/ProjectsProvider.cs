@@ -91,9 +91,9 @@ namespace Nordator.Mobile.SmartMeasure.API
         public int GetInstanceIndexByID(Instances instances, int ID)
         {
             int index = 0;
-            foreach (Instance P in instances)
+            foreach (Instance I in instances)
             {
-                if (P.ID == ID)
+                if (I.ID == ID)
                 {
                     return index;
                 }

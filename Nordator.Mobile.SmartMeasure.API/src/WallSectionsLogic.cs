@@ -136,11 +136,11 @@ namespace Nordator.Mobile.SmartMeasure.API
 
             foreach (var wsection in this.WallSections)
             {
-                var bm = new WallSectionLogic(wsection);
+                var sectionLogic = new WallSectionLogic(wsection);
 
-                bm.ParentLogic = this;
+                sectionLogic.ParentLogic = this;
 
-                this.WallSectionLogics.Add(bm);
+                this.WallSectionLogics.Add(sectionLogic);
             }
         }
 

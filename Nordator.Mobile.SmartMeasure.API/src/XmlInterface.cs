@@ -387,14 +387,14 @@ namespace Nordator.Mobile.SmartMeasure.API
             // Article infos are replaced entirely on each import.
             position.ArticleInfos.ClearAll();
             
-            foreach (var pos in infoNodes)
+            foreach (var infoNode in infoNodes)
             {
                 var a = new ArticleInfo();
                 a.PositionID = position.ID;
-                a.PartNo = getStringValueFromXElement(pos, "PartNo");
-                a.InternalNo = getStringValueFromXElement(pos, "InternalNo");
-                a.Typ = getStringValueFromXElement(pos, "Typ");
-                a.FullNumber = getStringValueFromXElement(pos, "FullNumber");
+                a.PartNo = getStringValueFromXElement(infoNode, "PartNo");
+                a.InternalNo = getStringValueFromXElement(infoNode, "InternalNo");
+                a.Typ = getStringValueFromXElement(infoNode, "Typ");
+                a.FullNumber = getStringValueFromXElement(infoNode, "FullNumber");
                 position.ArticleInfos.AddNewEntry(a);
             }
         }
@@ -503,7 +503,7 @@ namespace Nordator.Mobile.SmartMeasure.API
             }
         }
 
-        private Position ContainsOldGUID(Project project, string oldGUID)
+        private Position FindPositionByInstanceGUID(Project project, string oldGUID)
         {
             foreach (var position in project.Positions)
             {
@@ -576,7 +576,7 @@ namespace Nordator.Mobile.SmartMeasure.API
                     i.FromLogiKal = true;
                     i.InsideView = position.InsideView;
 
-                    var oldPosition = ContainsOldGUID(project, i.OldGUID);
+                    var oldPosition = FindPositionByInstanceGUID(project, i.OldGUID);
 
                     Instance oldInstance = null;
 
