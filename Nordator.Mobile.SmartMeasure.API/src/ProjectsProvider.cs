@@ -205,7 +205,7 @@ namespace Nordator.Mobile.SmartMeasure.API
         {
             return LoadPositionAndInstance(ProjID, PosID, InstID);
         }
-        public Instance GetCurrnetInstance()
+        public Instance GetCurrentInstance()
         {
             return GetCurrentPosition().Instances.Where(x => x.ID == InstID).ToList()[0];
         }

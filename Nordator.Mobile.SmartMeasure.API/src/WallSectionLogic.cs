@@ -37,7 +37,7 @@ namespace Nordator.Mobile.SmartMeasure.API
             if (OnError != null)
                 OnError(false);
 
-            _instance = ProjectsProvider.Instance.GetCurrnetInstance();
+            _instance = ProjectsProvider.Instance.GetCurrentInstance();
 
             IsBock = CheckIsBock();
 
@@ -143,7 +143,7 @@ namespace Nordator.Mobile.SmartMeasure.API
                 detailsMiddle = null;
                 detailsTop = null;
             }
-            ProjectsProvider.Instance.GetCurrnetInstance().WallSections.Save();
+            ProjectsProvider.Instance.GetCurrentInstance().WallSections.Save();
 
             if (OnError != null)
                 OnError(false);

@@ -42,7 +42,7 @@ namespace AdditionalItems.Tests
 
         static T View<T>(int id) where T : Android.Views.View { return Host.Current.FindViewById<T>(id); }
 
-        static Comments Comments { get { return ProjectsProvider.Instance.GetCurrnetInstance().Comments; } }
+        static Comments Comments { get { return ProjectsProvider.Instance.GetCurrentInstance().Comments; } }
 
         static GridView Grid { get { return View<GridView>(Resource.Id.gridComments); } }
 
@@ -51,7 +51,7 @@ namespace AdditionalItems.Tests
         /// <summary>The comments as stored.</summary>
         static Comments Stored()
         {
-            var stored = new Comments(ProjectsProvider.Instance.GetCurrnetInstance());
+            var stored = new Comments(ProjectsProvider.Instance.GetCurrentInstance());
             stored.Load();
             return stored;
         }

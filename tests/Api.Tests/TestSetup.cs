@@ -100,7 +100,7 @@ namespace Api.Tests
             provider.InstID = project.Positions[0].Instances[0].ID;
             provider.DefaultWallSectionTypeForWindow = null;
             provider.DefaultIsMeterLevel = true;
-            return provider.GetCurrnetInstance();
+            return provider.GetCurrentInstance();
         }
     }
 }

@@ -38,7 +38,7 @@ namespace ElementDimensions.Tests
 
         static Position Door { get { return ProjectsProvider.Instance.GetCurrentPosition(); } }
 
-        static PositionDimensions Dims { get { return ProjectsProvider.Instance.GetCurrnetInstance().PositionDimensions; } }
+        static PositionDimensions Dims { get { return ProjectsProvider.Instance.GetCurrentInstance().PositionDimensions; } }
 
         static string Value(int orientation, int partialNo) { return Dims.Single(d => d.Orientation == orientation && d.PartialNo == partialNo).Value; }
 

@@ -199,7 +199,7 @@ namespace LaserMeter.Tests
             Host.RunPending();
             Measure(1800, 0.1f);
 
-            var section = ProjectsProvider.Instance.GetCurrnetInstance().WallSections.Single(w => w.Orientation == 1);
+            var section = ProjectsProvider.Instance.GetCurrentInstance().WallSections.Single(w => w.Orientation == 1);
             Assert.Equal("1800", section.Details.Single(d => d.LocationID == "A").Value);
         }
     }

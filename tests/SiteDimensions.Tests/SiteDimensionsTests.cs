@@ -37,7 +37,7 @@ namespace SiteDimensions.Tests
 
         static SectionLayout Page(int index) { return (SectionLayout)Tab.WallSectionsLayout.GetChildAt(index); }
 
-        static Instance CurrentInstance { get { return ProjectsProvider.Instance.GetCurrnetInstance(); } }
+        static Instance CurrentInstance { get { return ProjectsProvider.Instance.GetCurrentInstance(); } }
 
         static WallSectionMeasure Measure(SectionLayout page, string location)
         {
@@ -214,7 +214,7 @@ namespace SiteDimensions.Tests
 
         static FrameLayout OldPage { get { return (FrameLayout)View<ViewFlipper>(Resource.Id.view_flipper).CurrentView; } }
 
-        static WallSection Section(int orientation) { return ProjectsProvider.Instance.GetCurrnetInstance().WallSections.Single(w => w.Orientation == orientation); }
+        static WallSection Section(int orientation) { return ProjectsProvider.Instance.GetCurrentInstance().WallSections.Single(w => w.Orientation == orientation); }
 
         static WallSectionMeasure OldMeasure(string location) { return Section(1).Details.Single(d => d.LocationID == location); }
 

@@ -32,7 +32,7 @@ namespace Nordator.Mobile.SmartMeasure.Droid
 
 			SetContentView(Resource.Layout.SketchTool);
 			string imagePath = Intent.GetStringExtra("imagePath");
-			comment = ProjectsProvider.Instance.GetCurrnetInstance().Comments.First(c => c.FilePath == imagePath);
+			comment = ProjectsProvider.Instance.GetCurrentInstance().Comments.First(c => c.FilePath == imagePath);
 			FindViewById<ImageView>(Resource.Id.imageSketch).SetImageBitmap(ImageTool.DecodeFile(imagePath));
 
 			SketchManager.Init();
@@ -68,7 +68,7 @@ namespace Nordator.Mobile.SmartMeasure.Droid
 				using (var stream = File.Create(sketched))
 					bitmap.Compress(Bitmap.CompressFormat.Jpeg, 90, stream);
 				File.Copy(sketched, Path.Combine(comment.Folder, comment.ImagePrev), true);
-				var logic = new AdditionalItemsLogic(ProjectsProvider.Instance.GetCurrentProject(), ProjectsProvider.Instance.GetCurrnetInstance(), null);
+				var logic = new AdditionalItemsLogic(ProjectsProvider.Instance.GetCurrentProject(), ProjectsProvider.Instance.GetCurrentInstance(), null);
 				logic.SetSelectedComment(comment);
 				logic.SketchEdited();
 				Finish();
