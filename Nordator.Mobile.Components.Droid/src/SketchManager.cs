@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
-using Nordator.Mobile.Data;
 using Android.Graphics;
-using Nordator.Mobile.Translation;
 using Android.Content;
 using Nordator.Mobile.SmartMeasure.API;
 using Android.Widget;

@@ -1,8 +1,0 @@
-// SketchManager imports these namespaces; nothing in them is used.
-namespace Nordator.Mobile.Data
-{
-}
-
-namespace Nordator.Mobile.Translation
-{
-}
