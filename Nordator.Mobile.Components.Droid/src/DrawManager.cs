@@ -22,7 +22,7 @@ namespace Nordator.Mobile.Components.Droid
         public enum PaperTypes
         {
             GridPaper,
-            LinearPapaer,
+            LinearPaper,
             PlottingPaper,
             WhitePaper
         }

@@ -79,7 +79,7 @@ namespace Nordator.Mobile.Components.Droid
                         canvas.DrawLine(i, 0, i, canvas.Height, p);
                     }
                     break;
-                case DrawManager.PaperTypes.LinearPapaer:
+                case DrawManager.PaperTypes.LinearPaper:
                     for (int i = 0; i < canvas.Height; i += GridSize)
                     {
                         canvas.DrawLine(0, i, canvas.Width, i, p);

@@ -56,7 +56,7 @@ namespace Nordator.Mobile.SmartMeasure.Droid
 					paper.Invalidate();
 					break;
 				case 1:
-					DrawManager.PaperType = DrawManager.PaperTypes.LinearPapaer;
+					DrawManager.PaperType = DrawManager.PaperTypes.LinearPaper;
 					paper.Invalidate();
 					break;
 				case 2:
