@@ -24,8 +24,8 @@ namespace Nordator.Mobile.Components.Droid
 
         public float StringWidth { get; set; }
 
-        public event Action<PointF> StartPoinChanged;
-        public event Action<PointF> EndPoinChanged;
+        public event Action<PointF> StartPointChanged;
+        public event Action<PointF> EndPointChanged;
         public event Action<PointF> PositionChanged;
 
         public LineView(Context context)

@@ -57,8 +57,8 @@ namespace Nordator.Mobile.Components.Droid
 
 		public float strokeWidth { get; set; }
 
-        public event Action<PointF> StartPoinChanged;
-        public event Action<PointF> EndPoinChanged;
+        public event Action<PointF> StartPointChanged;
+        public event Action<PointF> EndPointChanged;
         public event Action<PointF> PositionChanged;
 
 		public override void Refresh(PointF startPoint, PointF endPoint)
