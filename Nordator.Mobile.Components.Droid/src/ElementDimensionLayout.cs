@@ -25,7 +25,7 @@ namespace Nordator.Mobile.Components.Droid
         private Instance _instance;
         private bool _isInch;
         private View parent;
-        private List<DimensionCoordinate> _dimenstionCoordinates;
+        private List<DimensionCoordinate> _dimensionCoordinates;
 
         private float mas;
 
@@ -64,7 +64,7 @@ namespace Nordator.Mobile.Components.Droid
             mas = props.mas;
             Initialize();
             SetScale(props.filename);
-            _dimenstionCoordinates = props.dimCoords;
+            _dimensionCoordinates = props.dimCoords;
             ArrowFactory();
         }
 
@@ -160,7 +160,7 @@ namespace Nordator.Mobile.Components.Droid
         {
             this.arrowsH = new List<WSArrowView>();
             this.arrowsV = new List<WSArrowView>();
-            foreach (DimensionCoordinate item in this._dimenstionCoordinates)
+            foreach (DimensionCoordinate item in this._dimensionCoordinates)
             {
                 WSArrowView arrow;
                 // Every coordinate needs a matching PositionDimension, since the result is
@@ -239,7 +239,7 @@ namespace Nordator.Mobile.Components.Droid
                             }
                             // Switches appear only when this orientation has more than one
                             // coordinate, so a total alone gets none.
-                            if (_dimenstionCoordinates.Where(x => x.Orientation == item.Orientation).Count() > 1)
+                            if (_dimensionCoordinates.Where(x => x.Orientation == item.Orientation).Count() > 1)
                             {
                                 this.ShowAutoSwitches(true, item.Orientation);
                             }
@@ -375,9 +375,9 @@ namespace Nordator.Mobile.Components.Droid
         private bool Validate(int orientation)
         {
             List<WSArrowView> arrows = orientation == 1 ? this.arrowsH : this.arrowsV;
-            DimensionCoordinate full = _dimenstionCoordinates.Where(x => x.Full && x.Orientation == orientation).ToList().FirstOrDefault();
+            DimensionCoordinate full = _dimensionCoordinates.Where(x => x.Full && x.Orientation == orientation).ToList().FirstOrDefault();
 
-            List<DimensionCoordinate> list = _dimenstionCoordinates.Where(x => x.Full == false && x.Orientation == orientation).ToList();
+            List<DimensionCoordinate> list = _dimensionCoordinates.Where(x => x.Full == false && x.Orientation == orientation).ToList();
 
             WSArrowView fullView = FindViewById<WSArrowView>(full.ID);
             float fullMMValue = Globalization.floatParse(fullView.dimText.Text);
