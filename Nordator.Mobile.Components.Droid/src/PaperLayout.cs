@@ -110,8 +110,8 @@ namespace Nordator.Mobile.Components.Droid
 
                 for (int i = 0; i < ChildCount; i++)
                 {
-                    var chilView = (BaseView)GetChildAt(i);
-                    foreach (var point in chilView.Points)
+                    var childView = (BaseView)GetChildAt(i);
+                    foreach (var point in childView.Points)
                     {
                         if (point.X < minX)
                         {
