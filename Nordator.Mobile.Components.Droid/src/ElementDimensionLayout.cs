@@ -199,7 +199,7 @@ namespace Nordator.Mobile.Components.Droid
 
                 arrow.imperialUnit = _isInch;
                 arrow.AutoValue = dimension.IsAutoCalced;
-                arrow.dimText.Text = SetValueToShow(dimension.Value);
+                arrow.dimText.Text = GetValueToShow(dimension.Value);
                 if (dimension.IsAutoCalced)
                 {
                     arrow.comText.Text = GlobalTranslation.Instance.Tx("(Auto)", 500, 506);
@@ -306,7 +306,7 @@ namespace Nordator.Mobile.Components.Droid
             foreach (WSArrowView arrow in arrows)
             {
                 PositionDimension dimension = _instance.PositionDimensions.Where(x => x.CoordinateID == arrow.Id).ToList().FirstOrDefault();
-                arrow.dimText.Text = SetValueToShow(dimension.Value);
+                arrow.dimText.Text = GetValueToShow(dimension.Value);
                 arrow.AutoValue = dimension.IsAutoCalced;
                 arrow.comText.Text = dimension.IsAutoCalced ? GlobalTranslation.Instance.Tx("(Auto)", 500, 506) : string.Empty;
 
@@ -344,7 +344,7 @@ namespace Nordator.Mobile.Components.Droid
             }
         }
 
-        private string SetValueToShow(string valueToShow)
+        private string GetValueToShow(string valueToShow)
         { 
             if (this._isInch)
             {
