@@ -49,8 +49,8 @@ namespace Nordator.Mobile.Components.Droid
         {
             if (drawHandles)
             {
-                Paint grayDashedLinePaint = new Paint() { StrokeWidth = 1, Color = Color.Black };
-                Paint whiteDashedLinePaint = new Paint() { StrokeWidth = 1, Color = Color.White };
+                Paint blackLinePaint = new Paint() { StrokeWidth = 1, Color = Color.Black };
+                Paint whiteLinePaint = new Paint() { StrokeWidth = 1, Color = Color.White };
 
                 // Copies, so the min/max and the one-pixel steps below leave the stored points
                 // alone. This throws if coords is empty.
@@ -70,10 +70,10 @@ namespace Nordator.Mobile.Components.Droid
                 // outline that shows on any background.
                 for (int i = 0; i < 3; i++)
                 {
-                    canvas.DrawLine(tl.X, tl.Y, br.X, tl.Y, (i == 1 ? whiteDashedLinePaint : grayDashedLinePaint));
-                    canvas.DrawLine(br.X, tl.Y, br.X, br.Y, (i == 1 ? whiteDashedLinePaint : grayDashedLinePaint));
-                    canvas.DrawLine(br.X, br.Y, tl.X, br.Y, (i == 1 ? whiteDashedLinePaint : grayDashedLinePaint));
-                    canvas.DrawLine(tl.X, br.Y, tl.X, tl.Y, (i == 1 ? whiteDashedLinePaint : grayDashedLinePaint));
+                    canvas.DrawLine(tl.X, tl.Y, br.X, tl.Y, (i == 1 ? whiteLinePaint : blackLinePaint));
+                    canvas.DrawLine(br.X, tl.Y, br.X, br.Y, (i == 1 ? whiteLinePaint : blackLinePaint));
+                    canvas.DrawLine(br.X, br.Y, tl.X, br.Y, (i == 1 ? whiteLinePaint : blackLinePaint));
+                    canvas.DrawLine(tl.X, br.Y, tl.X, tl.Y, (i == 1 ? whiteLinePaint : blackLinePaint));
 
                     tl.X -= 1;
                     tl.Y -= 1;
