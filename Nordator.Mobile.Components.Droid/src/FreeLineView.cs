@@ -135,17 +135,17 @@ namespace Nordator.Mobile.Components.Droid
                 {
                     // This is the delta since the last event, taken as last minus current. It is
                     // subtracted from every point, so the whole stroke follows the finger.
-                    float currentX = lastX - e.GetX();
-                    float currentY = lastY - e.GetY();
+                    float distX = lastX - e.GetX();
+                    float distY = lastY - e.GetY();
 
                     // Moving more than 2 dp on either axis clears editTextFlag, so a drag is not
                     // treated as a tap.
-                    if (Math.Abs(currentX) > dp(2)) editTextFlag = false;
-                    if (Math.Abs(currentY) > dp(2)) editTextFlag = false;
+                    if (Math.Abs(distX) > dp(2)) editTextFlag = false;
+                    if (Math.Abs(distY) > dp(2)) editTextFlag = false;
 
                     for (int i = 0; i < coords.Count; i++)
                     {
-                        coords[i] = new PointF(coords[i].X - currentX, coords[i].Y - currentY);
+                        coords[i] = new PointF(coords[i].X - distX, coords[i].Y - distY);
                     }
 
                     Redraw();
