@@ -35,10 +35,10 @@ namespace Nordator.Mobile.Components.Droid
         {
             SetImageResource(Resource.Drawable.color);
             IconColor = Color.White;
-            this.Click += ColorIconView_Click;
+            this.Click += ColorsIconView_Click;
         }
 
-        private void ColorIconView_Click(object sender, System.EventArgs e)
+        private void ColorsIconView_Click(object sender, System.EventArgs e)
         {
             // Selecting a colour only affects shapes created after this point.
             DrawManager.CurrentColor = IconColor;
