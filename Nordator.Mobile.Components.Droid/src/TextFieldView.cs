@@ -98,11 +98,11 @@ namespace Nordator.Mobile.Components.Droid
 			// the box by one pixel.
 			int width = Convert.ToInt32 (x2 - x1);
 			int height = Convert.ToInt32 (y2 - y1);
-			FrameLayout.LayoutParams piBottomRightLayout = new FrameLayout.LayoutParams (width, height);
-			piBottomRightLayout.LeftMargin = Convert.ToInt32 (x1);
-			piBottomRightLayout.TopMargin = Convert.ToInt32 (y1);
+			FrameLayout.LayoutParams layoutParams = new FrameLayout.LayoutParams (width, height);
+			layoutParams.LeftMargin = Convert.ToInt32 (x1);
+			layoutParams.TopMargin = Convert.ToInt32 (y1);
 			// Assumes the parent is a FrameLayout, because position is carried in the margins.
-			this.LayoutParameters = piBottomRightLayout;
+			this.LayoutParameters = layoutParams;
 		}
 		/// <summary>
 		/// On touch event.
