@@ -41,10 +41,10 @@ namespace Nordator.Mobile.Components.Droid
             // after this draw.
             paint.Color = Color.Argb(128, LineColor.R, LineColor.G, LineColor.B);
             // Min and Max put the corners in order so the fill works for any drag direction.
-            canvas.DrawRect((float)Math.Min(Points[0].X, Points[1].X), 
-                (float)Math.Min(Points[0].Y, Points[1].Y), 
-                (float)Math.Max(Points[0].X, Points[1].X), 
-                (float)Math.Max(Points[0].Y, Points[1].Y), 
+            canvas.DrawRect(Math.Min(Points[0].X, Points[1].X), 
+                Math.Min(Points[0].Y, Points[1].Y), 
+                Math.Max(Points[0].X, Points[1].X), 
+                Math.Max(Points[0].Y, Points[1].Y), 
                 paint);
 
             paint.Color = Color.Black;

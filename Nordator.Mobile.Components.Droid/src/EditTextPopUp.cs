@@ -32,7 +32,7 @@ namespace Nordator.Mobile.Components.Droid
                 textEdit.InputType = InputTypes.ClassText;
                 textEdit.ImeOptions = Android.Views.InputMethods.ImeAction.Done;
 
-                ((TextView)textEdit).EditorAction += new System.EventHandler<Android.Widget.TextView.EditorActionEventArgs>(
+                textEdit.EditorAction += new System.EventHandler<Android.Widget.TextView.EditorActionEventArgs>(
                     (object sender, Android.Widget.TextView.EditorActionEventArgs e) =>
                 {
                     if (e.ActionId == Android.Views.InputMethods.ImeAction.Done)

@@ -85,7 +85,7 @@ namespace Nordator.Mobile.Components.Droid
 				var point = new PointF(e.GetX(), e.GetY());
 				// A touch that misses the segment by more than 10 dp returns false, so the touch
 				// can go to whatever lies beneath this view.
-				if (SketchToolUtils.CheckPointOnPath(this.coords, point, (float)dp(10)))
+				if (SketchToolUtils.CheckPointOnPath(this.coords, point, dp(10)))
 				{
 					base.OnTouchEvent(e);
 				}
@@ -101,12 +101,12 @@ namespace Nordator.Mobile.Components.Droid
 
 				// A touch within 10 dp of one end moves only that end; if both ends lie that
 				// close, neither moves.
-				if (SketchToolUtils.CheckPoint(this.coords[0], point, (float)dp(10)))
+				if (SketchToolUtils.CheckPoint(this.coords[0], point, dp(10)))
 				{
 					moveEndPoint = false;
 				}
 
-				if (SketchToolUtils.CheckPoint(this.coords[1], point, (float)dp(10)))
+				if (SketchToolUtils.CheckPoint(this.coords[1], point, dp(10)))
 				{
 					moveStartPoint = false;
 				}

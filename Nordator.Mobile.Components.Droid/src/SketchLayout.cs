@@ -197,8 +197,8 @@ namespace Nordator.Mobile.Components.Droid
 
                             // The endpoint nearest the touch is picked once on Down. The mode then
                             // stays fixed until Up.
-                            double distanceToStart = Math.Sqrt(Math.Pow((double)Math.Abs(SketchManager.currentObject.coords[0].X - x), 2) + Math.Pow((double)Math.Abs(SketchManager.currentObject.coords[0].Y - y), 2));
-                            double distanceToEnd = Math.Sqrt(Math.Pow((double)Math.Abs(SketchManager.currentObject.coords[1].X - x), 2) + Math.Pow((double)Math.Abs(SketchManager.currentObject.coords[1].Y - y), 2));
+                            double distanceToStart = Math.Sqrt(Math.Pow(Math.Abs(SketchManager.currentObject.coords[0].X - x), 2) + Math.Pow(Math.Abs(SketchManager.currentObject.coords[0].Y - y), 2));
+                            double distanceToEnd = Math.Sqrt(Math.Pow(Math.Abs(SketchManager.currentObject.coords[1].X - x), 2) + Math.Pow(Math.Abs(SketchManager.currentObject.coords[1].Y - y), 2));
 
                             if (distanceToStart < distanceToEnd)
                             {

@@ -81,7 +81,7 @@ namespace Nordator.Mobile.Components.Droid
 
             isObjectTouched = false;
 
-            currentColor = ColorProvider.FromRGB(OrgaColors.Red, (int)255);
+            currentColor = ColorProvider.FromRGB(OrgaColors.Red, 255);
             currentTextSize = DeviceInfoProvider.DpToPx(20);
         }
 

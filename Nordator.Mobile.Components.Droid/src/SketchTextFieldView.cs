@@ -88,12 +88,12 @@ namespace Nordator.Mobile.Components.Droid
 
 				// Near one corner only that corner moves; the opposite corner stays fixed and the
 				// box resizes.
-				if (SketchToolUtils.CheckPoint(this.coords[0], point, (float)this.dp(10)))
+				if (SketchToolUtils.CheckPoint(this.coords[0], point, this.dp(10)))
 				{
 					moveEndPoint = false;
 				}
 
-				if (SketchToolUtils.CheckPoint(this.coords[1], point, (float)this.dp(10)))
+				if (SketchToolUtils.CheckPoint(this.coords[1], point, this.dp(10)))
 				{
 					moveStartPoint = false;
 				}
@@ -156,7 +156,7 @@ namespace Nordator.Mobile.Components.Droid
 			var border = new Paint() { Color = this.borderColor, StrokeWidth = this.strokeWidth };
 			// The fill uses the object colour at half opacity, so the sketch underneath stays
 			// visible.
-			var pnt = new Paint() { Color = Color.Argb(128, (int)this.color.R, (int)this.color.G, (int)this.color.B) };
+			var pnt = new Paint() { Color = Color.Argb(128, this.color.R, this.color.G, this.color.B) };
 			var pntText = new Paint() { Color = this.textColor, TextSize = this.textSize };
 
 			    canvas.DrawRect(x1, y1, x2, y2, pnt);

@@ -171,7 +171,7 @@ namespace Nordator.Mobile.Components.Droid
 			border.Color = borderColor;
 
 			Paint back = new Paint ();
-			back.Color = Color.Argb (128, (int)color.R, (int)color.G, (int)color.B);
+			back.Color = Color.Argb (128, color.R, color.G, color.B);
 
 			Paint padding = new Paint ();
 			padding.Color = this.textColor;
