@@ -377,8 +377,6 @@ namespace Nordator.Mobile.Components.Droid
             List<WSArrowView> arrows = orientation == 1 ? this.arrowsH : this.arrowsV;
             DimensionCoordinate full = _dimensionCoordinates.Where(x => x.Full && x.Orientation == orientation).ToList().FirstOrDefault();
 
-            List<DimensionCoordinate> list = _dimensionCoordinates.Where(x => x.Full == false && x.Orientation == orientation).ToList();
-
             WSArrowView fullView = FindViewById<WSArrowView>(full.ID);
             float fullMMValue = Globalization.floatParse(fullView.dimText.Text);
 

@@ -161,11 +161,6 @@ namespace Nordator.Mobile.Components.Droid
 			base.OnDraw(canvas);
 			this.paint.Color = this.color;
 
-			Paint secondPaint = new Paint() { Color = this.color, TextSize = this.textSize };
-
-			var deduction = this.deduction;
-			var y = canvas.Height / 2;
-
 			if (this.coords.Count > 1)
 			{
 				// With no label the segment is drawn whole; a null text goes to the else branch.

@@ -157,7 +157,6 @@ namespace Nordator.Mobile.Components.Droid
 			// The fill uses the object colour at half opacity, so the sketch underneath stays
 			// visible.
 			var pnt = new Paint() { Color = Color.Argb(128, this.color.R, this.color.G, this.color.B) };
-			var pntText = new Paint() { Color = this.textColor, TextSize = this.textSize };
 
 			    canvas.DrawRect(x1, y1, x2, y2, pnt);
 			    canvas.DrawLine(x1, y1, x2, y1, border);

@@ -173,10 +173,6 @@ namespace Nordator.Mobile.Components.Droid
 			Paint back = new Paint ();
 			back.Color = Color.Argb (128, color.R, color.G, color.B);
 
-			Paint padding = new Paint ();
-			padding.Color = this.textColor;
-			padding.TextSize = this.textSize;
-
 			// Fill first, then border, then handles, then the text from the base class, so each
 			// layer draws over the one before it.
 			canvas.DrawRect (0, 0, canvas.Width, canvas.Height, back);
