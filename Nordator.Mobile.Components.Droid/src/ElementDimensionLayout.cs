@@ -10,8 +10,6 @@ using System.Linq;
 using Nordator.Mobile.SmartMeasure.API;
 using Nordator.Framework.Translation;
 using Android.App;
-using CGRect = Android.Graphics.Rect;
-using CGPoint = Android.Graphics.Point;
 
 namespace Nordator.Mobile.Components.Droid
 {
