@@ -431,7 +431,7 @@ namespace Nordator.Mobile.Components.Droid
 
 			if (valueDifference > maxDifference) {
 
-				AlertDialog builderMAS = new AlertDialog.Builder(Context)
+				AlertDialog masDialog = new AlertDialog.Builder(Context)
 					.SetTitle(GlobalTranslation.Instance.Tx("Maßänderung", 500, 596))
 					.SetMessage(GlobalTranslation.Instance.Tx("Maßänderungsschwelle wurde um #1% überschritten", 500, 597, (valueDifference / (startValue / 100f) - mas * 100f).ToString("0.00")))
 					.SetNeutralButton(GlobalTranslation.Instance.Tx("OK", 500, 598), (s, a) => 
@@ -440,7 +440,7 @@ namespace Nordator.Mobile.Components.Droid
 					.Create();
 				// The dialog does not block, and Validate still returns true, so the save goes
 				// ahead.
-				builderMAS.Show ();
+				masDialog.Show ();
 			}
             return true;
         }
