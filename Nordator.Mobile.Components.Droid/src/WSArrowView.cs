@@ -95,9 +95,9 @@ namespace Nordator.Mobile.Components.Droid
 				ViewGroup.LayoutParams.WrapContent, ViewGroup.LayoutParams.WrapContent);
 			datalineLayout.AddRule (LayoutRules.CenterInParent);
 
-			RelativeLayout.LayoutParams separatorLayout = new RelativeLayout.LayoutParams (
+			RelativeLayout.LayoutParams autoSwitchLayout = new RelativeLayout.LayoutParams (
 				Dp(28), Dp(28));
-			separatorLayout.AddRule (LayoutRules.CenterInParent);
+			autoSwitchLayout.AddRule (LayoutRules.CenterInParent);
 
 			arrow = new ElementArrowView (base.Context);
 
@@ -192,7 +192,7 @@ namespace Nordator.Mobile.Components.Droid
 			this.AddView (arrow, arrowLayout);
 			this.AddView (dimText, dimensionLayout);
 			this.AddView (comText, datalineLayout);
-			this.AddView (autoSwitch, separatorLayout);
+			this.AddView (autoSwitch, autoSwitchLayout);
 		}
 		/// <summary>
 		/// dp the specified value.
