@@ -30,7 +30,7 @@ namespace Nordator.Mobile.SmartMeasure.Data
             for (int i = 0; i < coords.Count;i++)
             {
                 PositionDimension dim = new PositionDimension();
-                dim.InstanceID = ((Instance)ParentObject).ID;
+                dim.InstanceID = ParentObject.ID;
                 dim.CoordinateID = coords[i].ID;
                 dim.PartialNo = coords[i].PartialNo;
                 dim.Value = coords[i].DefaultValue;

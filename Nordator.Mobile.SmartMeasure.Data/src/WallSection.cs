@@ -499,7 +499,7 @@ namespace Nordator.Mobile.SmartMeasure.Data
         {
             var wallSection = new WallSection();
             AddNewEntry(wallSection);
-            wallSection.InstanceID = ((Instance)ParentObject).ID;
+            wallSection.InstanceID = ParentObject.ID;
             wallSection.Orientation  =  orientation;
             wallSection.IsDoor = isDoor;
         }
