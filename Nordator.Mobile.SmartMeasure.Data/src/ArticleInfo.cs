@@ -89,8 +89,7 @@ namespace Nordator.Mobile.SmartMeasure.Data
         /// </summary>
         public void ClearAll()
         {
-            int count = this.Count - 1;
-            for (int i = count; i >= 0; i--)
+            for (int i = Count - 1; i >= 0; i--)
             {
                 DeleteEntry(i);
             }

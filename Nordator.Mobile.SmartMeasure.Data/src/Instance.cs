@@ -369,8 +369,7 @@ namespace Nordator.Mobile.SmartMeasure.Data
 
         private void ClearAll()
         {
-            int count = this.Count;
-            for (int i = count - 1; i >= 0; i--)
+            for (int i = Count - 1; i >= 0; i--)
                 DeleteEntry(i);
 
             this.Clear();
