@@ -456,7 +456,7 @@ namespace Nordator.Mobile.SmartMeasure.Data
         }
 
 
-        public int GetUndeletedInstances()
+        public int CountUndeletedInstances()
         {
             int result = 0;
 
