@@ -105,7 +105,7 @@ namespace Nordator.Mobile.SmartMeasure.Data
             get { return this.Count(); }
         }
 
-        public int GetAllUploaded
+        public int UploadedCount
         {
             // Counts only the loaded entries marked Uploaded.
             get { return this.Count(x => x.CurrentState == CurrentState.Uploaded);}
