@@ -222,9 +222,9 @@ namespace Nordator.Mobile.SmartMeasure.Droid
 
                 series.Text = GlobalTranslation.Instance.Tx("Serie", 500, 471) + ": " + _positions[groupPosition].System;
 
-                // Despite its name, this flag says whether all instances share the same full width
+                // Says whether all instances share the same full width
                 // and height.
-                bool width = true;
+                bool sameSize = true;
 
                 // Width and height are taken from the first instance's full dimension on the
                 // position's view side, with Orientation 1 for width and 2 for height.
@@ -237,14 +237,14 @@ namespace Nordator.Mobile.SmartMeasure.Droid
                     // One differing instance is enough to show the size as unknown.
                     if (_width != i.PositionDimensions.Where(x => x.Full == true && x.InsideView == _positions[groupPosition].InsideView && x.Orientation == 1).ToList().ElementAt(0).Value || _height != i.PositionDimensions.Where(x => x.Full == true && x.InsideView == _positions[groupPosition].InsideView && x.Orientation == 2).ToList().ElementAt(0).Value)
                     {
-                        width = false;
+                        sameSize = false;
                         break;
                     }
                 }
 
                 meassures.Text = GlobalTranslation.Instance.Tx("Maße", 500, 472) + ": ";
 
-                if (width == true)
+                if (sameSize == true)
                 {
                     // Values are stored as millimetre strings and are only converted to inches for
                     // display.
@@ -323,17 +323,17 @@ namespace Nordator.Mobile.SmartMeasure.Droid
                         details.SetImageResource(Resource.Drawable.document_attention);
                     }
 
-                    // Despite its name, this is true when any dimension differs from its default.
+                    // True when any dimension differs from its default.
                     // That case shows the warning icon.
-                    bool dimensionsDefault = false;
+                    bool dimensionsChanged = false;
                     foreach (PositionDimension d in _positions[groupPosition].Instances[instancePosition].PositionDimensions)
                     {
                         if (d.Value != d.DefaultValue)
                         {
-                            dimensionsDefault = true;
+                            dimensionsChanged = true;
                         }
                     }
-                    if (dimensionsDefault == true)
+                    if (dimensionsChanged == true)
                     {
                         errors.SetImageResource(Resource.Drawable.tool_warning);
                     }
@@ -442,9 +442,9 @@ namespace Nordator.Mobile.SmartMeasure.Droid
         {
             // The view built earlier is returned and convertView is ignored, because each row
             // keeps its own icons and highlight state.
-            View positionGroupView = listPositions[groupPosition].listInstances[childPosition];
+            View positionInstanceView = listPositions[groupPosition].listInstances[childPosition];
             // and return the view.
-            return positionGroupView;
+            return positionInstanceView;
         }
 
         public override Java.Lang.Object GetGroup(int groupPosition)
