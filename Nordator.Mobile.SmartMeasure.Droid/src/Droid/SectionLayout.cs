@@ -92,8 +92,7 @@ namespace Nordator.Mobile.SmartMeasure.Droid
         /// </summary>
         private int dp(int value)
         {
-            var value2 = (int)(value * displayMetrics.Density);
-            return value2;
+            return (int)(value * displayMetrics.Density);
         }
         /// <summary>
         /// The image fit is recomputed only when the bounds change. Drags and Bluetooth updates
@@ -201,7 +200,7 @@ namespace Nordator.Mobile.SmartMeasure.Droid
                 }
                 else
                 {
-                    if (WallSection.Orientation == 1)
+                    if (WallSection.Orientation == WallSectionOrientation.vertical)
                     {
                         xLayout = Convert.ToInt32(System.Math.Min(x1, x2)) + xoffset;
                         yLayout = imageHeight - Convert.ToInt32(System.Math.Max(y1, y2)) + yoffset;
@@ -215,7 +214,7 @@ namespace Nordator.Mobile.SmartMeasure.Droid
 
                 // Arrows get a 40dp-thick band centred on the dimension line, which is why 20dp is
                 // subtracted first.
-                if (WallSection.Orientation == 1)
+                if (WallSection.Orientation == WallSectionOrientation.vertical)
                 {
                     yLayout -= dp(20);
                     dimension = System.Convert.ToInt32(System.Math.Abs(x1 - x2));
@@ -316,7 +315,7 @@ namespace Nordator.Mobile.SmartMeasure.Droid
             float yPos = 0;
             // The level only has a place on the drawing when Orientation is 2. In every other case
             // it is parked just above the view, one height off-screen.
-            if (WallSection.IsMeterLevel && WallSection.Orientation == 2)
+            if (WallSection.IsMeterLevel && WallSection.Orientation == WallSectionOrientation.horizontal)
             {
                 switch (WallSection.IndicatorState)
                 {
@@ -417,7 +416,7 @@ namespace Nordator.Mobile.SmartMeasure.Droid
         public void RefreshWallSectionData()
         {
             AddArrows();
-            if (WallSection.Orientation == 1)
+            if (WallSection.Orientation == WallSectionOrientation.vertical)
             {
                 SectionDrawing.SetImageBitmap(ImageTool.DecodeResource(Resources, WallSectionsResources.GetResource(WallSectionLogic.Groups.ImageName), !WallSection.InnerView, false));
             }
@@ -483,7 +482,7 @@ namespace Nordator.Mobile.SmartMeasure.Droid
                 var detail = WallSectionLogic.MeasureCoords[coordData];
                 arrow.Text = detail.Value;
 
-                if (WallSection.Orientation == 1)
+                if (WallSection.Orientation == WallSectionOrientation.vertical)
                 {
                     arrow.IsHorizontal = true;
                 }
