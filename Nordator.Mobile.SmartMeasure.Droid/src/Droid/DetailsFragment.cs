@@ -88,8 +88,7 @@ namespace Nordator.Mobile.SmartMeasure.Droid
         /// </summary>
         View GetEmptyView(LayoutInflater inflater, ViewGroup container)
         {
-            View emptyView = inflater.Inflate(Resource.Layout.Header, container, false);
-            return emptyView;
+            return inflater.Inflate(Resource.Layout.Header, container, false);
         }
 
         void UpdateView(Position posItem, Instance instItem, View view)
@@ -363,7 +362,7 @@ namespace Nordator.Mobile.SmartMeasure.Droid
                 // right edge via -ImageWidth + X.
                 if (_position.InsideView)
                 {
-                    if (wallsection.Orientation == 1)
+                    if (wallsection.Orientation == WallSectionOrientation.vertical)
                     {
                         int length = Convert.ToInt32((wallsection.X1 - wallsection.X0) * ratio);
                         // Orientation 1 is a horizontal line 10 px thick. Its length is the X span
@@ -384,7 +383,7 @@ namespace Nordator.Mobile.SmartMeasure.Droid
                 else
                 {
 
-                    if (wallsection.Orientation == 1)
+                    if (wallsection.Orientation == WallSectionOrientation.vertical)
                     {
                         int length = Convert.ToInt32((wallsection.X1 - wallsection.X0) * ratio);
                         layoutParams = new RelativeLayout.LayoutParams(length, 10);
