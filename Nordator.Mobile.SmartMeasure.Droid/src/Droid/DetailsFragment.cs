@@ -48,7 +48,7 @@ namespace Nordator.Mobile.SmartMeasure.Droid
             
         }
 
-        private void refreshTabs()
+        private void LoadCurrentInstance()
         {
             projID = ProjectsProvider.Instance.ProjID;
             posID = ProjectsProvider.Instance.PosID;
@@ -69,13 +69,13 @@ namespace Nordator.Mobile.SmartMeasure.Droid
             // effect after this fragment is gone.
             Activity.ActionBar.NavigationMode = ActionBarNavigationMode.Tabs;
 
-            refreshTabs();
+            LoadCurrentInstance();
 
             // AdjustNothing keeps the keyboard from resizing or panning the layout while the
             // description is edited.
             Activity.Window.SetSoftInputMode(SoftInput.AdjustNothing);
 
-            // Must run after refreshTabs, which fills projID, posID and instID. The project lookup
+            // Must run after LoadCurrentInstance, which fills projID, posID and instID. The project lookup
             // throws if ProjID matches no loaded project.
             _project = ProjectsProvider.Instance.projects.Where(x => x.ID == ProjectsProvider.Instance.ProjID).ToList()[0];
             _position = ProjectsProvider.Instance.LoadPositionAndInstance(projID, posID, instID);
@@ -96,8 +96,8 @@ namespace Nordator.Mobile.SmartMeasure.Droid
             imageHeaderPosition = view.FindViewById<ImageView>(Resource.Id.imageHeaderPosition);
             TextView textHeaderPositionName = view.FindViewById<TextView>(Resource.Id.textHeaderPositionName);
             TextView textHeaderSeries = view.FindViewById<TextView>(Resource.Id.textHeaderSystem);
-            TextView textHeaderAccessory = view.FindViewById<TextView>(Resource.Id.textHeaderBaseColor);
-            TextView textHeaderOpening = view.FindViewById<TextView>(Resource.Id.textHeaderInsertionsColor);
+            TextView textHeaderBaseColor = view.FindViewById<TextView>(Resource.Id.textHeaderBaseColor);
+            TextView textHeaderInsertionsColor = view.FindViewById<TextView>(Resource.Id.textHeaderInsertionsColor);
             TextView textHeaderDimensions = view.FindViewById<TextView>(Resource.Id.textHeaderDimensions);
             EditText editDescriptionText = view.FindViewById<EditText>(Resource.Id.editDescriptionText);
 
@@ -110,8 +110,8 @@ namespace Nordator.Mobile.SmartMeasure.Droid
 
             textHeaderPositionName.Text = posItem.PosNo;
             textHeaderSeries.Text = Nordator.Framework.Translation.GlobalTranslation.Instance.Tx("Serie", 500, 477, new string[0]) + ": " + posItem.System;
-            textHeaderAccessory.Text = Nordator.Framework.Translation.GlobalTranslation.Instance.Tx("Grundelement", 500, 478, new string[0]) + ": " + posItem.BaseColor;
-            textHeaderOpening.Text = Nordator.Framework.Translation.GlobalTranslation.Instance.Tx("Einsätze", 500, 479, new string[0]) + ": " + posItem.WindowColor;
+            textHeaderBaseColor.Text = Nordator.Framework.Translation.GlobalTranslation.Instance.Tx("Grundelement", 500, 478, new string[0]) + ": " + posItem.BaseColor;
+            textHeaderInsertionsColor.Text = Nordator.Framework.Translation.GlobalTranslation.Instance.Tx("Einsätze", 500, 479, new string[0]) + ": " + posItem.WindowColor;
 
             editDescriptionText.Text = instItem.InstanceDescription;
 
@@ -136,8 +136,8 @@ namespace Nordator.Mobile.SmartMeasure.Droid
                 // Fixed 96 dp height, with the width scaled by the image aspect. Example: a 2:1
                 // image on a density-2 screen gives 192 px height and 384 px width.
                 var ratio = posItem.ImageWidth / posItem.ImageHeight;
-                float height_dp = DeviceInfoProvider.DpToPx(96f);
-                imageHeaderPosition.LayoutParameters.Width = Convert.ToInt32(height_dp * ratio);
+                float heightPx = DeviceInfoProvider.DpToPx(96f);
+                imageHeaderPosition.LayoutParameters.Width = Convert.ToInt32(heightPx * ratio);
                 imageHeaderPosition.SetImageBitmap(ImageTool.DecodeFile(imageFile));
             }
             else
