@@ -92,10 +92,10 @@ namespace Nordator.Mobile.SmartMeasure.Droid
             var posID = ProjectsProvider.Instance.PosID;
             var instID = ProjectsProvider.Instance.InstID;
             
-            _project = ProjectsProvider.Instance.projects.Where(x => ((DatabaseObjectListItem)x).ID == projID).ToList<Project>()[0];
+            _project = ProjectsProvider.Instance.projects.Where(x => x.ID == projID).ToList<Project>()[0];
             _position = ProjectsProvider.Instance.LoadPositionAndInstance(projID,posID,instID);
       
-            _instance = _position.Instances.Where(x => ((DatabaseObjectListItem)x).ID == instID).ToList<Instance>()[0];
+            _instance = _position.Instances.Where(x => x.ID == instID).ToList<Instance>()[0];
 
             CreateDirectoryForPictures();
 
@@ -329,9 +329,8 @@ namespace Nordator.Mobile.SmartMeasure.Droid
             Bundle savedInstanceState)
         {
             base.OnCreateView(inflater, container, savedInstanceState);
-            var view = inflater.Inflate(Resource.Layout.TabInstallationPlaceFragment,
+            return inflater.Inflate(Resource.Layout.TabInstallationPlaceFragment,
                 container, false);
-            return view;
         }
 
         public override void OnCreateOptionsMenu(IMenu menu, MenuInflater inflater)
@@ -571,7 +570,7 @@ namespace Nordator.Mobile.SmartMeasure.Droid
         public override void OnDestroyView()
         {
             // Hides the keyboard before the view and its window token go away.
-            InputMethodManager inputManager = Activity.GetSystemService("input_method") as InputMethodManager;
+            InputMethodManager inputManager = Activity.GetSystemService(Context.InputMethodService) as InputMethodManager;
             inputManager.HideSoftInputFromWindow(View.WindowToken, HideSoftInputFlags.None);
 
             base.OnDestroyView();
