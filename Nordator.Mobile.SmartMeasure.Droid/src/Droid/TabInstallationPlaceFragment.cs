@@ -337,24 +337,24 @@ namespace Nordator.Mobile.SmartMeasure.Droid
         {
             inflater.Inflate(Resource.Menu.InstallationPlace, menu);
 
-            var item2 = menu.FindItem(Resource.Id.menu_last_image);
-            var item3 = menu.FindItem(Resource.Id.menu_project_images);
-            var item5 = menu.FindItem(Resource.Id.menu_image);
-            var item6 = menu.FindItem(Resource.Id.menu_camera);
+            var lastImageItem = menu.FindItem(Resource.Id.menu_last_image);
+            var projectImagesItem = menu.FindItem(Resource.Id.menu_project_images);
+            var chooseImageItem = menu.FindItem(Resource.Id.menu_image);
+            var cameraItem = menu.FindItem(Resource.Id.menu_camera);
 
-            item2.SetTitle(GlobalTranslation.Instance.Tx("Vorheriges Foto", 500, 514));
-            item3.SetTitle(GlobalTranslation.Instance.Tx("Projektordner", 500, 515));
-            item5.SetTitle(GlobalTranslation.Instance.Tx("Foto auswählen", 500, 516));
-            item6.SetTitle(GlobalTranslation.Instance.Tx("Foto aufnehmen", 500, 517));
+            lastImageItem.SetTitle(GlobalTranslation.Instance.Tx("Vorheriges Foto", 500, 514));
+            projectImagesItem.SetTitle(GlobalTranslation.Instance.Tx("Projektordner", 500, 515));
+            chooseImageItem.SetTitle(GlobalTranslation.Instance.Tx("Foto auswählen", 500, 516));
+            cameraItem.SetTitle(GlobalTranslation.Instance.Tx("Foto aufnehmen", 500, 517));
 
             // "Previous photo" is offered only after a picture has been chosen at least once.
             if (!string.IsNullOrEmpty(SettingsProvider.Instance.LastImage))
             {
-                item2.SetVisible(true);
+                lastImageItem.SetVisible(true);
             }
             else
             {                
-                item2.SetVisible(false);
+                lastImageItem.SetVisible(false);
             }
             
             base.OnCreateOptionsMenu(menu, inflater);
