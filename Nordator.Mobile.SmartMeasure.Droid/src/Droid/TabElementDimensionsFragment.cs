@@ -55,9 +55,9 @@ namespace Nordator.Mobile.SmartMeasure.Droid
 			var projID = ProjectsProvider.Instance.ProjID;
 			var posID = ProjectsProvider.Instance.PosID;
 			var instID = ProjectsProvider.Instance.InstID;
-			_project = ProjectsProvider.Instance.projects.Where(x => ((DatabaseObjectListItem)x).ID == projID).ToList()[0];
+			_project = ProjectsProvider.Instance.projects.Where(x => x.ID == projID).ToList()[0];
 			_position = ProjectsProvider.Instance.LoadPositionAndInstance(projID, posID, instID);
-			_instance = _position.Instances.Where(x => ((DatabaseObjectListItem)x).ID == instID).ToList()[0];
+			_instance = _position.Instances.Where(x => x.ID == instID).ToList()[0];
 
 			SetHasOptionsMenu(true);
 			this._dimensionChangeThreshold = SettingsProvider.Instance.DimensionChangeThreshold * 0.01f;
@@ -69,9 +69,7 @@ namespace Nordator.Mobile.SmartMeasure.Droid
 		{
 			base.OnCreateView(inflater, container, savedInstanceState);
 
-			View v = inflater.Inflate(Resource.Layout.TabElementDimensionsFragment, container, false);
-
-			return v;
+			return inflater.Inflate(Resource.Layout.TabElementDimensionsFragment, container, false);
 		}
 
 		public override void OnActivityCreated(Bundle savedInstanceState)
@@ -169,7 +167,7 @@ namespace Nordator.Mobile.SmartMeasure.Droid
 								{
 									// Switches are matched to the edited direction by their
 									// rotation; one with another rotation is hidden.
-									if ((view as TextView).Rotation == 0)
+									if (view.Rotation == 0)
 									{
 										view.Visibility = ViewStates.Visible;
 									}
@@ -180,7 +178,7 @@ namespace Nordator.Mobile.SmartMeasure.Droid
 								}
 								else
 								{
-									if ((view as TextView).Rotation == 90)
+									if (view.Rotation == 90)
 									{
 										view.Visibility = ViewStates.Visible;
 									}
@@ -311,9 +309,6 @@ namespace Nordator.Mobile.SmartMeasure.Droid
 				// Keeps the window from resizing when the keyboard opens, because the drawing is
 				// moved by the animations instead.
 				_activity.Window.SetSoftInputMode(SoftInput.AdjustNothing);
-				FrameLayout.LayoutParams layoutParams = new FrameLayout.LayoutParams(0, 0);
-				layoutParams = new FrameLayout.LayoutParams(DeviceInfoProvider.DpToPxInt(70), DeviceInfoProvider.DpToPxInt(40));
-
 				FrameLayout.LayoutParams layoutParams2 = new FrameLayout.LayoutParams(DeviceInfoProvider.DpToPxInt(50), DeviceInfoProvider.DpToPxInt(32));
 
 				string valueToShow;
