@@ -146,7 +146,7 @@ namespace Nordator.Mobile.SmartMeasure.Droid
 			layoutPositionDim.Animate().ScaleY(1);
 		}
 
-		private void ShowAutoSwich(int orientation)
+		private void ShowAutoSwitch(int orientation)
 		{
 			//count dimensions of current  view
 			if (_instance.PositionDimensions.Where(x => x.InsideView == _position.InsideView).ToList().Count > 2)
@@ -194,7 +194,7 @@ namespace Nordator.Mobile.SmartMeasure.Droid
 			}
 		}
 
-		private void HideAutoSwich()
+		private void HideAutoSwitch()
 		{
 			for (int i = 0; i < layoutPositionDim.ChildCount; i++)
 			{
@@ -309,7 +309,7 @@ namespace Nordator.Mobile.SmartMeasure.Droid
 				// Keeps the window from resizing when the keyboard opens, because the drawing is
 				// moved by the animations instead.
 				_activity.Window.SetSoftInputMode(SoftInput.AdjustNothing);
-				FrameLayout.LayoutParams layoutParams2 = new FrameLayout.LayoutParams(DeviceInfoProvider.DpToPxInt(50), DeviceInfoProvider.DpToPxInt(32));
+				FrameLayout.LayoutParams switchParams = new FrameLayout.LayoutParams(DeviceInfoProvider.DpToPxInt(50), DeviceInfoProvider.DpToPxInt(32));
 
 				string valueToShow;
 				try
@@ -356,11 +356,11 @@ namespace Nordator.Mobile.SmartMeasure.Droid
 					arrow.comText.Text = "";
 				}
 				layoutPositionDim.AddView(arrow);
-				// The switch sits at the arrow's start, turned like the arrow, as ShowAutoSwich expects.
+				// The switch sits at the arrow's start, turned like the arrow, as ShowAutoSwitch expects.
 				autoSwitch.X = arrow.X;
 				autoSwitch.Y = arrow.Y;
 				autoSwitch.Rotation = item.Orientation == 1 ? 0 : 90;
-				layoutPositionDim.AddView(autoSwitch, layoutParams2);
+				layoutPositionDim.AddView(autoSwitch, switchParams);
 				if (_isInch)
 				{
 					
@@ -413,7 +413,7 @@ namespace Nordator.Mobile.SmartMeasure.Droid
 								(sender as EditText).SetSelection(arrow.dimText.Text.Length);
 								beginEdit = true;
 							});
-						ShowAutoSwich(item.Orientation);
+						ShowAutoSwitch(item.Orientation);
 					};
 					arrow.dimText.TextChanged += (object sender, Android.Text.TextChangedEventArgs e) =>
 					{
@@ -454,7 +454,7 @@ namespace Nordator.Mobile.SmartMeasure.Droid
 							layoutPositionDim.Animate().ScaleX(1);
 							layoutPositionDim.Animate().ScaleY(1);
 							layoutPositionDim.Animate().Rotation(0);
-							HideAutoSwich(); 
+							HideAutoSwitch(); 
 							RefreshPositionDrawing();
 						}
 						else
@@ -518,7 +518,7 @@ namespace Nordator.Mobile.SmartMeasure.Droid
 			{
 				if (listOfDims.ToList().Count > 1) // if current dimensions is not the only one in position (example: nothing to calc for circles)
 				{
-					int at = listOfDims.Where(x => x.Full == false && x.IsAutoCalced == true).ToList().Count;
+					int autoCount = listOfDims.Where(x => x.Full == false && x.IsAutoCalced == true).ToList().Count;
 					float calc = Globalization.floatParse(currDim.Value);
 					foreach (PositionDimension dim in listOfDims.Where(x => x.Full == false && x.IsAutoCalced == false))
 					{
@@ -526,7 +526,7 @@ namespace Nordator.Mobile.SmartMeasure.Droid
 					}
 					// With no automatic parts the fixed parts must add up exactly to the total,
 					// since there is nothing to absorb the difference.
-					if (at == 0 && calc != 0)
+					if (autoCount == 0 && calc != 0)
 					{
 						edited.Value = oldValue;
 						return false;
@@ -543,7 +543,7 @@ namespace Nordator.Mobile.SmartMeasure.Droid
 					{
 						// The remainder is split evenly over every automatic part, e.g. total
 						// 1200, fixed parts 300 and 300, two automatic parts: each gets 300.
-						dim.Value = (calc / at).ToString();
+						dim.Value = (calc / autoCount).ToString();
 					}
 				}
 
@@ -671,7 +671,7 @@ namespace Nordator.Mobile.SmartMeasure.Droid
 					break;
 				case Resource.Id.menu_delete:
 					// Reset dimensions to their defaults
-					AlertDialog executeDialg = new AlertDialog.Builder(Activity).SetTitle(GlobalTranslation.Instance.Tx("Bestätigung", 500, 508)).
+					AlertDialog resetDialog = new AlertDialog.Builder(Activity).SetTitle(GlobalTranslation.Instance.Tx("Bestätigung", 500, 508)).
 						SetMessage(GlobalTranslation.Instance.Tx("Soll das Element wirklich gelöscht werden?", 500, 509)).
 						SetNegativeButton(GlobalTranslation.Instance.Tx("Nein", 500, 510), delegate { }).
 						SetPositiveButton(GlobalTranslation.Instance.Tx("Ja", 500, 511),
@@ -693,7 +693,7 @@ namespace Nordator.Mobile.SmartMeasure.Droid
 							(Activity as MainActivity).RefreshPositionsList();
 						}).
 					Create();
-					executeDialg.Show();
+					resetDialog.Show();
 					break;
 			}
 
