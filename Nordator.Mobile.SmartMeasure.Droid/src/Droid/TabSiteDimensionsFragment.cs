@@ -187,7 +187,7 @@ namespace Nordator.Mobile.SmartMeasure.Droid
 
         private void FinishEdit(EditText editText)
         {
-            var viewFlipper = (_viewFlipper.CurrentView as FrameLayout);
+            var currentLayout = (_viewFlipper.CurrentView as FrameLayout);
             // Same filter and order as SetViewFlipperPages. Changing either here alone would pair
             // a page with the wrong section.
             var wallSection = _instance.WallSections.Where(x => x.InnerView != _position.InsideView).OrderBy(x => x.Orientation).ToList()[_viewFlipper.DisplayedChild];
@@ -221,16 +221,16 @@ namespace Nordator.Mobile.SmartMeasure.Droid
 
             // Undo the zoom and rotation applied when the field got focus, pivoting around the
             // page centre.
-            viewFlipper.PivotX = viewFlipper.Width / 2;
-            viewFlipper.PivotY = viewFlipper.Height / 2;
+            currentLayout.PivotX = currentLayout.Width / 2;
+            currentLayout.PivotY = currentLayout.Height / 2;
 
-            viewFlipper.Animate().TranslationX(0);
-            viewFlipper.Animate().TranslationY(0);
+            currentLayout.Animate().TranslationX(0);
+            currentLayout.Animate().TranslationY(0);
 
-            viewFlipper.Animate().ScaleX(1);
-            viewFlipper.Animate().ScaleY(1);
+            currentLayout.Animate().ScaleX(1);
+            currentLayout.Animate().ScaleY(1);
             if (wallSection.Orientation == WallSectionOrientation.horizontal)
-                viewFlipper.Animate().Rotation(0);
+                currentLayout.Animate().Rotation(0);
 
             // An empty entry is stored as "?", the marker that auto-calculation treats as missing.
             if (editText.Text == "") {
@@ -665,11 +665,11 @@ namespace Nordator.Mobile.SmartMeasure.Droid
                             {
                                 var section = _instance.WallSections.Where(x => x.InnerView != _position.InsideView).OrderBy(x => x.Orientation).ToList()[_viewFlipper.DisplayedChild];
                                 if (longClickFlag && section.Orientation == WallSectionOrientation.horizontal) {
-                                    var viewFlipper = (_viewFlipper.CurrentView as FrameLayout);
+                                    var currentLayout = (_viewFlipper.CurrentView as FrameLayout);
                                     section.IsMeterLevel = true;
-                                    if (e.Event.GetY() < viewFlipper.Height * 0.33f) {
+                                    if (e.Event.GetY() < currentLayout.Height * 0.33f) {
                                         section.IndicatorState = IndicatorState.Top;
-                                    } else if (e.Event.GetY() < viewFlipper.Height * 0.66f) {
+                                    } else if (e.Event.GetY() < currentLayout.Height * 0.66f) {
                                         section.IndicatorState = IndicatorState.Middle;
                                     } else {
                                         section.IndicatorState = IndicatorState.Bottom;
@@ -719,11 +719,11 @@ namespace Nordator.Mobile.SmartMeasure.Droid
                             {
                                 var section = _instance.WallSections.Where(x => x.InnerView != _position.InsideView).OrderBy(x => x.Orientation).ToList()[_viewFlipper.DisplayedChild];
                                 if (longClickFlag && section.Orientation == WallSectionOrientation.horizontal) {
-                                    var viewFlipper = (_viewFlipper.CurrentView as FrameLayout);
+                                    var currentLayout = (_viewFlipper.CurrentView as FrameLayout);
                                     section.IsMeterLevel = true;
-                                    if (e.Event.GetY() < viewFlipper.Height * 0.33f) {
+                                    if (e.Event.GetY() < currentLayout.Height * 0.33f) {
                                         section.IndicatorState = IndicatorState.Top;
-                                    } else if (e.Event.GetY() < viewFlipper.Height * 0.66f) {
+                                    } else if (e.Event.GetY() < currentLayout.Height * 0.66f) {
                                         section.IndicatorState = IndicatorState.Middle;
                                     } else {
                                         section.IndicatorState = IndicatorState.Bottom;
@@ -898,14 +898,14 @@ namespace Nordator.Mobile.SmartMeasure.Droid
         private WSArrowView DrawArrow(WSArrowView arrow, SingleCordData coordItem, float scale = (float)1.0)
         {
             WallSection selectedWallSection = _instance.WallSections.Where(x => x.InnerView != _position.InsideView).OrderBy(x => x.Orientation).ToList()[_viewFlipper.DisplayedChild];
-            FrameLayout viewFlipper = (_viewFlipper.CurrentView as FrameLayout);
-            ImageView image = (viewFlipper.GetChildAt(0) as ImageView);
+            FrameLayout currentLayout = (_viewFlipper.CurrentView as FrameLayout);
+            ImageView image = (currentLayout.GetChildAt(0) as ImageView);
 
             int width = image.Width;
             int height = image.Height;
 
 
-            MeasureLevelView WallSectionMeasureIndicator = viewFlipper.FindViewById<MeasureLevelView>(997);
+            MeasureLevelView WallSectionMeasureIndicator = currentLayout.FindViewById<MeasureLevelView>(997);
             
             
             _startX = coordItem.Start.X *scale;
@@ -951,8 +951,8 @@ namespace Nordator.Mobile.SmartMeasure.Droid
             coordItem.End = new Nordator.Mobile.Components.PointF(_endX / scale, _endY / scale);
 
 
-            var horizontalMargin = (viewFlipper.Width - image.Width) / 2;
-            var verticalMargin = (viewFlipper.Height - image.Height) / 2;
+            var horizontalMargin = (currentLayout.Width - image.Width) / 2;
+            var verticalMargin = (currentLayout.Height - image.Height) / 2;
 
 
             arrow.X = Convert.ToInt32(Math.Min(_startX, _endX)) + horizontalMargin;
@@ -968,12 +968,12 @@ namespace Nordator.Mobile.SmartMeasure.Droid
             // Outer views are mirrored: horizontal sections along X, vertical sections along Y.
             if (!selectedWallSection.InnerView && selectedWallSection.Orientation == WallSectionOrientation.horizontal)
             {
-                arrow.X = Convert.ToInt32(viewFlipper.Width) - arrow.X ;
+                arrow.X = Convert.ToInt32(currentLayout.Width) - arrow.X ;
             }
 
             if (!selectedWallSection.InnerView && selectedWallSection.Orientation == WallSectionOrientation.vertical)
             {
-                arrow.Y = Convert.ToInt32(viewFlipper.Height) - arrow.Y;
+                arrow.Y = Convert.ToInt32(currentLayout.Height) - arrow.Y;
             }
 
             // When the marker is at bottom with a flexible start, or at top with a flexible end,
@@ -1536,7 +1536,7 @@ namespace Nordator.Mobile.SmartMeasure.Droid
                     break;
             }
 
-            FrameLayout viewFlipper = (_viewFlipper.CurrentView as FrameLayout);
+            FrameLayout currentLayout = (_viewFlipper.CurrentView as FrameLayout);
 
             //Handle manual input
 
@@ -1628,7 +1628,7 @@ namespace Nordator.Mobile.SmartMeasure.Droid
 
             _instance.WallSections.Save();
             (_activity as MainActivity).RefreshPositionsList();
-            viewFlipper.RequestFocus();
+            currentLayout.RequestFocus();
         }
 
         /// <summary>
@@ -1931,10 +1931,10 @@ namespace Nordator.Mobile.SmartMeasure.Droid
             } else {
                 ProjectsProvider.Instance.DefaultWallSectionTypeForWindow = currentSection;
             }
-            FrameLayout viewFlipper = (_viewFlipper.CurrentView as FrameLayout);
-            for (int i = viewFlipper.ChildCount - 1; i >= 0; i--)
+            FrameLayout currentLayout = (_viewFlipper.CurrentView as FrameLayout);
+            for (int i = currentLayout.ChildCount - 1; i >= 0; i--)
             {
-                var x = viewFlipper.GetChildAt(i);
+                var x = currentLayout.GetChildAt(i);
                 if ((x is ImageView))
                 {
                     if (section.Orientation == WallSectionOrientation.vertical)
@@ -1948,7 +1948,7 @@ namespace Nordator.Mobile.SmartMeasure.Droid
                 }
                 else
                 {
-                    viewFlipper.RemoveViewAt(i);
+                    currentLayout.RemoveViewAt(i);
                 }
             }
 
