@@ -90,10 +90,9 @@ namespace Nordator.Mobile.SmartMeasure.Droid
 
             public void OnServiceConnected(ComponentName name, IBinder service)
             {
-                var s = service as BluetoothLeService.BluetoothLeServiceBinder;
-                if (s != null)
+                var serviceBinder = service as BluetoothLeService.BluetoothLeServiceBinder;
+                if (serviceBinder != null)
                 {
-                    var serviceBinder = (BluetoothLeService.BluetoothLeServiceBinder)service;
                     _fragment._service = serviceBinder.GetBluetoothLeService();
                     _fragment._isBound = true;
                     _fragment._service.Init();
@@ -217,7 +216,7 @@ namespace Nordator.Mobile.SmartMeasure.Droid
 
             _project.HasChanges = true;
             var imm = Activity.GetSystemService(Context.InputMethodService) as Android.Views.InputMethods.InputMethodManager;
-            imm.HideSoftInputFromWindow(editText.WindowToken, 0);
+            imm.HideSoftInputFromWindow(editText.WindowToken, Android.Views.InputMethods.HideSoftInputFlags.None);
 
             // Undo the zoom and rotation applied when the field got focus, pivoting around the
             // page centre.
@@ -407,7 +406,7 @@ namespace Nordator.Mobile.SmartMeasure.Droid
             myKeyboardView.Enabled = true;
             // The system soft keyboard is hidden so only the custom keyboard shows.
             if (view != null)
-                ((Android.Views.InputMethods.InputMethodManager)this.Activity.GetSystemService("input_method")).HideSoftInputFromWindow(view.WindowToken, Android.Views.InputMethods.HideSoftInputFlags.None);
+                ((Android.Views.InputMethods.InputMethodManager)this.Activity.GetSystemService(Context.InputMethodService)).HideSoftInputFromWindow(view.WindowToken, Android.Views.InputMethods.HideSoftInputFlags.None);
         }
 
         public override void OnCreate(Bundle savedInstanceState)
@@ -537,11 +536,11 @@ namespace Nordator.Mobile.SmartMeasure.Droid
         public override void OnDestroyView()
         {
             var imm = Activity.GetSystemService(Context.InputMethodService) as Android.Views.InputMethods.InputMethodManager;
-            imm.HideSoftInputFromWindow(View.WindowToken, 0);
+            imm.HideSoftInputFromWindow(View.WindowToken, Android.Views.InputMethods.HideSoftInputFlags.None);
             base.OnDestroyView();
             for (int i = _viewFlipper.ChildCount-1; i >= 0; i--)
             {
-                var frame = ((_viewFlipper.GetChildAt(i) as FrameLayout)) as FrameLayout;
+                var frame = _viewFlipper.GetChildAt(i) as FrameLayout;
                 for (int j = frame.ChildCount -1; j >= 0; j--)
                 {
                     var x = frame.GetChildAt(j);
@@ -895,7 +894,7 @@ namespace Nordator.Mobile.SmartMeasure.Droid
         /// (view width / intrinsic width) for the screen. Example: drawable 1080 px shown 540 px
         /// wide gives scale 0.5, so a stored x of 400 is drawn at 200.
         /// </summary>
-        private WSArrowView DrawArrow(WSArrowView arrow, SingleCordData coordItem, float scale = (float)1.0)
+        private WSArrowView DrawArrow(WSArrowView arrow, SingleCordData coordItem, float scale = 1.0f)
         {
             WallSection selectedWallSection = _instance.WallSections.Where(x => x.InnerView != _position.InsideView).OrderBy(x => x.Orientation).ToList()[_viewFlipper.DisplayedChild];
             FrameLayout currentLayout = (_viewFlipper.CurrentView as FrameLayout);
