@@ -803,11 +803,10 @@ namespace Nordator.Mobile.SmartMeasure.Droid
                     // A tap within the first 48 dp opens the value dialog. The result comes back
                     // in OnActivityResult with request code 21.
                     if (e.Event.GetX() < DeviceInfoProvider.DpToPx(48)) {
-                        var tmpValue = valueToShowOnMeasureLevel;
-                        MeasureLevelValueEditFragment x = new SmartMeasure.Droid.MeasureLevelValueEditFragment(tmpValue);
-                        x.SetTargetFragment(this, 21);
-                        x.ShowsDialog = true;
-                        x.Show(this.FragmentManager, "Set value in Meter");
+                        MeasureLevelValueEditFragment dlg = new SmartMeasure.Droid.MeasureLevelValueEditFragment(valueToShowOnMeasureLevel);
+                        dlg.SetTargetFragment(this, 21);
+                        dlg.ShowsDialog = true;
+                        dlg.Show(this.FragmentManager, "Set value in Meter");
                     }
                 }
 
@@ -1059,7 +1058,7 @@ namespace Nordator.Mobile.SmartMeasure.Droid
                 img.Post(() =>
                     {
                         // Scale from drawable pixels to view pixels, passed to DrawArrow.
-                        var base2 = (float)img.Width / (float)img.Drawable.IntrinsicWidth;
+                        var scale = (float)img.Width / (float)img.Drawable.IntrinsicWidth;
                         var width = img.Width;
                         var height = img.Height;
 
@@ -1145,7 +1144,7 @@ namespace Nordator.Mobile.SmartMeasure.Droid
 
                                 Log.Info("test", item.LocationIdentifier + " - " + item.Start.X + " " + item.End.X);
                                 //ankommen wird mit dem Zoll-Maß
-                                arrowView = DrawArrow(arrowView, item, base2);
+                                arrowView = DrawArrow(arrowView, item, scale);
                                 var layoutX = arrowView.LayoutParameters.Width;
                                 var layoutY = arrowView.LayoutParameters.Height;
 
@@ -1242,10 +1241,10 @@ namespace Nordator.Mobile.SmartMeasure.Droid
                                                 // measureValue[0] is "" rather than "?" for an unset
                                                 // value, and the dialog is told that through the
                                                 // last argument.
-                                                InchEditFragment x = new SmartMeasure.Droid.InchEditFragment(Globalization.floatParse(measureValue[0]) , item.LocationIdentifier, (arrowView.dimText.Text == ""));
-                                                x.SetTargetFragment(this, 20);
-                                                x.ShowsDialog = true;
-                                                x.Show(this.FragmentManager, "Set value in Inch");
+                                                InchEditFragment dlg = new SmartMeasure.Droid.InchEditFragment(Globalization.floatParse(measureValue[0]) , item.LocationIdentifier, (arrowView.dimText.Text == ""));
+                                                dlg.SetTargetFragment(this, 20);
+                                                dlg.ShowsDialog = true;
+                                                dlg.Show(this.FragmentManager, "Set value in Inch");
                                             });
                                     }
 
@@ -1834,7 +1833,7 @@ namespace Nordator.Mobile.SmartMeasure.Droid
         /// </summary>
         private void FadeOutAllArrowsAndThenChangeSection(WallSection section)
         {
-            bool isNotAdded = false;
+            bool isEndActionAdded = false;
             for (int i = (_viewFlipper.CurrentView as FrameLayout).ChildCount - 1; i >= 0; i--)
             {
                 var xx = (_viewFlipper.CurrentView as FrameLayout).GetChildAt(i);
@@ -1844,12 +1843,12 @@ namespace Nordator.Mobile.SmartMeasure.Droid
                     {
                         xx.Animate().ScaleX(0);
                         xx.Animate().ScaleY(0);
-                        if (!isNotAdded)
+                        if (!isEndActionAdded)
                         {
                             xx.Animate().WithEndAction(
                                 new Java.Lang.Runnable(() => { ChangeSection(section, false); })
                                 );
-                            isNotAdded = true;
+                            isEndActionAdded = true;
                         }
                     }
                 }
@@ -2037,9 +2036,9 @@ namespace Nordator.Mobile.SmartMeasure.Droid
             switch (item.ItemId)
             {
                 case Resource.Id.menu_info:
-                    ArticlesInfoFragment x = new ArticlesInfoFragment();
-                    x.ShowsDialog = true;
-                    x.Show(this.FragmentManager, "Info");
+                    ArticlesInfoFragment dlg = new ArticlesInfoFragment();
+                    dlg.ShowsDialog = true;
+                    dlg.Show(this.FragmentManager, "Info");
                     break;
                 case Resource.Id.menu_window_wall_section:
                     WallSectionWindowFragment window = new WallSectionWindowFragment(_instance.WallSections.Where(xx => xx.InnerView != _position.InsideView).OrderBy(xx => xx.Orientation).ToList()[_viewFlipper.DisplayedChild]);
